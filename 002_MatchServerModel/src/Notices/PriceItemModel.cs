@@ -1,0 +1,17 @@
+using MatchTrader.NetCore;
+using Newtonsoft.Json;
+
+namespace MatchServer.Model.Notices
+{
+    public class PriceItemModel
+    {
+        /// <summary>
+        /// One price level in the PL list of ProductNotice.
+        /// </summary>
+        public decimal P { get; set; }
+        public int T { get; set; }
+        public int C { get; set; }
+    }
+
+  
+}

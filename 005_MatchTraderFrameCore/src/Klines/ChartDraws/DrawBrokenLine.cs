@@ -1,0 +1,69 @@
+using System.Drawing;
+using System.Collections.Generic;
+using System.Drawing.Drawing2D;
+
+namespace MatchTrader.Frame.Core.Klines.ChartDraws
+{
+    /// <summary>
+    /// 绘折线
+    /// </summary>
+    public class DrawBrokenLine:DrawBase
+    {
+        public override void Draw(Graphics g, Color color, float x, float lastX, List<string> keyCollection, Dictionary<string, DrawValueModel> value, Dictionary<string, DrawValueModel> lastValue, out List<Region> region)
+        {
+            region = new List<Region>();
+            var width = Chart.Parent.KWidth;
+            var space = Chart.Parent.KSpace;
+            var left = Chart.Parent.Left;
+            // This is the number of whole candles in 60 pixels. Px is that span in pixels and is
+            // used to place a selection marker about every 60 pixels.
+            var allWidth = (60 / (width + space));
+            var px = allWidth * (width + space);
+            var firstBornX = width / 2 + px+ left;
+            //分时图
+            if (Chart.Parent.IsMinitue)
+            {
+                // Minute charts use AllKWidth per point in place of width plus space.
+                allWidth = (int)(60 / Chart.Parent.AllKWidth);
+                px = (int)(allWidth * Chart.Parent.AllKWidth);
+                firstBornX =(int)(Chart.Parent.AllKWidth / 2 + px + left);
+            }
+
+            using (Pen pen = new Pen(color, 8f))
+            {
+                using (GraphicsPath path = new GraphicsPath())
+                {
+                    foreach (var key in keyCollection)
+                    {
+                        if (lastValue.ContainsKey(key))
+                        {
+                            PointF p1 = new PointF(lastX, (float)lastValue[key].Y);
+                            PointF p2 = new PointF(x, (float)value[key].Y);
+                       
+                            g.DrawLine(new Pen(color,1.3f), p1, p2);
+                            // Short or purely horizontal or vertical segments are left out of the
+                            // hit path, so only diagonal segments longer than one pixel can be
+                            // selected.
+                            if (System.Math.Abs(p1.X - p2.X) > 1 && System.Math.Abs(p1.Y - p2.Y) > 1)
+                            {
+                                path.AddLine(p1, p2);
+                                // Widening with the 8px pen makes the hit region thicker than the
+                                // visible 1.3px line.
+                                path.Widen(pen);
+                            }
+
+                          
+                            // When selected, a 4x4 marker is drawn on points whose offset from the
+                            // first marker is a whole multiple of px.
+                            if (Chart.Selected && (x - firstBornX) % px == 0)
+                            {
+                                g.FillRectangle(new SolidBrush(color),x-2,(float)value[key].Y-2,4,4);
+                            }
+                        }
+                    }
+                    region.Add(new Region(path));
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,183 @@
+using MatchServer.Model;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+
+namespace MatchTrader.Frame.Core.Klines.Charts
+{
+    /// <summary>
+    /// Directional movement index: DI+ and DI- are smoothed percentages of true range, and ADX is
+    /// the smoothed spread between them.
+    /// </summary>
+    public class ADXChart : ChartBase
+    {
+        private List<decimal> pdmList = new List<decimal>();
+
+        private List<decimal> mdmList = new List<decimal>();
+
+        private List<decimal> adxList = new List<decimal>();
+         
+        public ADXChart()
+        {
+            Name = "ADX";
+
+            DecimalPlace = 2;
+
+            DisplayName="ADX";
+        }
+
+        public override void InitParameter()
+        {
+            ParameterList = new List<Parameter>()
+            {
+                new Parameter(){Default=14,Max=65,Min=1,Value=14,Name="ADX周期"}
+            };
+            ResultList = new List<OutResult>()
+            {
+                 new OutResult(){Color=Color.White,DisplayName="DI+",Name="DI+"},
+                 new OutResult(){Color=Color.Yellow,Name="DI-",DisplayName="DI-"},
+                 new OutResult(){DisplayName="ADX",Name="ADX",Color=Color.FromArgb(185,54,186)}
+            };
+        }
+
+        public override void Compute(int num)
+        {
+            lock (drawLock)
+            {
+                // A start index past the cached results would leave gaps, so everything is
+                // recomputed from zero instead.
+                if (num > ComputeList.Count) { num = 0; }
+                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
+                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                // The raw DM buffers are trimmed to the same index as the outputs so that
+                // appending keeps list index equal to bar index.
+                pdmList.RemoveRange(num, pdmList.Count - num);
+                mdmList.RemoveRange(num, mdmList.Count - num);
+                adxList.RemoveRange(num, adxList.Count - num);
+                var period = (int)ParameterList[0].Value;
+                var kCollection = Parent.KLineCollection;
+                for (int n = num; n < kCollection.Count; n++)
+                {
+                    // This skips both bar 0 and bar 1; they get zero movement, not only bar 0,
+                    // which has no previous bar.
+                    if (n - 1 > 0)
+                    {
+                        var low = kCollection[n].Low;
+
+                        var high = kCollection[n].High;
+
+                        var pdm = high - kCollection[n - 1].High;
+
+                        var mdm = kCollection[n - 1].Low - low;
+
+                        if (pdm < 0)
+                        {
+                            pdm = 0;
+                        }
+
+                        if (mdm < 0)
+                        {
+                            mdm = 0;
+                        }
+
+                        // Only the larger of the two movements is kept; equal moves cancel to zero
+                        // on both sides.
+                        if (pdm == mdm)
+                        {
+                            pdm = 0;
+
+                            mdm = 0;
+                        }
+                        else if (pdm < mdm)
+                        {
+                            pdm = 0;
+                        }
+                        else if (mdm < pdm)
+                        {
+                            mdm = 0;
+                        }
+
+                        var tr1 = Math.Abs(high - low);
+
+                        var tr2 = Math.Abs(high - kCollection[n - 1].Close);
+
+                        var tr3 = Math.Abs(low - kCollection[n - 1].Close);
+
+                        var tr = Math.Max(tr1, tr2);
+
+                        tr = Math.Max(tr, tr3);
+
+                        // A flat bar with no gap has zero true range, so zero is stored to avoid
+                        // dividing by zero.
+                        if (tr == 0)
+                        {
+                            pdmList.Add(0);
+
+                            mdmList.Add(0);
+                        }
+                        else
+                        {
+                            pdmList.Add(100 * pdm / tr);
+
+                            mdmList.Add(100 * mdm / tr);
+                        }
+                    }
+                    else
+                    {
+                        pdmList.Add(0);
+
+                        mdmList.Add(0);
+                    }
+                }
+                // The EMA result replaces the whole list, so values before num are smoothed again
+                // on every call.
+                pdmList = ChartUitilty.EMA(pdmList, period);
+
+                mdmList = ChartUitilty.EMA(mdmList, period);
+
+                // Example: with DI+ 30 and DI- 10 the raw ADX value is 100 * 20 / 40 = 50.
+                var count = Math.Min(pdmList.Count, mdmList.Count);
+                for (int i = num; i < count; i++) {
+                    var sum = Math.Abs( pdmList[i] + mdmList[i]);
+                    if (sum == 0)
+                    {
+                        adxList.Add(0);
+                    }
+                    else
+                    {
+                        var val = Math.Abs(pdmList[i] - mdmList[i]) / sum;
+                        adxList.Add(100*val);
+                    }
+                }
+
+                adxList = ChartUitilty.EMA(adxList, period);
+                // The order here must match ResultList: DI+, DI-, ADX.
+                var lists = new List<decimal>[] { pdmList, mdmList, adxList };
+                for (int i = num; i < count; i++)
+                {
+                    List<DrawTypeModel> dy = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> dict = new Dictionary<string, decimal>();
+                    List<DrawWordModel> word = new List<DrawWordModel>();
+                    for (int j = 0; j < ResultList.Count; j++)
+                    {
+                        DrawTypeModel type = new DrawTypeModel();
+                        type.DrawColor = ResultList[j].Color;
+                        type.Name = "BrokenLine";
+                        type.KeyCollection = new List<string>();
+                        // The key is the DisplayName; for this chart it equals Name, so
+                        // ComputeList lookups still match.
+                        type.KeyCollection.Add(ResultList[j].DisplayName);
+                        dy.Add(type);
+                        dict[ResultList[j].Name] = lists[j][i];
+                        word.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].DisplayName, Value = lists[j][i] });
+                    }
+                    DrawTypeCollection.Add(dy);
+                    ComputeList.Add(dict);
+                    DrawWordCollection.Add(word);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Drawing;
+using MatchServer.Model;
+
+namespace MatchTrader.Frame.Core.Klines.Charts
+{
+    /// <summary>
+    /// 振动升降指标(Accumulative Swing Index)
+    /// </summary>
+    public class ASIChart : ChartBase
+    {
+        private List<decimal> asiArray = new List<decimal>();
+        public ASIChart()
+        {
+            DecimalPlace = 2;
+
+            DisplayName = "ASI";
+
+            Name = "ASI";
+        }
+
+
+
+        public override void InitParameter()
+        {
+            ResultList = new List<OutResult>()
+            {
+                new OutResult(){Name="ASI",DisplayName="ASI",Color=Color.White}
+            };
+        }
+
+        public override void Compute(int num)
+        {
+            lock (drawLock)
+            {
+                if (num > ComputeList.Count) { num = 0; }
+                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
+                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                // Each ASI adds to asiArray[i - 1], so the list must hold every earlier bar.
+                // Trimming it to num keeps it in step with the outputs.
+                asiArray.RemoveRange(num, asiArray.Count - num);
+
+                var kCollection = Parent.KLineCollection;
+
+                for (int i = num; i < kCollection.Count; i++)
+                {
+                    var kModel = kCollection[i];//今日各项价格
+                   var kAsi = (decimal)0;//Accumulating Swing Index
+                    if (i == 0)
+                    {//第一天ASI为0
+                        kAsi = 0;
+                    }
+                    else
+                    {
+                        var close = kCollection[i - 1].Close;//昨收
+                        var hc = Math.Abs(kModel.High - close);//今高-昨收
+                        var lc = Math.Abs(kModel.Low - close);//今低-昨收
+                        var hl = Math.Abs(kModel.High - kCollection[i - 1].Low);
+                        var co = Math.Abs(close - kCollection[i - 1].Open);
+                        var tr = (decimal)0;
+                        // True range picks the branch by which of |H-Cp|, |L-Cp| and |H-Lp| is
+                        // largest. It also adds a quarter of the previous close-open gap.
+                        if (hc >= lc && hc >= hl)
+                        {
+                            tr = hc + lc / 2m + co / 4m;
+                        }
+                        else if (lc >= hl && lc >= hc)
+                        {
+                            tr = lc + hc / 2m + co / 4m;
+                        }
+                        else
+                        {
+                            tr = hl + co / 4m;
+                        }
+
+                        if (tr == 0)
+                        {
+                            // tr is floored at 0.001 so the division below cannot throw on flat
+                            // data.
+                            tr = (decimal)0.001;
+                        }
+
+                        //计算R
+                        var r = kModel.Close - close + (kModel.Close - kModel.Open) / 2 +
+                            close - kCollection[i - 1].Open;
+                        //计算ASI
+                        var asi = (decimal)8 * r / tr * Math.Max(hc, lc);
+                      // Example: previous ASI 5 with a swing of 2 gives 7. The first bar always
+                      // starts at 0.
+                      kAsi = asiArray[i -1] + asi;
+                    }
+                    //加入ASI集合中
+                    asiArray.Add(kAsi);
+
+                    List<DrawTypeModel> dy = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> dict = new Dictionary<string, decimal>();
+                    List<DrawWordModel> word = new List<DrawWordModel>();
+                    DrawTypeModel type = new DrawTypeModel();
+                    type.DrawColor = ResultList[0].Color;
+                    type.Name = "BrokenLine";
+                    type.KeyCollection = new List<string>();
+                    type.KeyCollection.Add(ResultList[0].Name);
+                    dy.Add(type);
+                    dict[ResultList[0].Name] = kAsi;
+                    word.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = kAsi });
+
+                    DrawTypeCollection.Add(dy);
+                    ComputeList.Add(dict);
+                    DrawWordCollection.Add(word);
+                }
+            }
+        }
+    }
+}

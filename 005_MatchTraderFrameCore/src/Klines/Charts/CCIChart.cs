@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using MatchServer.Model;
+using System.Drawing;
+
+namespace MatchTrader.Frame.Core.Klines.Charts
+{
+    /// <summary>
+    /// CCI商品通道指标
+    /// </summary>
+    public class CCIChart : ChartBase
+    {
+        #region 重写父类
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public CCIChart()
+        {
+            DecimalPlace = 2;
+            DisplayName = "CCI";
+            Name = "CCI"; 
+        }
+
+        /// <summary>
+        /// 初始化参数
+        /// </summary>
+        public override void InitParameter()
+        {
+            ParameterList = new List<Parameter> { new Parameter { Default = 14, Max = 200, Min = 2, Name = "周期", Value = 14 } };
+            //输出结果
+            ResultList = new List<OutResult> 
+            { 
+                new OutResult{Name="CCI",DisplayName="CCI",Color=Color.White}
+            };
+        }
+
+        /// <summary>
+        /// 获取所有计算数据
+        /// </summary>
+        public override void Compute(int num)
+        {
+            // The lock keeps the three output lists the same length while they are rebuilt from
+            // num.
+            lock (drawLock)
+            {
+                // A start index past the stored results falls back to a full recompute.
+                if (num > ComputeList.Count)
+                {
+                    num = 0;
+                }
+                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
+                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+
+                //当前数据
+                List<KLineModel> start_data = Parent.KLineCollection;
+                //参数
+                int period = (int)ParameterList[0].Value;
+                //常量0.015
+                decimal cons = 0.015m / period;
+                // CCI keeps no buffer of its own, so each candle is computed from KLineCollection
+                // alone.
+                for (int i = num; i < start_data.Count; i++)
+                {
+                    //移动平均
+                    decimal sma = ChartUitilty.SMA(start_data, period, i);
+                    var kItem = start_data[i];
+                    // The window is clipped at 0, but cons still divides by the full period, which
+                    // shrinks the deviation on early candles.
+                    int num1 = i - period + 1;
+                    if (num1 < 0)
+                    {
+                        num1 = 0;
+                    }
+                    decimal sum_mi = 0.0m;
+                    for (int j = num1; j <= i; j++)
+                    {
+                        // The typical price is compared with the SMA of closes, not with an
+                        // average of typical prices.
+                        decimal value = (start_data[j].High + start_data[j].Low + start_data[j].Close) / 3;
+                        sum_mi += System.Math.Abs(value - sma);
+                    }
+                    // cons already folds the 0.015 factor and the division by period together,
+                    // e.g. period 14 gives 0.015/14.
+                    decimal dev = sum_mi * cons;
+                    decimal pj = (kItem.High + kItem.Low + kItem.Close) / 3;
+                    decimal big = pj - sma;
+                    decimal datas = 0.0m;
+                    // A zero mean deviation, as with flat prices or the first candle, yields 0
+                    // instead of a division error.
+                    if (dev != 0.0m)
+                    {
+                        datas = big / dev;
+                    }
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> tempByfinderValues = new Dictionary<string, decimal>();
+                    List<DrawWordModel> drawWordCollection = new List<DrawWordModel>();
+                    //设置画折线类型
+                    DrawTypeModel DrawBrokenLine = new DrawTypeModel
+                    {
+                        DrawColor = ResultList[0].Color,
+                        Name = "BrokenLine",
+                        KeyCollection = new List<string> { ResultList[0].Name }
+                    };
+
+                    drawList.Add(DrawBrokenLine);
+                    tempByfinderValues[ResultList[0].Name] = datas;
+                    drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = datas });
+                    DrawTypeCollection.Add(drawList);
+                    ComputeList.Add(tempByfinderValues);
+                    DrawWordCollection.Add(drawWordCollection);
+                }
+            }
+        }
+        #endregion 重写父类
+    }
+}

@@ -1,0 +1,121 @@
+using System.Collections.Generic;
+using MatchServer.Model;
+using System.Drawing;
+
+namespace MatchTrader.Frame.Core.Klines.Charts
+{
+    /// <summary>
+    /// CHV动量指标
+    /// </summary>
+    public class CHVChart : ChartBase
+    {
+        #region 成员变量
+        /// <summary>
+        /// HL[i] holds candle i's high minus low and must stay index-aligned with the candles.
+        /// </summary>
+        List<decimal> HL = new List<decimal>();
+        #endregion 成员变量
+        #region 重写父类
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public CHVChart()
+        {
+            DecimalPlace = 2;
+            DisplayName = "CHV";
+            Name = "CHV";
+        }
+
+        /// <summary>
+        /// 初始化参数
+        /// </summary>
+        public override void InitParameter()
+        {
+            ParameterList = new List<Parameter> { 
+                new Parameter { Default = 10,Max = 200,Min = 2,Name = "平滑周期",Value = 10m } ,
+                new Parameter{Value=10m,Min=2,Name="ROC周期",Max=20,Default=10}
+            };
+            //输出结果
+            ResultList = new List<OutResult> 
+            { 
+               new OutResult{DisplayName="CHV",Name="CHV",Color=Color.White}
+            };
+        }
+
+        /// <summary>
+        /// 获取所有计算数据
+        /// </summary>
+        public override void Compute(int num)
+        {
+            // The lock keeps the outputs and the HL buffer consistent while they are trimmed and
+            // appended.
+            lock (drawLock)
+            {
+                // A start index past the stored results falls back to recomputing from candle 0.
+                if (num > ComputeList.Count)
+                {
+                    num = 0;
+                }
+                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
+                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+
+                // HL is trimmed to num so that the append loop below keeps HL[i] paired with
+                // candle i.
+                HL.RemoveRange(num, HL.Count - num);
+
+                //当前数据
+                List<KLineModel> start_data = Parent.KLineCollection;
+                //参数
+                int period1 = (int)ParameterList[0].Value;
+                // pv_period sets how far back the rate of change looks; Max is 20.
+                int pv_period = (int)ParameterList[1].Value;
+                // HL is filled for every candle first, because the EMA calls below read HL up to
+                // index i.
+                for (int i = num; i < start_data.Count; i++)
+                {
+                    var k = start_data[i];
+                    HL.Add(k.High - k.Low);
+                }
+                for (int i = num; i < start_data.Count; i++)
+                {
+                    var kItem = start_data[i];
+                    // On early candles the lookback is clipped to 0, so the comparison point is
+                    // the first candle.
+                    int num1 = i - pv_period + 1;
+                    if (num1 < 0)
+                    {
+                        num1 = 0;
+                    }
+
+                    // Both EMAs are replayed from index 0, so each candle costs O(i).
+                    decimal eMA = ChartUitilty.EMA(HL, period1, i);
+                    decimal num4 = ChartUitilty.EMA(HL, period1, num1);
+                    // Percent change of the smoothed range over the lookback; e.g. 12 against 10
+                    // gives 20. At i=0 the two EMAs are equal, so this gives 0 unless num4 is
+                    // zero.
+                    decimal datas = ((eMA - num4) / num4) * 100m;
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> tempByfinderValues = new Dictionary<string, decimal>();
+                    List<DrawWordModel> drawWordCollection = new List<DrawWordModel>();
+                    //设置画折线类型
+                    DrawTypeModel DrawBrokenLine = new DrawTypeModel
+                    {
+                        DrawColor = ResultList[0].Color,
+                        Name = "BrokenLine",
+                        KeyCollection = new List<string> { ResultList[0].Name }
+                    };
+
+                    drawList.Add(DrawBrokenLine);
+
+                    tempByfinderValues[ResultList[0].Name] = datas;
+                    drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = datas });
+                    DrawTypeCollection.Add(drawList);
+                    ComputeList.Add(tempByfinderValues);
+                    DrawWordCollection.Add(drawWordCollection);
+                }
+            }
+        }
+        #endregion 重写父类
+    }
+}

@@ -1,0 +1,159 @@
+using MatchServer.Model;
+using System.Collections.Generic;
+
+namespace MatchTrader.Frame.Core.Klines.Charts
+{
+   /// <summary>
+   /// DeMarker-style oscillator: per bar, the average upward push of the high divided by the
+   /// combined average push of high up and low down, so values fall between 0 and 1.
+   /// </summary>
+   public class DemChart : ChartBase
+    {
+
+       /// <summary>
+       /// Per-bar raw components kept across calls so an incremental recompute only appends from
+       /// num onward; they must stay index-aligned with the bar collection.
+       /// </summary>
+       private List<decimal> extMaxBuffer = new List<decimal>();
+       private List<decimal> extMinBuffer = new List<decimal>();
+
+        public DemChart()
+            : base()
+        {
+            DecimalPlace = 2;
+
+            DisplayName ="Dem";
+            Name ="Dem";
+        }
+
+        public override void InitParameter()
+        {
+            ParameterList = new List<Parameter>
+            {
+                new Parameter{
+                    Default = 14,
+                    Max = 200,
+                    Name="周期",          
+                    Min=2,
+                    Value=14
+                }          
+            };
+
+            ResultList = new List<OutResult>
+            {
+                new OutResult
+                {
+                    Color = System.Drawing.Color.White,
+                    Name="Dem",
+                    DisplayName="Dem"
+                }
+            };
+        }
+
+        public override void Compute(int num)
+        {
+            lock (drawLock)
+            {
+
+                // A start beyond what has been computed means the cache is out of step with the
+                // bars, so everything is rebuilt from bar 0.
+                if (num > ComputeList.Count)
+                {
+                    num = 0;
+                }
+
+                ComputeList.RemoveRange(num, ComputeList.Count - num);
+
+                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
+                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+
+
+                // These buffers are trimmed at the same index as the output lists; if they were
+                // not, later Add calls would land at the wrong bar index.
+                extMaxBuffer.RemoveRange(num, extMaxBuffer.Count - num);
+                extMinBuffer.RemoveRange(num, extMinBuffer.Count - num);
+
+                var  klines = Parent.KLineCollection;
+                int n = (int)ParameterList[0].Value;
+
+                for (int i = num; i < klines.Count; i++)
+                {
+                    var data = klines[i];
+                    // The first bar has no previous bar, so both components are 0 there.
+                    if (i > 0)
+                    {
+                        decimal _extMax = data.High - klines[i - 1].High;
+
+                        // Only a rise of the high counts; a lower high contributes 0. Example:
+                        // highs 10 then 12 give 2, highs 12 then 10 give 0.
+                        if (_extMax < 0)
+                        {
+                            _extMax = 0;
+                        }
+
+                        extMaxBuffer.Add(_extMax);
+
+
+                        decimal _extMin = klines[i - 1].Low - data.Low;
+                        if (_extMin < 0)
+                        {
+                            _extMin = 0;
+                        }
+
+                        extMinBuffer.Add(_extMin);
+                    }
+                    else
+                    {
+                        extMaxBuffer.Add(0);
+                        extMinBuffer.Add(0);
+                    }                 
+                }
+
+                // This runs as a second pass because the averages read buffer entries filled in
+                // the loop above.
+                for (int i = num; i < klines.Count; i++)
+                {
+                    decimal SmaMax = ChartUitilty.SMA(extMaxBuffer, n, i);
+                    decimal SmaMin = ChartUitilty.SMA(extMinBuffer, n, i);
+
+
+                    var data = klines[i];
+
+                    // Both averages are zero in a flat stretch; the result is 0 there instead of
+                    // dividing by zero. Example: 3 and 1 give 3 / 4 = 0.75.
+                    decimal newValue = (SmaMax + SmaMin == 0) ? 0 : SmaMax / (SmaMax + SmaMin);
+
+                    List<DrawTypeModel> models = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
+                    List<DrawWordModel> wordModels = new List<DrawWordModel>();
+
+                    DrawTypeModel model = new DrawTypeModel();
+                    model.DrawColor = ResultList[0].Color;
+                    model.Name = "BrokenLine";
+                    model.KeyCollection = new List<string>();
+                    model.KeyCollection.Add(ResultList[0].Name);
+
+                    models.Add(model);
+
+                    computeItem[ResultList[0].Name] = newValue;
+
+                    wordModels.Add(new DrawWordModel
+                    {
+                        DrawColor = ResultList[0].Color,
+                        Name = ResultList[0].Name,
+                        Value = newValue
+                    });
+
+
+
+
+                    // The three collections get one entry per bar, in the same order, so index i
+                    // in each refers to bar i.
+                    DrawTypeCollection.Add(models);
+                    ComputeList.Add(computeItem);
+                    DrawWordCollection.Add(wordModels);
+                }
+            }
+            }
+    }
+}

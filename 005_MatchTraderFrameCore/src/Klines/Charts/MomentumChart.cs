@@ -1,0 +1,129 @@
+using ImageSearch;
+using MatchServer.Enums;
+using MatchServer.Model;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+
+namespace MatchTrader.Frame.Core.Klines.Charts
+{
+    /// <summary>
+    /// 动量指标
+    /// </summary>
+    public class MomentumChart : ChartBase
+    {
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public MomentumChart()
+        {
+            DecimalPlace = 2;
+            Name = "Momentum";
+            DisplayName = "Momentum";
+
+        }
+
+
+        /// <summary>
+        /// 初始化指标的参数
+        /// </summary>
+        public override void InitParameter()
+        {
+
+            #region 基础参数
+            ParameterList = new List<Parameter>()
+            { 
+                //周期 
+                new Parameter(){Default=14,Max=200,Min=2,Name="周期",Value=14}
+
+            };
+            #endregion
+
+            #region 绘图参数
+            ResultList = new List<OutResult>()
+            {
+                //Momentum线
+                new OutResult(){Color=Color.White,Name="Momentum",DisplayName="Momentum"}
+
+
+            };
+            #endregion
+        }
+
+        /// <summary>
+        /// 计算函数
+        /// </summary>
+        /// <param name="num">
+        /// 计算起始点
+        /// </param>
+        public override void Compute(int num)
+        {
+            // A start beyond the stored rows cannot be resumed from, so the whole series is
+            // rebuilt from bar 0.
+            if (num > ComputeList.Count) { num = 0; }
+
+
+            // The draw lock keeps painting from reading the three row lists while they are
+            // truncated and refilled.
+            lock (drawLock)
+            {
+
+                #region 删除脏数据
+                // Rows from num onward are dropped so each list again holds one row per bar, for
+                // bars 0 to num-1, before the loop appends the rest.
+                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
+                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                #endregion
+
+
+
+
+                #region 填入新数据
+
+                List<KLineModel> model = Parent.KLineCollection;
+                int N = (int)ParameterList[0].Value;
+                for (int i = num; i < model.Count; i++)
+                {
+
+                    KLineModel k = model[i];
+                    // The reference bar lies N-1 bars back, so the window spans N bars counting
+                    // the current one; early bars clamp to bar 0.
+                    int ix = i - N + 1;
+                    if (ix < 0)
+                    {
+                        ix = 0;
+                    }
+
+                    // This is a close-over-close ratio scaled to 100, not a difference. For
+                    // example, a close of 110 against a reference close of 100 gives 110, and a
+                    // flat market sits at 100.
+                    decimal momentum = ((k.Close)) * 100 * 1 / model[ix].Close;
+                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> ComputeListt = new Dictionary<string, decimal>();
+                    List<DrawWordModel> DrawWordListt = new List<DrawWordModel>();
+                    DrawTypeModel dtt = new DrawTypeModel();
+                    dtt.DrawColor = ResultList[0].Color;
+                    dtt.Name = "BrokenLine";
+                    dtt.KeyCollection = new List<string>();
+                    dtt.KeyCollection.Add(ResultList[0].Name);
+                    DrawTypeCollectiont.Add(dtt);
+                    ComputeListt[ResultList[0].Name] = momentum;
+                    DrawWordListt.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = momentum });
+
+
+
+                    // The three lists are appended together so that index i in each always refers
+                    // to bar i.
+                    DrawTypeCollection.Add(DrawTypeCollectiont);
+                    ComputeList.Add(ComputeListt);
+                    DrawWordCollection.Add(DrawWordListt);
+                }
+                #endregion
+
+
+            }
+        }
+    }
+}

@@ -1,0 +1,150 @@
+using ImageSearch;
+using MatchServer.Model;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+
+namespace MatchTrader.Frame.Core.Klines.Charts
+{
+    /// <summary>
+    /// osMA指标
+    /// </summary>
+    public class OsMAChart : ChartBase
+    {
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public OsMAChart()
+        {
+            DecimalPlace = 2;
+            DisplayName = "osMA";
+            Name = "osMA";
+        }
+
+
+        /// <summary>
+        /// This holds one value per bar and feeds the signal average. It must be truncated in step
+        /// with the row lists so that index i stays bar i.
+        /// </summary>
+        private List<decimal> MACDList = new List<decimal>();
+
+        /// <summary>
+        /// 初始化指标的参数
+        /// </summary>
+        public override void InitParameter()
+        {
+
+            #region 基础参数
+            ParameterList = new List<Parameter>()
+            { 
+                 //快周期
+                new Parameter(){Value=12,Min=2,Name="快周期",Max=200,Default=12},
+
+                //慢周期
+                new Parameter(){Value=26,Min=2,Name="慢周期",Max=200,Default=26},
+
+                //macd均线周期
+                new Parameter(){Value=9,Min=2,Name="MACD_SMA",Max=200,Default=9},
+            };
+            #endregion
+
+            #region 绘图参数
+            ResultList = new List<OutResult>()
+            {
+               
+                //osMA柱
+                new OutResult(){DisplayName="osMA",Name="osMA",Color=Color.White}
+
+            };
+
+            #endregion
+        }
+
+        /// <summary>
+        /// 计算函数
+        /// </summary>
+        /// <param name="num">
+        /// 计算起始点
+        /// </param>
+        public override void Compute(int num)
+        {
+            // A start beyond the stored rows falls back to a full rebuild from bar 0.
+            if (num > ComputeList.Count) { num = 0; }
+
+
+            lock (drawLock)
+            {
+
+                #region 删除脏数据
+                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
+                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                // The buffer is cut back to num with the rows, because the EMA at bar i reads its
+                // earlier entries.
+                MACDList.RemoveRange(num, MACDList.Count - num);
+                #endregion
+
+
+
+
+                #region 填入新数据
+
+                List<KLineModel> model = Parent.KLineCollection;
+                int N = (int)ParameterList[0].Value;
+                int F = (int)ParameterList[1].Value;
+                int P = (int)ParameterList[2].Value;
+
+
+
+
+                for (int i = num; i < model.Count; i++)
+                {
+
+
+
+
+                    // F is the second parameter and N is the first. Both EMAs are taken over the
+                    // bars up to i.
+                    decimal a = ChartUitilty.EMA(model, F, i);
+                    decimal b = ChartUitilty.EMA(model, N, i);
+                    decimal diff = a;
+                    //add to macds for next ma calculation
+                    MACDList.Add(diff);
+                    decimal dea = ChartUitilty.EMA(MACDList, P, i);
+
+                    // The plotted bar is the buffered line minus its own P-period EMA.
+                    decimal macd = diff - dea;
+
+
+
+
+                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> ComputeListt = new Dictionary<string, decimal>();
+                    List<DrawWordModel> DrawWordListt = new List<DrawWordModel>();
+                    DrawTypeModel dtt = new DrawTypeModel();
+                    dtt.DrawColor = ResultList[0].Color;
+                    // The result is drawn as a histogram bar under the osMA key.
+                    dtt.Name = "DrawStrick";
+                    dtt.KeyCollection = new List<string>();
+                    dtt.KeyCollection.Add(ResultList[0].Name);
+                    DrawTypeCollectiont.Add(dtt);
+
+
+                 
+                    ComputeListt[ResultList[0].Name] = macd;
+                    DrawWordListt.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = macd });
+
+                    DrawTypeCollection.Add(DrawTypeCollectiont);
+                    ComputeList.Add(ComputeListt);
+                    DrawWordCollection.Add(DrawWordListt);
+                }
+
+
+                #endregion
+
+
+            }
+        }
+    }
+}

@@ -1,0 +1,147 @@
+using ImageSearch;
+using MatchServer.Model;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+
+namespace MatchTrader.Frame.Core.Klines.Charts
+{
+    /// <summary>
+    /// ROC Rate of Change
+    /// </summary>
+    public class ROCChart : ChartBase
+    {
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public ROCChart()
+        {
+            DecimalPlace = 2;
+            DisplayName = "ROC";
+            Name = "ROC";
+        }
+
+
+        /// <summary>
+        /// This holds one ROC value per bar for the moving average, kept index-aligned with the
+        /// bars.
+        /// </summary>
+        private List<decimal> rocList = new List<decimal>();
+        /// <summary>
+        /// 初始化指标的参数
+        /// </summary>
+        public override void InitParameter()
+        {
+
+            #region 基础参数
+            ParameterList = new List<Parameter>()
+            { 
+
+                //ROC周期
+                new Parameter(){Default=12,Max=100,Min=1,Name="N",Value=12},
+
+                 //MAROC均线周期
+                new Parameter(){Value=6,Name="M",Min=1,Max=50,Default=6}
+            };
+            #endregion
+
+            #region 绘图参数
+            ResultList = new List<OutResult>()
+            {
+               
+                //ROC
+                new OutResult(){Color=Color.White ,DisplayName="ROC",Name="ROC"},
+               
+                 //ROCMA
+                new OutResult(){Color=Color.Green,DisplayName="ROCMA",Name="ROCMA"}
+
+            };
+            #endregion
+        }
+
+        /// <summary>
+        /// 计算
+        /// </summary>
+        /// <param name="num">
+        /// 计算起始点
+        /// </param>
+        public override void Compute(int num)
+        {
+
+            // A start beyond the stored rows falls back to a full rebuild from bar 0.
+            if (num > ComputeList.Count) { num = 0; }
+
+            lock (drawLock)
+            {
+
+                #region 删除脏数据
+                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
+                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                // The buffer is truncated together with the rows because the SMA at bar i reads
+                // back through it.
+                rocList.RemoveRange(num, rocList.Count - num);
+                #endregion
+
+                #region 填入新数据
+
+                List<KLineModel> model = Parent.KLineCollection;
+                int N = (int)ParameterList[0].Value;
+                int M = (int)ParameterList[1].Value;
+                for (int i = num; i < model.Count; i++)
+                {
+
+                    KLineModel k = model[i];
+                    // The reference bar lies N-1 bars back and is clamped to bar 0 for the first
+                    // bars, which makes early ROC values shorter-range.
+                    int ix = i - N + 1;
+                    if (ix < 0)
+                    {
+                        ix = 0;
+                    }
+
+
+                    // This is the percent change from the reference close. For example, 100 to 103
+                    // gives 3.
+                    decimal roc = (k.Close - model[ix].Close) / model[ix].Close * 100;
+                    // The value is appended before the SMA call so that the average over the last
+                    // M entries includes bar i.
+                    rocList.Add(roc);
+                    decimal rocma = ChartUitilty.SMA(rocList, M, i);
+
+
+
+                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> ComputeListt = new Dictionary<string, decimal>();
+                    List<DrawWordModel> DrawWordListt = new List<DrawWordModel>();
+                  
+                    // The order here must match ResultList, with ROC first and ROCMA second,
+                    // because j indexes both.
+                    decimal[] kline = new decimal[] { roc, rocma };
+
+                    for (int j = 0; j < kline.Length; j++)
+                    {
+                        DrawTypeModel dtt = new DrawTypeModel();
+                        dtt.DrawColor = ResultList[j].Color;
+                        dtt.Name = "BrokenLine";
+                        dtt.KeyCollection = new List<string>();
+                        dtt.KeyCollection.Add(ResultList[j].Name);
+                        DrawTypeCollectiont.Add(dtt);
+                        ComputeListt[ResultList[j].Name] = kline[j];
+                        DrawWordListt.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = kline[j] });
+
+                    }
+
+
+                    DrawTypeCollection.Add(DrawTypeCollectiont);
+                    ComputeList.Add(ComputeListt);
+                    DrawWordCollection.Add(DrawWordListt);
+                }
+                #endregion
+
+
+            }
+        }
+    }
+}

@@ -1,0 +1,193 @@
+using ImageSearch;
+using MatchServer.Model;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+
+namespace MatchTrader.Frame.Core.Klines.Charts
+{
+    /// <summary>
+    /// RSI指标
+    /// </summary>
+    public class RSIChart : ChartBase
+    {
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public RSIChart()
+        {
+            DecimalPlace = 2;
+            DisplayName = "RSI";
+            Name = "RSI";
+        }
+
+        /// <summary>
+        /// These hold the smoothed average gain and average loss for each bar. Bars after the first
+        /// Num+1 are derived from the previous entry, so truncation must match the rows.
+        /// </summary>
+        private List<decimal> PosBuffer = new List<decimal>();
+        private List<decimal> NegBuffer = new List<decimal>();
+        /// <summary>
+        /// 初始化指标的参数
+        /// </summary>
+        public override void InitParameter()
+        {
+
+            #region 基础参数
+            ParameterList = new List<Parameter>()
+            {
+               //周期
+               new Parameter(){Default=14,Max=100,Min=2,Name="周期",Value=14}
+            };
+            #endregion
+
+            #region 绘图参数
+            ResultList = new List<OutResult>()
+            {
+               
+                //RSI
+                new OutResult(){Name="RSI",DisplayName="RSI",Color=Color.White}
+
+            };
+            #endregion
+        }
+
+        /// <summary>
+        /// 计算
+        /// </summary>
+        /// <param name="num">
+        /// 计算起始点
+        /// </param>
+        public override void Compute(int num)
+        {
+            base.Compute(num);
+
+
+
+            lock (drawLock)
+            {
+                // The start is clamped inside the lock, after base.Compute, and a start beyond the
+                // stored rows falls back to bar 0.
+                if (num > ComputeList.Count) { num = 0; }
+                #region 删除脏数据
+                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
+                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                PosBuffer.RemoveRange(num, PosBuffer.Count - num);
+                NegBuffer.RemoveRange(num, NegBuffer.Count - num);
+                #endregion
+
+
+                #region 填入新数据
+                List<KLineModel> model = Parent.KLineCollection;
+                int Num = (int)ParameterList[0].Value;
+
+
+
+                for (int i = num; i < model.Count; i++)
+                {
+                    decimal rsi = 0;
+                    decimal currval, currneg, currpos;
+
+                    currpos = 0;
+                    currneg = 0;
+                    currval = 0;
+
+
+                    // For the first Num+1 bars, the gains and losses from bar 0 to i are summed
+                    // and divided by Num. Bar 0 contributes no change.
+                    if (i <= Num)
+                    {
+                        for (int j = 0; j <= i; j++)
+                        {
+                            if (j == 0)
+                            {
+                                currval = 0;
+                            }
+                            else
+                            {
+                                currval = model[j].Close - model[j - 1].Close;
+                            }         
+
+                            if (currval > 0)
+                            {
+                                currpos = currpos + currval;
+                            }
+                            else
+                            {
+                                // A change of zero falls into this branch but adds nothing to
+                                // either sum.
+                                currneg = currneg - currval;
+                            }
+
+                        }
+                        currpos = currpos / Num;
+                        currneg = currneg / Num;
+                    }
+                    else
+                    {
+                        currval = model[i].Close - model[i - 1].Close;
+                        if (currval > 0)
+                        {
+                            currpos = currval;
+                        }
+                        else
+                        {
+                            currneg = -currval;
+                        }
+
+                        // This is Wilder smoothing. For example, with Num=14, a previous average
+                        // gain of 1.0 and a gain of 2.4 today, the result is (1.0*13+2.4)/14 =
+                        // 1.1.
+                        currpos = (PosBuffer[i - 1] * (Num - 1) + currpos) / Num;
+                        currneg = (NegBuffer[i - 1] * (Num - 1) + currneg) / Num;
+
+                    }
+                    PosBuffer.Add(currpos);
+                    NegBuffer.Add(currneg);
+                    // With no average loss the ratio is undefined, so RSI is reported as 0 in that
+                    // case, even in a pure uptrend.
+                    if (currneg == 0)
+                    {
+                        rsi = 0;
+                    }
+                    else
+                    {
+                        // For example, an average gain of 3 and an average loss of 1 give
+                        // 100-100/4 = 75.
+                        rsi = 100 - 100 / (1 + currpos / currneg);
+                    }
+
+
+
+
+                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> ComputeListt = new Dictionary<string, decimal>();
+                    List<DrawWordModel> DrawWordListt = new List<DrawWordModel>();
+                    DrawTypeModel dtt = new DrawTypeModel();
+                    dtt.DrawColor = ResultList[0].Color;
+                    dtt.Name = "BrokenLine";
+                    dtt.KeyCollection = new List<string>();
+                    dtt.KeyCollection.Add(ResultList[0].Name);
+                    DrawTypeCollectiont.Add(dtt);
+                    
+                    ComputeListt[ResultList[0].Name] = rsi;
+                    DrawWordListt.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = rsi });
+
+
+
+                    DrawTypeCollection.Add(DrawTypeCollectiont);
+                    ComputeList.Add(ComputeListt);
+                    DrawWordCollection.Add(DrawWordListt);
+                }
+
+                #endregion
+
+
+            }
+
+        }
+
+    }
+}

@@ -1,0 +1,199 @@
+using ImageSearch;
+using MatchServer.Model;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+
+namespace MatchTrader.Frame.Core.Klines.Charts
+{
+    /// <summary>
+    /// RVI指标
+    /// </summary>
+    public class RVIChart : ChartBase
+    {
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public RVIChart()
+        {
+            DecimalPlace = 2;
+            DisplayName = "RVI";
+            Name = "RVI";
+        }
+        /// <summary>
+        /// This holds the raw RVI value for each bar, which the signal line reads up to three bars
+        /// back. It is kept aligned with the bar index.
+        /// </summary>
+        private List<decimal> rviBuffer = new List<decimal>();
+        /// <summary>
+        /// 初始化指标的参数
+        /// </summary>
+        public override void InitParameter()
+        {
+
+            #region 基础参数
+            ParameterList = new List<Parameter>()
+            {
+             
+               //周期
+               new Parameter(){Default=14,Max=100,Min=2,Name="周期",Value=14}
+            };
+            #endregion
+
+            #region 绘图参数
+            ResultList = new List<OutResult>()
+            {
+               
+                //RVI
+                new OutResult(){Name="RVI",DisplayName="RVI",Color=Color.White},
+                
+                //信号线
+                 new OutResult(){Name="Sign",DisplayName="Sign",Color=Color.Yellow},
+
+            };
+            #endregion
+        }
+
+        /// <summary>
+        /// 计算
+        /// </summary>
+        /// <param name="num">
+        /// 计算起始点
+        /// </param>
+        public override void Compute(int num)
+        {
+            // A start beyond the stored rows falls back to a full rebuild from bar 0.
+            if (num > ComputeList.Count) { num = 0; }
+
+
+
+            lock (drawLock)
+            {
+
+                #region 删除脏数据
+                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
+                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                rviBuffer.RemoveRange(num, rviBuffer.Count - num);
+                #endregion
+
+
+                #region 填入新数据
+                List<KLineModel> model = Parent.KLineCollection;
+                int Num = (int)ParameterList[0].Value;
+                for (int i = num; i < model.Count; i++)
+                {
+                    decimal denominator = 0;
+
+                    decimal nominator = 0;
+                    // The window spans Num bars ending at i, clamped to bar 0.
+                    int N = i - Num + 1;
+                    if (N < 0)
+                    {
+                        N = 0;
+                    }
+                    // Each bar's close-open and high-low values are smoothed with weights of 1, 2,
+                    // 2 and 1 over itself and the three prior bars, then divided by 6. The first
+                    // three bars use the weights that are available (1; 1 and 2; 1, 2 and 2) with
+                    // divisors of 1, 3 and 5.
+                    for (int j = N; j <= i; j++)
+                    {
+                        decimal val1 = 0;        //nominator
+
+                        decimal val2 = 0;       //denominator
+                        if (j == 0)
+                        {
+                            val1 = model[j].Close - model[j].Open;
+                            val2 = model[j].High - model[j].Low;
+                        }
+                        else if (j == 1)
+                        {
+                            val1 = (model[j].Close - model[j].Open + 2 * (model[j - 1].Close - model[j - 1].Open)) / 3;
+                            val2 = (model[j].High - model[j].Low + 2 * (model[j - 1].High - model[j - 1].Low)) / 3;
+                        }
+                        else if (j == 2)
+                        {
+                            val1 = (model[j].Close - model[j].Open + 2 * (model[j - 1].Close - model[j - 1].Open) + 2 * (model[j - 2].Close - model[j - 2].Open)) / 5;
+                            val2 = (model[j].High - model[j].Low + 2 * (model[j - 1].High - model[j - 1].Low) + 2 * (model[j - 2].High - model[j - 2].Low)) / 5;
+                        }
+                        else if (j > 2)
+                        {
+                            val1 = (model[j].Close - model[j].Open + 2 * (model[j - 1].Close - model[j - 1].Open) + 2 * (model[j - 2].Close - model[j - 2].Open) + (model[j - 3].Close - model[j - 3].Open)) / 6;
+                            val2 = (model[j].High - model[j].Low + 2 * (model[j - 1].High - model[j - 1].Low) + 2 * (model[j - 2].High - model[j - 2].Low) + (model[j - 3].High - model[j - 3].Low)) / 6;
+                        }
+
+                        nominator = nominator + val1;
+
+                        denominator = denominator + val2;
+
+
+                    }
+
+                    // When the summed ranges are zero, the numerator is stored on its own to avoid
+                    // dividing by zero.
+                    if (denominator != 0)
+                    {
+                        rviBuffer.Add(nominator / denominator);
+                    }
+                    else
+                    {
+                        rviBuffer.Add(nominator);
+                    }
+
+                    // The signal line applies the same 1-2-2-1 weighting to the RVI buffer, using
+                    // shorter weightings for bars 0 to 2. For example, RVI values of 0.6, 0.3, 0.3
+                    // and 0.0 (newest first) give (0.6+0.6+0.6+0)/6 = 0.3.
+                    decimal denval = 0;
+                    if (i == 0)
+                    {
+                        denval = rviBuffer[i];
+                    }
+                    else if (i == 1)
+                    {
+                        denval = (rviBuffer[i] + 2 * rviBuffer[i - 1]) / 3;
+                    }
+                    else if (i == 2)
+                    {
+                        denval = (rviBuffer[i] + 2 * rviBuffer[i - 1] + 2 * rviBuffer[i - 2]) / 5;
+                    }
+                    else if (i > 2)
+                    {
+                        denval = (rviBuffer[i] + 2 * rviBuffer[i - 1] + 2 * rviBuffer[i - 2] + rviBuffer[i - 3]) / 6;
+                    }
+
+
+
+
+                    // The order here must match ResultList, with RVI first and Sign second.
+                    decimal[] kline = new decimal[] { rviBuffer[i], denval };
+
+                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> ComputeListt = new Dictionary<string, decimal>();
+                    List<DrawWordModel> DrawWordListt = new List<DrawWordModel>();
+                    for (int j = 0; j < ResultList.Count; j++)
+                    {
+                        DrawTypeModel dtt = new DrawTypeModel();
+                        dtt.DrawColor = ResultList[j].Color;
+                        dtt.Name = "BrokenLine";
+                        dtt.KeyCollection = new List<string>();
+                        dtt.KeyCollection.Add(ResultList[j].Name);
+                        DrawTypeCollectiont.Add(dtt);
+                        ComputeListt[ResultList[j].Name] = kline[j];
+                        DrawWordListt.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = kline[j] });
+                    }
+
+                    DrawTypeCollection.Add(DrawTypeCollectiont);
+                    ComputeList.Add(ComputeListt);
+                    DrawWordCollection.Add(DrawWordListt);
+                }
+
+
+
+
+
+                #endregion
+            }
+        }
+    }
+}

@@ -1,0 +1,175 @@
+using ImageSearch;
+using MatchServer.Model;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+
+namespace MatchTrader.Frame.Core.Klines.Charts
+{
+    /// <summary>
+    /// sar指标
+    /// </summary>
+    public class SARChart : ChartBase
+    {
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public SARChart()
+        {
+            DecimalPlace = 2;
+            // SAR is drawn as circles over the price bars in the main section.
+            IsMainSection = true;
+            DisplayName = "SAR";
+            Name = "SAR";
+        }
+
+
+        /// <summary>
+        /// This holds one SAR value per bar. Each bar's value starts from the previous entry, so
+        /// the buffer must be truncated together with the rows.
+        /// </summary>
+        private List<decimal> list = new List<decimal>();
+        /// <summary>
+        /// 初始化指标的参数
+        /// </summary>
+        public override void InitParameter()
+        {
+
+            #region 基础参数
+            ParameterList = new List<Parameter>()
+            { 
+                 //步长
+                new Parameter(){Name="步长",Value=0.02m,Min=0.01m,Max=0.2m,Default=0.02m},
+
+
+                //最大长度
+                new Parameter(){Default=0.2m,Max=0.5m,Min=0.01m,Value=0.2m,Name="最大长度"},
+            };
+            #endregion
+
+            #region 绘图参数
+            ResultList = new List<OutResult>()
+            {
+               
+                //sar
+                new OutResult(){Color=Color.Yellow,DisplayName="SAR",Name="SAR"},
+
+            };
+            #endregion
+        }
+
+        /// <summary>
+        /// 计算函数
+        /// </summary>
+        /// <param name="num">
+        /// 计算起始点
+        /// </param>
+        public override void Compute(int num)
+        {
+            // A start beyond the stored rows falls back to a full rebuild from bar 0.
+            if (num > ComputeList.Count) { num = 0; }
+
+
+
+            lock (drawLock)
+            {
+                #region 删除脏数据
+                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
+                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                list.RemoveRange(num, list.Count - num);
+                #endregion
+
+
+                #region 填入新数据
+
+                List<KLineModel> model = Parent.KLineCollection;
+                decimal step = ParameterList[0].Value;
+                decimal max = ParameterList[1].Value;
+
+                // The direction is not stored per bar. Every call restarts in the long direction
+                // at num, whatever direction held before num.
+                int isLong = 1;
+                for (int i = num; i < model.Count; i++)
+                {
+                    decimal sar = 0;
+                    if (i == 0)
+                    {
+                        // The first bar's SAR is seeded with its low.
+                        sar = model[i].Low;
+                        list.Add(sar);
+                    }
+                    else
+                    {
+                        // The previous bar's SAR is read from the buffer, so entries 0 to i-1 must
+                        // exist.
+                        decimal preSar = list[i - 1];
+                        decimal AF = step;
+                        if (AF < max)
+                        {
+                            AF = max + AF;
+                        }
+                        if (isLong == 0)
+                        {
+                            // In short mode the SAR moves toward the previous bar's high. A close
+                            // above the new SAR switches to long mode for the next bar.
+                            decimal temp = model[i - 1].High - preSar;
+                            sar = preSar + AF * temp;
+                            if (model[i].Close > sar)
+                            {
+                                isLong = 1;
+                            }
+                            else
+                            {
+                                isLong = 0;
+                            }
+                            list.Add(sar);
+                        }
+                        else
+                        {
+                            // In long mode the SAR moves toward the previous bar's low. A close
+                            // below the new SAR switches to short mode for the next bar.
+                            decimal temp = model[i - 1].Low - preSar;
+                            sar = preSar + AF * temp;
+                            if (model[i].Close < sar)
+                            {
+                                isLong = 0;
+                            }
+                            else
+                            {
+                                isLong = 1;
+                            }
+                            list.Add(sar);
+                        }
+
+                    }
+
+
+
+                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> ComputeListt = new Dictionary<string, decimal>();
+                    List<DrawWordModel> DrawWordListt = new List<DrawWordModel>();
+                    DrawTypeModel dtt = new DrawTypeModel();
+                    dtt.DrawColor = ResultList[0].Color;
+                    dtt.Name = "Circle";
+                    dtt.KeyCollection = new List<string>();
+                    dtt.KeyCollection.Add(ResultList[0].Name);
+                    DrawTypeCollectiont.Add(dtt);
+                    ComputeListt[ResultList[0].Name] = sar;
+                    DrawWordListt.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = sar });
+
+
+
+                    DrawTypeCollection.Add(DrawTypeCollectiont);
+                    ComputeList.Add(ComputeListt);
+                    DrawWordCollection.Add(DrawWordListt);
+                }
+                #endregion
+
+
+            }
+
+        }
+    }
+}

@@ -1,0 +1,142 @@
+using ImageSearch;
+using MatchServer.Model;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+
+namespace MatchTrader.Frame.Core.Klines.Charts
+{
+    /// <summary>
+    /// StdDevChart标准差
+    /// </summary>
+    public class StdDevChart : ChartBase
+    {
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public StdDevChart()
+        {
+            DecimalPlace = 2;
+            DisplayName = "标准差";
+            Name = "StdDev";
+        }
+        /// <summary>
+        /// This holds the SMA for each bar. Deviations are measured against each bar's own SMA, so
+        /// the buffer stays index-aligned with the bars.
+        /// </summary>
+        private List<decimal> MovingBuffer = new List<decimal>();
+        /// <summary>
+        /// 初始化指标的参数
+        /// </summary>
+        public override void InitParameter()
+        {
+
+            #region 基础参数
+            ParameterList = new List<Parameter>()
+            { 
+               //均线周期 
+               new Parameter(){Default=20,Max=30,Min=2,Name="均线周期",Value=20}
+
+            };
+            #endregion
+
+            #region 绘图参数
+            ResultList = new List<OutResult>()
+            {
+               
+                //标准差
+                new OutResult(){Color=Color.White,Name="StdDev",DisplayName="StdDev"}
+
+
+            };
+            #endregion
+        }
+
+        /// <summary>
+        /// 计算函数
+        /// </summary>
+        /// <param name="num">
+        /// 计算起始点
+        /// </param>
+        public override void Compute(int num)
+        {
+            // A start beyond the stored rows falls back to a full rebuild from bar 0.
+            if (num > ComputeList.Count) { num = 0; }
+
+
+            lock (drawLock)
+            {
+
+                #region 删除脏数据
+                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
+                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                // The buffer is truncated with the rows because the deviation loop reads back into
+                // earlier entries.
+                MovingBuffer.RemoveRange(num, MovingBuffer.Count - num);
+                #endregion
+
+
+
+
+                #region 填入新数据
+
+                int N = (int)ParameterList[0].Value;
+                List<KLineModel> model = Parent.KLineCollection;
+                for (int i = num; i < model.Count; i++)
+                {
+                    decimal ma = ChartUitilty.SMA(model, N, i);
+
+                    // The value is appended before the loop so that MovingBuffer[i] exists when j
+                    // reaches i.
+                    MovingBuffer.Add(ma);
+                    KLineModel k = model[i];
+
+                    decimal stdDev = 0;
+                    // Bar 0 always reports 0.
+                    if (i > 0)
+                    {
+                        decimal sumSq = 0;
+                        int start = i - N;
+                        start = start < 0 ? 0 : start;
+                        // The squared deviations are summed from start through i and divided by N,
+                        // with each close compared to that bar's own SMA. For example, deviations
+                        // of 1, -1 and 2 give a sum of 6, so with N=2 the result is sqrt(3), about
+                        // 1.73.
+                        for (int j = start; j <= i; j++)
+                        {
+                            decimal diff = model[j].Close - MovingBuffer[j];
+                            sumSq += diff * diff;
+                        }
+                        // The sum passes through double for Math.Sqrt, so the result carries
+                        // double precision rather than decimal precision.
+                        stdDev = (decimal)Math.Sqrt((double)sumSq / N);
+                    }
+
+
+
+                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> ComputeListt = new Dictionary<string, decimal>();
+                    List<DrawWordModel> DrawWordListt = new List<DrawWordModel>();
+                    DrawTypeModel dtt = new DrawTypeModel();
+                    dtt.DrawColor = ResultList[0].Color;
+                    dtt.Name = "BrokenLine";
+                    dtt.KeyCollection = new List<string>();
+                    dtt.KeyCollection.Add(ResultList[0].Name);
+                    DrawTypeCollectiont.Add(dtt);
+                    ComputeListt[ResultList[0].Name] = stdDev;
+                    DrawWordListt.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = stdDev });
+
+                    DrawTypeCollection.Add(DrawTypeCollectiont);
+                    ComputeList.Add(ComputeListt);
+                    DrawWordCollection.Add(DrawWordListt);
+                }
+                #endregion
+
+
+            }
+        }
+
+    }
+}
