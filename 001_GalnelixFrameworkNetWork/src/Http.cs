@@ -682,6 +682,7 @@ namespace Galnelix.Framework.NetWork
                 sb.Append("\r\n");
             }
 
+            sb.Append("--");
             sb.Append(boundary);
             sb.Append("--");
             // The trailing block is encoded up front so its length can go into ContentLength
@@ -775,6 +776,7 @@ namespace Galnelix.Framework.NetWork
                 sb.Append("\r\n");
             }
 
+            sb.Append("--");
             sb.Append(boundary);
             sb.Append("--");
             // This overload always encodes both blocks and decodes the response as UTF-8.
