@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MatchServer.Model.Notices;
-using MatchServer.Model.DataEntity;
 using System.Windows.Forms;
 
 namespace MatchTrader.Frame.Core

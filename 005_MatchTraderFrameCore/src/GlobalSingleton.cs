@@ -9,7 +9,6 @@ using System.ComponentModel.Design;
 using System.Resources;
 using System.Security.Permissions;
 using System.Windows.Forms;
-using MatchTrader.Model.Realtime;
 
 namespace MatchTrader.Frame.Core
 {

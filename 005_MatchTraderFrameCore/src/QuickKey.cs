@@ -44,8 +44,7 @@ namespace MatchTrader.Frame.Core
         public string Param { get; set; }
 
         /// <summary>
-        /// Returns only 0 or 1, never negative, and anything not a QuickKey gives 0, so sort
-        /// results may not be consistent.
+        /// Orders by Key; anything not a QuickKey gives 0.
         /// </summary>
         public int CompareTo(object obj)
         {
@@ -53,16 +52,7 @@ namespace MatchTrader.Frame.Core
             try
             {
                 QuickKey ot = (QuickKey)obj;
-                // This tests only for exactly -1; string.Compare is only guaranteed to return a
-                // negative number, not -1 specifically.
-                if (string.Compare(ot.Key, Key) == -1)
-                {
-                    ret = 0;
-                }
-                else
-                {
-                    ret = 1;
-                }
+                ret = string.Compare(Key, ot.Key);
             }
             catch { }
             return ret;

@@ -1,5 +1,3 @@
-using MatchTrader.Frame.Core.Klines.Plugin;
-using MatchTrader.Frame.Core.Klines.UI;
 using System.Collections.Generic;
 using System.Drawing;
 using MatchServer.Model;

@@ -1,5 +1,3 @@
-using ImageSearch;
-using MatchServer.Enums;
 using MatchServer.Model;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using ImageSearch;
 using MatchServer.Model;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using MatchTrader.Frame.Core.Klines.UI;
 using System.Drawing;
 namespace MatchTrader.Frame.Core.Klines.DrawLines
 {
@@ -50,7 +49,7 @@ namespace MatchTrader.Frame.Core.Klines.DrawLines
             g.DrawLine(p, new PointF(x, 0), new PointF(x, Parent.Height + Parent.Top));
             // The label sits 3 pixels right of the line and 30 pixels above the bottom edge,
             // showing the point's Unix time as a full date and time.
-            g.DrawString(MatchTrader.Frame.Core.Klines.Util.UnixToTime(HandlePointList[0].time).ToString("yyyy年MM月dd日 HH:mm:ss"), new Font("宋体", 10), new SolidBrush(LineColor), new PointF(x + 3, Parent.Height + Parent.Top - 30));
+            g.DrawString(MatchTrader.Frame.Core.Util.UnixToTime(HandlePointList[0].time).ToString("yyyy年MM月dd日 HH:mm:ss"), new Font("宋体", 10), new SolidBrush(LineColor), new PointF(x + 3, Parent.Height + Parent.Top - 30));
 
         }
     }
