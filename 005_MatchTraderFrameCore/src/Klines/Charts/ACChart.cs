@@ -90,9 +90,8 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                         }
                     }
 
-                    // This order must match ResultList, which lists Down first. The Up value is
-                    // therefore stored under the key "Down" and drawn white.
-                    decimal[] vals = new decimal[] { Up, Down };
+                    // This order must match ResultList, which lists Down first.
+                    decimal[] vals = new decimal[] { Down, Up };
 
                     List<DrawTypeModel> dy = new List<DrawTypeModel>();
                     Dictionary<string, decimal> dict = new Dictionary<string, decimal>();

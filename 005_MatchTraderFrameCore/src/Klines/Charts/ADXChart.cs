@@ -60,9 +60,8 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 var kCollection = Parent.KLineCollection;
                 for (int n = num; n < kCollection.Count; n++)
                 {
-                    // This skips both bar 0 and bar 1; they get zero movement, not only bar 0,
-                    // which has no previous bar.
-                    if (n - 1 > 0)
+                    // Bar 0 has no previous bar, so it gets zero movement.
+                    if (n > 0)
                     {
                         var low = kCollection[n].Low;
 

@@ -93,9 +93,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                             upValue = 0;
                         }
                     }
-                    // The order is up then down, while ResultList is Down then UP, so datas[j]
-                    // pairs by position, not by name.
-                    decimal[] datas = { upValue, downValue };
+                    // The order must match ResultList, Down then UP, since datas[j] pairs by
+                    // position.
+                    decimal[] datas = { downValue, upValue };
                     List<DrawTypeModel> drawList = new List<DrawTypeModel>();
                     Dictionary<string, decimal> tempByfinderValues = new Dictionary<string, decimal>();
                     List<DrawWordModel> drawWordCollection = new List<DrawWordModel>();

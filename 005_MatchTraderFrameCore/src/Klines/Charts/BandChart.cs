@@ -97,9 +97,8 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                         start = start < 0 ? 0 : start;
                         for (int j = start; j <= i; j++)
                         {
-                            // Each close is compared with that candle's own middle value, not with
-                            // the current SMA.
-                            decimal std = kCollection[j].Close - MovingBuffer[j];
+                            // Each close is compared with the current middle line.
+                            decimal std = kCollection[j].Close - MovingBuffer[i];
                             std_dev += std * std;
                         }
                         // Band half-width is the deviation multiplier times the root mean square;

@@ -23,7 +23,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         {
             // The name is shown to users, while Name is the key used in results.
             DecimalPlace = 2;
-            DisplayName = "牛市力量";
+            DisplayName = "熊市力量";
             Name = "Bars"; 
         }
 

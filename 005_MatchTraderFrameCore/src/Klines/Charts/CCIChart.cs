@@ -57,12 +57,13 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 int period = (int)ParameterList[0].Value;
                 //常量0.015
                 decimal cons = 0.015m / period;
+                List<decimal> typical = start_data.ConvertAll(k => (k.High + k.Low + k.Close) / 3);
                 // CCI keeps no buffer of its own, so each candle is computed from KLineCollection
                 // alone.
                 for (int i = num; i < start_data.Count; i++)
                 {
-                    //移动平均
-                    decimal sma = ChartUitilty.SMA(start_data, period, i);
+                    //典型价的移动平均
+                    decimal sma = ChartUitilty.SMA(typical, period, i);
                     var kItem = start_data[i];
                     // The window is clipped at 0, but cons still divides by the full period, which
                     // shrinks the deviation on early candles.
@@ -74,8 +75,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     decimal sum_mi = 0.0m;
                     for (int j = num1; j <= i; j++)
                     {
-                        // The typical price is compared with the SMA of closes, not with an
-                        // average of typical prices.
+                        // Each typical price is compared with the average of typical prices.
                         decimal value = (start_data[j].High + start_data[j].Low + start_data[j].Close) / 3;
                         sum_mi += System.Math.Abs(value - sma);
                     }

@@ -82,7 +82,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     var kItem = start_data[i];
                     // On early candles the lookback is clipped to 0, so the comparison point is
                     // the first candle.
-                    int num1 = i - pv_period + 1;
+                    int num1 = i - pv_period;
                     if (num1 < 0)
                     {
                         num1 = 0;

@@ -23,13 +23,6 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             {
                 if (i == 0)
                 {
-                    // The first difference uses array2[1] whenever array2 has more than one item,
-                    // so the two inputs are offset by one only at the start.
-                    if (array2.Count > 1)
-                    {
-                        array.Add(array1[0] - array2[1]);
-                        continue;
-                    }
                     array.Add(array1[0] - array2[0]);
                     continue;
                 }

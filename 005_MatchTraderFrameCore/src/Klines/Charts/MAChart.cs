@@ -143,9 +143,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                                 lastSma = ComputeList[i - 1][ResultList[j].Name];//获取之前MA
                             }
 
-                            // When i > n, the close that leaves the n-bar window is the one n bars
-                            // back.
-                            if (i > n)
+                            // From i = n on, the close that leaves the n-bar window is the one n
+                            // bars back.
+                            if (i >= n)
                             {
                                 removeClose = klines[i - n].Close;
 
@@ -153,7 +153,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                             // During warm-up this is a cumulative mean of all bars so far.
                             // Example: previous mean 10 over i = 2 bars, close 13, gives (20 + 13)
                             // / 3 = 11.
-                            if (i <= n)
+                            if (i < n)
                             {
                                 close = (lastSma * (decimal)(i) + data.Close) / (decimal)(i + 1);
                             }

@@ -9,7 +9,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 {
    /// <summary>
    /// Mass Index from the high–low range: an EMA of the range, the ratio of that EMA to a second
-   /// EMA of itself, then an EMA of the ratio.
+   /// EMA of itself, then the sum of the ratio over the last n3 bars.
    /// </summary>
    public class MassIndexChart : ChartBase
     {
@@ -115,9 +115,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     decimal ema3 = ema2 == 0 ? 0 : emaHighLow / ema2;
                     ema3Array.Add(ema3);
 
-                    // The third stage is an EMA of the ratio even though the parameter is named
-                    // for a sum.
-                    decimal sum = ChartUitilty.EMA(ema3Array, n3, i);
+                    // The third stage sums the ratio over the last n3 bars (clipped at bar 0).
+                    decimal sum = 0;
+                    for (int j = System.Math.Max(0, i - n3 + 1); j <= i; j++) sum += ema3Array[j];
 
                     List<DrawTypeModel> models = new List<DrawTypeModel>();
                     Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();

@@ -86,9 +86,8 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 {
 
                     KLineModel k = model[i];
-                    // The reference bar lies N-1 bars back, so the window spans N bars counting
-                    // the current one; early bars clamp to bar 0.
-                    int ix = i - N + 1;
+                    // The reference bar lies N bars back; early bars clamp to bar 0.
+                    int ix = i - N;
                     if (ix < 0)
                     {
                         ix = 0;

@@ -107,7 +107,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     // bars up to i.
                     decimal a = ChartUitilty.EMA(model, F, i);
                     decimal b = ChartUitilty.EMA(model, N, i);
-                    decimal diff = a;
+                    decimal diff = b - a;
                     //add to macds for next ma calculation
                     MACDList.Add(diff);
                     decimal dea = ChartUitilty.EMA(MACDList, P, i);

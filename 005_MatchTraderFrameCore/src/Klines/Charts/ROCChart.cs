@@ -92,9 +92,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 {
 
                     KLineModel k = model[i];
-                    // The reference bar lies N-1 bars back and is clamped to bar 0 for the first
+                    // The reference bar lies N bars back and is clamped to bar 0 for the first
                     // bars, which makes early ROC values shorter-range.
-                    int ix = i - N + 1;
+                    int ix = i - N;
                     if (ix < 0)
                     {
                         ix = 0;

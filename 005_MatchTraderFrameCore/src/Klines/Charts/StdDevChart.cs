@@ -21,8 +21,8 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             Name = "StdDev";
         }
         /// <summary>
-        /// This holds the SMA for each bar. Deviations are measured against each bar's own SMA, so
-        /// the buffer stays index-aligned with the bars.
+        /// This holds the SMA for each bar, index-aligned with the bars. Deviations in the window
+        /// ending at bar i are measured against the SMA at i.
         /// </summary>
         private List<decimal> MovingBuffer = new List<decimal>();
         /// <summary>
@@ -97,15 +97,15 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     if (i > 0)
                     {
                         decimal sumSq = 0;
-                        int start = i - N;
+                        int start = i - N + 1;
                         start = start < 0 ? 0 : start;
-                        // The squared deviations are summed from start through i and divided by N,
-                        // with each close compared to that bar's own SMA. For example, deviations
-                        // of 1, -1 and 2 give a sum of 6, so with N=2 the result is sqrt(3), about
-                        // 1.73.
+                        // The squared deviations over the N bars ending at i are summed and divided
+                        // by N, with each close compared to the SMA at i. For example, deviations
+                        // of 1, -1 and 2 give a sum of 6, so with N=3 the result is sqrt(2), about
+                        // 1.41.
                         for (int j = start; j <= i; j++)
                         {
-                            decimal diff = model[j].Close - MovingBuffer[j];
+                            decimal diff = model[j].Close - MovingBuffer[i];
                             sumSq += diff * diff;
                         }
                         // The sum passes through double for Math.Sqrt, so the result carries
