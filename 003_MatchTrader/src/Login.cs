@@ -1,5 +1,4 @@
 using MatchTrader.Frame;
-using SkinForm;
 using System;
 using System.Windows.Forms;
 

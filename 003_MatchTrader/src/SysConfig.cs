@@ -1,3 +1,4 @@
+using System.Configuration;
 using MatchTrader.Frame.Core;
 
 namespace MatchTrader
@@ -38,7 +39,25 @@ namespace MatchTrader
             GlobalSingleton.WebSite = "官网：www.shop.example";
             GlobalSingleton.Phone = "";
             GlobalSingleton.IsAllowedVisitor = false;
-            
+
+            // App.config 中设置了 TradeServerHost 时，所有服务器都改用该主机
+            string tradeServerHost = ConfigurationManager.AppSettings["TradeServerHost"];
+            if (!string.IsNullOrEmpty(tradeServerHost))
+            {
+                foreach (Server server in GlobalSingleton.ServerHost)
+                {
+                    server.Host = tradeServerHost;
+                }
+                foreach (Server server in GlobalSingleton.MarketServerHost)
+                {
+                    server.Host = tradeServerHost;
+                }
+            }
+            string bugUrl = ConfigurationManager.AppSettings["BugUrl"];
+            if (!string.IsNullOrEmpty(bugUrl))
+            {
+                BugUrl = bugUrl;
+            }
 
         }
 

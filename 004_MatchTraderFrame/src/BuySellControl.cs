@@ -486,7 +486,7 @@ namespace MatchTrader.Frame
                 Dictionary<string, string> dict = new Dictionary<string, string>();
                 // The call returns before the result arrives. The outcome comes back through the
                 // two handlers registered above.
-                tradeFunc.Call<DeputeModel_in, ResultModel_out>("Depute", new DeputeModel_in
+                tradeFunc.Call("Depute", new DeputeModel_in
                 {
                     Count = (int)this.numericUpDown_count.Value,
                     Price = this.numericUpDown_price.Value,
@@ -619,7 +619,7 @@ namespace MatchTrader.Frame
                 regFunc.FuncResult += new FuncResultHandler<BtmProductDetailModel_out>(regFunc_FuncResult);
                 //  ReSharper disable RedundantTypeArgumentsOfMethod
                 Dictionary<String, String> dict = null;
-                regFunc.Call<IDModel_in, BtmProductDetailModel_out>("RegBtmProductDetail",
+                regFunc.Call("RegBtmProductDetail",
                     new IDModel_in { Id = productId }, out dict);
                 // ReSharper restore RedundantTypeArgumentsOfMethod
             }

@@ -162,7 +162,7 @@ namespace MatchTrader.Frame
                 {
                     switch (item.Key)
                     {
-                        case (int)NoticeEnum.Customer:
+                        case (int)NoticeType.CustomerNotice:
                             // Each item has its own try/catch, so one malformed item does not stop
                             // the rest of the list.
                             try
@@ -234,7 +234,7 @@ namespace MatchTrader.Frame
 
                             }
                             break;
-                        case (int)NoticeEnum.Product:
+                        case (int)NoticeType.ProductNotice:
                             try
                             {
                                 Dictionary<int, ProductNotice> pr = JsonConvert.DeserializeObject<Dictionary<int, ProductNotice>>(item.Value);
@@ -246,7 +246,7 @@ namespace MatchTrader.Frame
                                 string xx = ex.Message;
                             }
                             break;
-                        case (int)NoticeEnum.ProductDetails:
+                        case (int)NoticeType.ProductDetailNotice:
                             try
                             {
                                 Dictionary<int, ProductDetailsNotice> pr = JsonConvert.DeserializeObject<Dictionary<int, ProductDetailsNotice>>(item.Value);
@@ -259,7 +259,7 @@ namespace MatchTrader.Frame
                                 string xx = ex.Message;
                             }
                             break;
-                        case (int)NoticeEnum.ProductDepute:
+                        case (int)NoticeType.DeputeNotice:
                             try
                             {
                                 Dictionary<int, ProductDeputeCountModel> pr = JsonConvert.DeserializeObject<Dictionary<int, ProductDeputeCountModel>>(item.Value);
@@ -625,7 +625,7 @@ namespace MatchTrader.Frame
         private string GetCharSpellCode(string CnChar)
         {
             long iCnChar;
-            byte[] ZW = Encoding.Default.GetBytes(CnChar);
+            byte[] ZW = Encoding.GetEncoding(936).GetBytes(CnChar);
             // A character that encodes to a single byte is returned upper-cased, so ASCII letters
             // and digits pass through unchanged. For example, "ab1" becomes "AB1".
             if (ZW.Length == 1)
@@ -634,7 +634,7 @@ namespace MatchTrader.Frame
             }
             else
             {
-                // The first two bytes of the character in Encoding.Default are combined as first *
+                // The first two bytes of the character in GB2312 (code page 936) are combined as first *
                 // 256 + second. For example, bytes 200 and 100 give 51300. That value is then
                 // matched against the letter ranges below.
                 int i1 = (short)(ZW[0]);

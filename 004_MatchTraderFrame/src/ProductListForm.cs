@@ -821,18 +821,18 @@ namespace MatchTrader.Frame
             if (e.Button == MouseButtons.Left && e.RowIndex >= 0 && e.RowIndex < productList.Count)
             {
                 globalSingleton.CurrentProductId = productList[e.RowIndex].Id;
-                globalEvt.BroadCast_ProductFormChange(ProductFormType.ProductKLine);
+                globalEvt.BroadCast_ProductFormChange(ProductFormType.ProductKChart);
             }
         }
 
         private void 分时图ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            globalEvt.BroadCast_ProductFormChange(ProductFormType.Product);
+            globalEvt.BroadCast_ProductFormChange(ProductFormType.ProductMinuteChart);
         }
 
         private void k线图ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            globalEvt.BroadCast_ProductFormChange(ProductFormType.ProductKLine);
+            globalEvt.BroadCast_ProductFormChange(ProductFormType.ProductKChart);
         }
 
         private void 颜色设置ToolStripMenuItem_Click(object sender, EventArgs e)

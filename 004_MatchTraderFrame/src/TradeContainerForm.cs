@@ -446,12 +446,12 @@ namespace MatchTrader.Frame
 
                     break;
 
-                case ProductFormType.KChartForm:
+                case ProductFormType.ProductKChart:
                     ParamList = "kchart";
 
                     break;
 
-                case ProductFormType.MinuteForm:
+                case ProductFormType.ProductMinuteChart:
                     ParamList = "minutechart";
 
                     break;

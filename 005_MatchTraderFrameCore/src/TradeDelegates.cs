@@ -46,7 +46,15 @@ namespace MatchTrader.Frame.Core
         /// <summary>
         /// F10图
         /// </summary>
-        F10Form
+        F10Form,
+        /// <summary>
+        /// 买卖面板（不切换视图）
+        /// </summary>
+        BuySellForm,
+        /// <summary>
+        /// 价格面板（不切换视图）
+        /// </summary>
+        PriceControl
     }
     //产品页面变化
     public delegate void ProductFormChangeHandler(ProductFormType formType);

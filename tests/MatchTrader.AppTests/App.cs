@@ -1,0 +1,92 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using MatchTrader.Frame;
+using MatchTrader.Frame.Core;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MatchTrader.Tests
+{
+    [CollectionDefinition("App")]
+    public class AppCollection : ICollectionFixture<App>
+    {
+    }
+
+    /// <summary>
+    /// The program started through its own Program.Main on an STA thread, against the stand-in;
+    /// one per test run, stopped after the last test as a forced exit would stop it.
+    /// </summary>
+    public class App : IDisposable
+    {
+        static Thread thread;
+
+        public static StandIn StandIn { get; private set; }
+        public static Login Login { get; private set; }
+
+        public void Dispose()
+        {
+            if (Login == null) return;
+            On(() =>
+            {
+                MainFormFrame mainForm = Find<LoginControl>(Login, "loginControl1").MainForm;
+                var heartbeat = (Heartbeat)typeof(MainFormFrame).GetField("heartbeat", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mainForm);
+                if (heartbeat != null) heartbeat.Abort();
+                GlobalSingleton.CreateInstance().TCPSingleton.Close();
+                typeof(MainFormFrame).GetField("isForceExit", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mainForm, true);
+                mainForm.Close();
+                Application.Exit();
+            });
+            thread.Join(10000);
+            StandIn.Dispose();
+        }
+
+        /// <summary>Starts the stand-in and the program once per test run.</summary>
+        public static void Start()
+        {
+            if (Login != null) return;
+            StandIn = new StandIn();
+            var main = typeof(Login).Assembly.GetType("MatchTrader.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+            thread = new Thread(() => main.Invoke(null, null)) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            for (int i = 0; i < 300 && Login == null; i++)
+            {
+                Thread.Sleep(100);
+                Login = Application.OpenForms.OfType<Login>().FirstOrDefault(f => f.IsHandleCreated && f.Visible);
+            }
+            Assert.NotNull(Login);
+            // SysConfig.Init has pointed the servers at 127.0.0.1; the stand-in runs on free ports.
+            On(() => GlobalSingleton.ServerHost = new[] { new Server { Host = "127.0.0.1", Port = StandIn.TcpPort } });
+        }
+
+        public static T On<T>(Func<T> func)
+        {
+            return (T)Login.Invoke(func);
+        }
+
+        public static void On(Action action)
+        {
+            Login.Invoke(action);
+        }
+
+        /// <summary>Waits until the condition, checked on the UI thread, holds.</summary>
+        public static bool WaitFor(Func<bool> condition, int milliseconds = 20000)
+        {
+            for (int waited = 0; waited < milliseconds; waited += 100)
+            {
+                if (On(condition)) return true;
+                Thread.Sleep(100);
+            }
+            return false;
+        }
+
+        public static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
+        }
+    }
+}
