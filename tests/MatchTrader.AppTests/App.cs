@@ -26,13 +26,21 @@ namespace MatchTrader.Tests
 
         public static StandIn StandIn { get; private set; }
         public static Login Login { get; private set; }
+        public static LoginControl LoginControl { get; private set; }
+
+        /// <summary>What the login control showed after a wrong password, and whether the main
+        /// window stayed hidden then (the start is done once, by the first test that needs it).</summary>
+        public static string WrongPasswordMessage { get; private set; }
+        public static bool HiddenAfterWrongPassword { get; private set; }
+
+        public static MainFormFrame MainForm { get { return LoginControl.MainForm; } }
 
         public void Dispose()
         {
             if (Login == null) return;
             On(() =>
             {
-                MainFormFrame mainForm = Find<LoginControl>(Login, "loginControl1").MainForm;
+                MainFormFrame mainForm = MainForm;
                 var heartbeat = (Heartbeat)typeof(MainFormFrame).GetField("heartbeat", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mainForm);
                 if (heartbeat != null) heartbeat.Abort();
                 GlobalSingleton.CreateInstance().TCPSingleton.Close();
@@ -61,6 +69,35 @@ namespace MatchTrader.Tests
             Assert.NotNull(Login);
             // SysConfig.Init has pointed the servers at 127.0.0.1; the stand-in runs on free ports.
             On(() => GlobalSingleton.ServerHost = new[] { new Server { Host = "127.0.0.1", Port = StandIn.TcpPort } });
+        }
+
+        /// <summary>
+        /// Starts the program and logs in as alice through the login control, once: first with a
+        /// wrong password, then with the right one.
+        /// </summary>
+        public static void LogIn()
+        {
+            Start();
+            if (WrongPasswordMessage != null) return;
+            LoginControl = On(() => Find<LoginControl>(Login, "loginControl1"));
+            Label message = On(() => Find<Label>(LoginControl, "label_msg"));
+            Button button = On(() => Find<Button>(LoginControl, "button_login"));
+            Type("alice", "wrong");
+            Assert.True(WaitFor(() => button.Enabled && message.Text != "" && !message.Text.EndsWith("……")));
+            WrongPasswordMessage = On(() => message.Text);
+            HiddenAfterWrongPassword = On(() => Login.Visible && !MainForm.Visible);
+            Type("alice", "123456");
+            Assert.True(WaitFor(() => MainForm.Visible && !Login.Visible));
+        }
+
+        static void Type(string user, string password)
+        {
+            On(() =>
+            {
+                Find<TextBox>(LoginControl, "textBox_user").Text = user;
+                Find<TextBox>(LoginControl, "textBox_password").Text = password;
+                Find<Button>(LoginControl, "button_login").PerformClick();
+            });
         }
 
         public static T On<T>(Func<T> func)
