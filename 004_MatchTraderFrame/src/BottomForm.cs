@@ -247,6 +247,8 @@ namespace MatchTrader.Frame
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackColor = System.Drawing.Color.WhiteSmoke;
+            // Dark text of its own: embedded, the form would inherit the main window's WhiteSmoke.
+            this.ForeColor = System.Drawing.SystemColors.ControlText;
             this.ClientSize = new System.Drawing.Size(1020, 270);
             // Fill first, then Left: docking runs from the back of the z-order, so the tabs take
             // their width before the totals fill the rest.

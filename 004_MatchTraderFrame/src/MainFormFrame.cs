@@ -406,9 +406,9 @@ namespace MatchTrader.Frame
                     newForm.SetNews(newsList);
                     newForm.ShowDialog();
                 });
-                // Invoke waits until the modal news dialog is closed, so the calling thread blocks
-                // for that time.
-                this.Invoke(call);
+                // BeginInvoke: the receive thread does not wait while the news dialog is open, so
+                // replies and heartbeats keep flowing.
+                this.BeginInvoke(call);
             }
         }
 
@@ -595,15 +595,16 @@ namespace MatchTrader.Frame
             globalSingleton.AddQuickKey(new QuickKey() { Key = "XXHGFX", Name = "XXHGFX", Note = "线性回归分析", Param = "LinearRegression", Type = 3 });
             globalSingleton.AddQuickKey(new QuickKey() { Key = "WZ", Name = "WZ", Note = "文字", Param = "Label", Type = 3 });
 
-            // Period keys "91" to "98" map in order to P_0 to P_7.
+            // Period keys "91" to "98": the n of each param P_n is the PeriodType index its note names
+            // (1 min 0, 5 min 1, 30 min 3, 1 h 4, 4 h 5, day 6, week 7, month 8).
             globalSingleton.AddQuickKey(new QuickKey() { Key = "91", Name = "91", Note = "一分钟", Param = "P_0", Type = 4 });
             globalSingleton.AddQuickKey(new QuickKey() { Key = "92", Name = "92", Note = "五分钟", Param = "P_1", Type = 4 });
-            globalSingleton.AddQuickKey(new QuickKey() { Key = "93", Name = "93", Note = "30分钟", Param = "P_2", Type = 4 });
-            globalSingleton.AddQuickKey(new QuickKey() { Key = "94", Name = "94", Note = "1小时", Param = "P_3", Type = 4 });
-            globalSingleton.AddQuickKey(new QuickKey() { Key = "95", Name = "95", Note = "4小时", Param = "P_4", Type = 4 });
-            globalSingleton.AddQuickKey(new QuickKey() { Key = "96", Name = "96", Note = "日线", Param = "P_5", Type = 4 });
-            globalSingleton.AddQuickKey(new QuickKey() { Key = "97", Name = "97", Note = "周线", Param = "P_6", Type = 4 });
-            globalSingleton.AddQuickKey(new QuickKey() { Key = "98", Name = "98", Note = "月线", Param = "P_7", Type = 4 });
+            globalSingleton.AddQuickKey(new QuickKey() { Key = "93", Name = "93", Note = "30分钟", Param = "P_3", Type = 4 });
+            globalSingleton.AddQuickKey(new QuickKey() { Key = "94", Name = "94", Note = "1小时", Param = "P_4", Type = 4 });
+            globalSingleton.AddQuickKey(new QuickKey() { Key = "95", Name = "95", Note = "4小时", Param = "P_5", Type = 4 });
+            globalSingleton.AddQuickKey(new QuickKey() { Key = "96", Name = "96", Note = "日线", Param = "P_6", Type = 4 });
+            globalSingleton.AddQuickKey(new QuickKey() { Key = "97", Name = "97", Note = "周线", Param = "P_7", Type = 4 });
+            globalSingleton.AddQuickKey(new QuickKey() { Key = "98", Name = "98", Note = "月线", Param = "P_8", Type = 4 });
         }
 
         /// <summary>

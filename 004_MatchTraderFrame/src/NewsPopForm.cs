@@ -112,9 +112,11 @@ namespace MatchTrader.Frame
             // 
             // panel_bottom
             // 
+            // Sized to the form's width before the right-anchored button is added, so the button
+            // keeps its place inside the panel.
+            this.panel_bottom.Size = new Size(560, 40);
             this.panel_bottom.Controls.Add(this.button_close);
             this.panel_bottom.Dock = DockStyle.Bottom;
-            this.panel_bottom.Height = 40;
             this.panel_bottom.Name = "panel_bottom";
             // 
             // NewsPopForm

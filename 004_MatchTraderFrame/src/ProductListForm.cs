@@ -679,14 +679,14 @@ namespace MatchTrader.Frame
         }
 
         /// <summary>
-        /// Horizontal scrolling starts at column index 13. Value 0 shows column 13 first, value 5
-        /// shows column 18.
+        /// Horizontal scrolling starts at column index 5, the first after the five frozen columns.
+        /// Value 0 shows column 5 first, value 5 shows column 10.
         /// </summary>
         void dS_HScoreBar1_Scroll(int value)
         {
-            if (13 + value < dataGridView1.Columns.Count)
+            if (5 + value < dataGridView1.Columns.Count)
             {
-                dataGridView1.FirstDisplayedScrollingColumnIndex = 13 + value;
+                dataGridView1.FirstDisplayedScrollingColumnIndex = 5 + value;
             }
         }
 

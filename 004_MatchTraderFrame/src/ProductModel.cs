@@ -4,7 +4,7 @@ using System.Drawing;
 namespace MatchTrader.Model
 {
     /// <summary>
-    /// 行情列表的一行。网格按属性自动生成列并按名字查找，横向滚动按列序号（13 + 值）定位，
+    /// 行情列表的一行。网格按属性自动生成列并按名字查找，横向滚动按列序号（5 + 值）定位，
     /// 所以前 22 个属性的次序与 ProductListForm.allHeaders 相同，隐藏列放在最后
     /// </summary>
     public class ProductModel

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 namespace MatchTrader.Frame
 {
     /// <summary>
-    /// F1：当前品种的分笔成交明细，最新的在最上面
+    /// F1：当前品种的分笔成交明细，按到达先后排列，最新的在最下面
     /// </summary>
     public class ProductTicksForm : FormFrame
     {

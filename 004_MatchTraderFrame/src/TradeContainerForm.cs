@@ -239,7 +239,8 @@ namespace MatchTrader.Frame
 
                 this.ParamList = "kchart";
                 this.Fresh();
-
+                // 参数 P_n 的 n 即周期索引（PeriodType）
+                this.globalEventSingleton.BroadCast_Period(int.Parse(key.Param.Substring(2)));
                 return;
             }
         }

@@ -10,7 +10,7 @@ namespace MatchTrader.Frame.Core
         public SysSettingColor()
         {
             BackgroudColor = Color.Black;
-            TableHead = Color.FromArgb(30, 30, 40);
+            TableHead = Color.Silver;
             TableCellDefault = Color.Silver;
             TableSelectBackground = Color.FromArgb(40, 60, 100);
             GridColor = Color.FromArgb(60, 60, 60);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -23,6 +24,7 @@ namespace MatchTrader.Tests
     public class App : IDisposable
     {
         static Thread thread;
+        static string configHome;
 
         public static StandIn StandIn { get; private set; }
         public static Login Login { get; private set; }
@@ -34,6 +36,13 @@ namespace MatchTrader.Tests
         public static bool HiddenAfterWrongPassword { get; private set; }
 
         public static MainFormFrame MainForm { get { return LoginControl.MainForm; } }
+
+        /// <summary>The thread Program.Main runs on: it ends when the program ends.</summary>
+        public static Thread MainThread { get { return thread; } }
+
+        /// <summary>The titles the news window showed at the start (null when none opened); the
+        /// fresh config folder has no MaxNewsId, so the start shows the stand-in's news.</summary>
+        public static string[] StartNews { get; private set; }
 
         public void Dispose()
         {
@@ -50,6 +59,13 @@ namespace MatchTrader.Tests
             });
             thread.Join(10000);
             StandIn.Dispose();
+            try
+            {
+                Directory.Delete(configHome, true);
+            }
+            catch (IOException)
+            {
+            }
         }
 
         /// <summary>Starts the stand-in and the program once per test run.</summary>
@@ -57,6 +73,10 @@ namespace MatchTrader.Tests
         {
             if (Login != null) return;
             StandIn = new StandIn();
+            // A config folder of its own (%APPDATA% under mono: config.ini, cached data), so no run
+            // depends on what an earlier one left there.
+            configHome = Path.Combine(Path.GetTempPath(), "MatchTraderAppTests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
             var main = typeof(Login).Assembly.GetType("MatchTrader.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
             thread = new Thread(() => main.Invoke(null, null)) { IsBackground = true };
             thread.SetApartmentState(ApartmentState.STA);
@@ -88,6 +108,16 @@ namespace MatchTrader.Tests
             HiddenAfterWrongPassword = On(() => Login.Visible && !MainForm.Visible);
             Type("alice", "123456");
             Assert.True(WaitFor(() => MainForm.Visible && !Login.Visible));
+            NewsPopForm news = null;
+            if (WaitFor(() => (news = Application.OpenForms.OfType<NewsPopForm>().FirstOrDefault(f => f.Visible)) != null, 10000))
+            {
+                StartNews = On(() =>
+                {
+                    string[] titles = Find<ListView>(news, "listView_news").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                    news.Close();
+                    return titles;
+                });
+            }
         }
 
         static void Type(string user, string password)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -16,6 +17,7 @@ namespace MatchTrader.Tests
     public sealed class StandIn : IDisposable
     {
         readonly Process process;
+        readonly List<string> printed = new List<string>();
 
         public int TcpPort { get; private set; }
         public int HttpPort { get; private set; }
@@ -37,7 +39,14 @@ namespace MatchTrader.Tests
             while ((line = process.StandardOutput.ReadLine()) != null && !line.Contains("listening"))
             {
             }
-            new Thread(() => { while (process.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
+            new Thread(() =>
+            {
+                string text;
+                while ((text = process.StandardOutput.ReadLine()) != null)
+                {
+                    lock (printed) printed.Add(text);
+                }
+            }) { IsBackground = true }.Start();
             GlobalSingleton.ServerHost = new[] { new Server { Name = "stand-in", Host = "127.0.0.1", Port = TcpPort } };
         }
 
@@ -48,6 +57,12 @@ namespace MatchTrader.Tests
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             return port;
+        }
+
+        /// <summary>The lines the stand-in has printed since its "listening" line.</summary>
+        public string[] Printed()
+        {
+            lock (printed) return printed.ToArray();
         }
 
         /// <summary>A command on the stand-in's console.</summary>

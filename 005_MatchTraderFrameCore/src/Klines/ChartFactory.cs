@@ -23,7 +23,8 @@ namespace MatchTrader.Frame.Core.Klines
                     break;
                 case "MA": chart = new Charts.MAChart(); break;
                 case "ADX": chart = new Charts.ADXChart(); break;
-                case "Bands": chart = new Charts.BandChart(); break;
+                case "Bands":
+                case "BOLL": chart = new Charts.BandChart(); break;
                 case "StdDev": chart = new Charts.StdDevChart(); break;
                 case "SAR": chart = new Charts.SARChart(); break;
                 case "Env": chart = new Charts.EnvChart(); break;
@@ -32,7 +33,8 @@ namespace MatchTrader.Frame.Core.Klines
                 case "W_AD": chart = new Charts.W_ADChart(); break;
                 case "ATR": chart = new Charts.ATRChart(); break;
                 case "CHV": chart = new Charts.CHVChart(); break;
-                case "Dem": chart = new Charts.DemChart(); break;
+                case "Dem":
+                case "DEM": chart = new Charts.DemChart(); break;
                 case "DPO": chart = new Charts.DPOChart(); break;
                 case "Bars": chart = new Charts.BarsChart(); break;
                 case "Bulls": chart = new Charts.BullsChart(); break;
@@ -49,7 +51,8 @@ namespace MatchTrader.Frame.Core.Klines
                 case "Alligator": chart = new Charts.AlligatorChart(); break;
                 case "Awesome": chart = new Charts.AwesomeChart(); break;
                 case "KDJ": chart = new Charts.KDJChart(); break;
-                case "Vol": 
+                case "Vol":
+                case "VOL":
                     chart = new Charts.VolChart(); 
                     break;
                 case "MVol":

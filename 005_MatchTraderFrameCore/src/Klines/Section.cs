@@ -731,8 +731,8 @@ namespace MatchTrader.Frame.Core.Klines
         {
             bool success = false;
             // The intraday main pane starts its range at the previous close, or at the IPO price
-            // when no close has been set. Other panes start at -1, which ValueToY treats as "no
-            // range".
+            // when no close has been set. Other panes start empty (max below min), so the range
+            // is the data's.
             if (IsMinitue && IsMain)
             {
                 decimal pclose = tw_close == 0 ? Product.IPOPrice : tw_close;
@@ -741,8 +741,8 @@ namespace MatchTrader.Frame.Core.Klines
             }
             else
             {
-                this.MaxValue = -1;
-                this.MinValue = -1;
+                this.MaxValue = decimal.MinValue;
+                this.MinValue = decimal.MaxValue;
             }
             decimalPlace = 0;
             // ComputeMaxMin on each chart is expected to widen MaxValue and MinValue on this

@@ -26,7 +26,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             DisplayName = "Band";
             // Drawn over the price candles rather than in a separate pane.
             IsMainSection = true;
-            Name = "Band";
+            Name = "Bands";
         }
 
         /// <summary>

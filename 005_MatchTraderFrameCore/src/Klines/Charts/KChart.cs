@@ -20,7 +20,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             //显示名称
             DisplayName = "K线";
             //英文名称
-            Name = "K";
+            Name = "KChart";
         }
         /// <summary>
         /// 重新计算图

@@ -40,11 +40,12 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             lock (drawLock)
             {
                 #region 删除脏数据
-                // The text-row list is truncated even though this chart never appends to it. With
-                // num at 0 it stays empty, and any other start needs num to be within its count.
+                // This chart never appends text rows, so the text-row list is cut only within its
+                // own count.
                 ComputeList.RemoveRange(num, ComputeList.Count - num);
                 DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                int wordNum = System.Math.Min(num, DrawWordCollection.Count);
+                DrawWordCollection.RemoveRange(wordNum, DrawWordCollection.Count - wordNum);
                 #endregion
 
 

@@ -18,7 +18,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         {
             DecimalPlace = 2;
             DisplayName = "osMA";
-            Name = "osMA";
+            Name = "OsMA";
         }
 
 
