@@ -54,6 +54,7 @@ namespace MatchTrader.Frame
         ContextMenuStrip menu = new ContextMenuStrip();
         ToolStripMenuItem removeItem = new ToolStripMenuItem("删除");
         ToolStripMenuItem parameterItem = new ToolStripMenuItem("参数设置...");
+        ToolStripMenuItem drawPropertyItem = new ToolStripMenuItem("画线属性...");
         Section menuSection;
 
         public ProductKChartForm()
@@ -68,7 +69,8 @@ namespace MatchTrader.Frame
 
             this.removeItem.Click += (s, e) => this.RemoveSelected(this.menuSection);
             this.parameterItem.Click += (s, e) => this.EditParameters(this.menuSection);
-            this.menu.Items.AddRange(new ToolStripItem[] { this.removeItem, this.parameterItem });
+            this.drawPropertyItem.Click += (s, e) => this.EditDrawProperty(this.menuSection);
+            this.menu.Items.AddRange(new ToolStripItem[] { this.removeItem, this.parameterItem, this.drawPropertyItem });
 
             // 行情在隐藏时也并入K线；其余事件只在本视图显示时响应
             this.globalEventSingleton.ProductNoticeEvent += globalEventSingleton_ProductNoticeEvent;
@@ -398,6 +400,7 @@ namespace MatchTrader.Frame
             }
             this.menuSection = s;
             this.parameterItem.Enabled = s.GetSelectDraw() == null && s.GetSelectedParameter().Count > 0;
+            this.drawPropertyItem.Enabled = s.GetSelectDraw() != null;
             this.menu.Show(this, location);
         }
 
@@ -425,6 +428,27 @@ namespace MatchTrader.Frame
                 if (form.ShowDialog(this) == DialogResult.OK && s.SetChartParameters(form.GetParameters()))
                 {
                     this.Compute();
+                }
+            }
+        }
+
+        /// <summary>
+        /// 选中画线的属性：颜色、延长、文字
+        /// </summary>
+        private void EditDrawProperty(Section s)
+        {
+            // 先取下选中的画线：mono下点菜单项的那次点击也会落到图上，清掉区域的选中
+            DrawLineBase draw = s.GetSelectDraw();
+            if (draw == null)
+            {
+                return;
+            }
+            using (DrawPropertyForm form = new DrawPropertyForm(draw.GetProperty()))
+            {
+                if (form.ShowDialog(this) == DialogResult.OK)
+                {
+                    draw.ModifyProperty(form.LineColor, form.IsShowLong, form.Note);
+                    this.Invalidate();
                 }
             }
         }
@@ -603,5 +627,58 @@ namespace MatchTrader.Frame
             }
             return list;
         }
+    }
+
+    /// <summary>
+    /// 画线属性对话框：颜色（颜色对话框选取）、是否延长、文字
+    /// </summary>
+    internal class DrawPropertyForm : Form
+    {
+        Button colorButton = new Button { Text = "颜色...", Left = 12, Top = 12, Width = 90 };
+        CheckBox longBox = new CheckBox { Text = "延长", Left = 115, Top = 14, Width = 100 };
+        TextBox noteBox = new TextBox { Left = 12, Top = 46, Width = 203 };
+
+        public DrawPropertyForm(DrawProperty property)
+        {
+            this.Text = "画线属性";
+            this.FormBorderStyle = FormBorderStyle.FixedDialog;
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.ShowInTaskbar = false;
+            this.StartPosition = FormStartPosition.CenterParent;
+
+            this.LineColor = property.LineColor;
+            this.longBox.Checked = property.IsShowLong;
+            this.noteBox.Text = property.Note;
+            this.colorButton.Click += (s, e) =>
+            {
+                using (ColorDialog dialog = new ColorDialog { Color = this.LineColor })
+                {
+                    if (dialog.ShowDialog(this) == DialogResult.OK)
+                    {
+                        this.LineColor = dialog.Color;
+                    }
+                }
+            };
+            Button ok = new Button { Text = "确定", DialogResult = DialogResult.OK, Left = 40, Top = 82, Width = 70 };
+            Button cancel = new Button { Text = "取消", DialogResult = DialogResult.Cancel, Left = 125, Top = 82, Width = 70 };
+            this.Controls.AddRange(new Control[] { this.colorButton, this.longBox, this.noteBox, ok, cancel });
+            this.AcceptButton = ok;
+            this.CancelButton = cancel;
+            this.ClientSize = new Size(230, 118);
+        }
+
+        /// <summary>
+        /// 选定的颜色，显示为颜色按钮的底色
+        /// </summary>
+        public Color LineColor
+        {
+            get { return this.colorButton.BackColor; }
+            set { this.colorButton.BackColor = value; }
+        }
+
+        public bool IsShowLong { get { return this.longBox.Checked; } }
+
+        public string Note { get { return this.noteBox.Text; } }
     }
 }

@@ -199,10 +199,88 @@ namespace MatchTrader.Frame.Core.Klines
             {
                 foreach (HandlePoint p in HandlePointList)
                 {
-                    g.FillRectangle(brush, Parent.TimeToX(p.time) - HandleSize / 2,
+                    g.FillRectangle(brush, TimeToX(p.time) - HandleSize / 2,
                         Parent.ValueToY(p.Value) - HandleSize / 2, HandleSize, HandleSize);
                 }
             }
+        }
+
+        /// <summary>
+        /// 时间所在K线的索引（在全部K线中，含已滚出屏幕的）；没有该时间时取其后的第一根
+        /// </summary>
+        protected int TimeToBar(int time)
+        {
+            List<MatchServer.Model.KLineModel> list = Parent.KLineCollection;
+            int index = list.FindIndex(k => k.time >= time);
+            return index >= 0 ? index : list.Count - 1;
+        }
+
+        /// <summary>
+        /// K线索引转X坐标（索引可在屏幕外，和Section.TimeToX同一算法）
+        /// </summary>
+        protected float BarToX(int index)
+        {
+            int start = System.Math.Max(0, Parent.KLineCollection.Count - Parent.ShowKNum - Parent.SkipNum);
+            return (index - start) * (Parent.KWidth + Parent.KSpace) + Parent.LeftOffSet + Parent.Left + Parent.KWidth / 2;
+        }
+
+        /// <summary>
+        /// 时间转X坐标：K线图按全部K线算，点滚出屏幕后线仍在原处；分时用Section.TimeToX
+        /// </summary>
+        protected float TimeToX(int time)
+        {
+            if (Parent.IsMinitue || Parent.KLineCollection.Count == 0)
+            {
+                return Parent.TimeToX(time);
+            }
+            return BarToX(TimeToBar(time));
+        }
+
+        /// <summary>
+        /// 控制点的屏幕坐标
+        /// </summary>
+        protected PointF ToScreen(HandlePoint p)
+        {
+            return new PointF(TimeToX(p.time), Parent.ValueToY(p.Value));
+        }
+
+        /// <summary>
+        /// 画笔：选中时加粗
+        /// </summary>
+        protected Pen CreatePen()
+        {
+            return new Pen(LineColor, Selected ? 2 : 1);
+        }
+
+        /// <summary>
+        /// 从a经b延长到区域之外的点（a、b重合时返回b）
+        /// </summary>
+        protected PointF Far(PointF a, PointF b)
+        {
+            float dx = b.X - a.X;
+            float dy = b.Y - a.Y;
+            double len = System.Math.Sqrt(dx * dx + dy * dy);
+            if (len < 0.5)
+            {
+                return b;
+            }
+            float k = (float)System.Math.Max(1, 2 * (Parent.Width + Parent.Height) / len);
+            return new PointF(a.X + dx * k, a.Y + dy * k);
+        }
+
+        /// <summary>
+        /// (x,y)到线段ab的距离是否在感应半径内
+        /// </summary>
+        protected static bool NearSegment(int x, int y, PointF a, PointF b)
+        {
+            double dx = b.X - a.X;
+            double dy = b.Y - a.Y;
+            double len2 = dx * dx + dy * dy;
+            double t = len2 == 0 ? 0 : ((x - a.X) * dx + (y - a.Y) * dy) / len2;
+            t = System.Math.Max(0, System.Math.Min(1, t));
+            double ex = a.X + t * dx - x;
+            double ey = a.Y + t * dy - y;
+            return ex * ex + ey * ey <= HandleSize * HandleSize;
         }
 
         /// <summary>
@@ -213,7 +291,7 @@ namespace MatchTrader.Frame.Core.Klines
             for (int i = 0; i < HandlePointList.Count; i++)
             {
                 HandlePoint p = HandlePointList[i];
-                if (System.Math.Abs(Parent.TimeToX(p.time) - x) <= HandleSize &&
+                if (System.Math.Abs(TimeToX(p.time) - x) <= HandleSize &&
                     System.Math.Abs(Parent.ValueToY(p.Value) - y) <= HandleSize)
                 {
                     return i;

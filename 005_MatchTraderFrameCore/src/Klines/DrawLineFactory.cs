@@ -15,6 +15,15 @@ namespace MatchTrader.Frame.Core.Klines
             switch (name)
             {
                 case "Vertically": return new DrawLines.DrawVertically();
+                case "Trendline": return new DrawLines.DrawTrendline();
+                case "ChannelLine": return new DrawLines.DrawChannelLine();
+                case "UpGannLine": return new DrawLines.DrawUpGannLine();
+                case "DownGannLine": return new DrawLines.DrawDownGannLine();
+                case "GoldDivisioLine": return new DrawLines.DrawGoldDivisioLine();
+                case "GoldDivisioArcs": return new DrawLines.DrawGoldDivisioArcs();
+                case "FibonacciLine": return new DrawLines.DrawFibonacciLine();
+                case "LinearRegression": return new DrawLines.DrawLinearRegression();
+                case "Label": return new DrawLines.DrawLabel();
                 default: return null;
             }
         }
