@@ -61,7 +61,7 @@ namespace MatchTrader.Tests
 
         /// <summary>
         /// Each forced exit ends the process it runs in, so each runs in a child test run of its
-        /// own (ExitScenario), four at once; the child prints the message it answered.
+        /// own (ExitScenario), one after the other; the child prints the message it answered.
         /// </summary>
         [Fact]
         public void ForcedExits_EachShowsItsMessageAndEndsTheProgram()
@@ -75,7 +75,7 @@ namespace MatchTrader.Tests
                 new[] { "stop alice", "您的系统账户有异常，被禁止登录，如有疑问请联系客服人员！" },
             };
             string folder = AppDomain.CurrentDomain.BaseDirectory;
-            var children = expected.Select(e =>
+            foreach (string[] e in expected)
             {
                 var info = new ProcessStartInfo("mono", "\"" + Path.Combine(folder, "xunit.console.exe") + "\" \"" + Path.Combine(folder, "MatchTrader.AppTests.dll")
                     + "\" -noshadow -appdomains denied -method MatchTrader.Tests.ExitTests.ExitScenario")
@@ -86,16 +86,14 @@ namespace MatchTrader.Tests
                 };
                 info.EnvironmentVariables[ScenarioVariable] = e[0];
                 Process child = Process.Start(info);
-                return new { Child = child, Output = child.StandardOutput.ReadToEndAsync(), Errors = child.StandardError.ReadToEndAsync(), Message = e[1] };
-            }).ToList();
-            foreach (var run in children)
-            {
-                Assert.True(run.Child.WaitForExit(120000), "still running");
+                var output = child.StandardOutput.ReadToEndAsync();
+                var errors = child.StandardError.ReadToEndAsync();
+                Assert.True(child.WaitForExit(120000), "still running");
                 // No exit code check: mono may crash in a finalizer while Environment.Exit shuts
                 // down (GdipDeleteGraphics), after the program has ended as it should.
-                string output = run.Output.Result + run.Errors.Result;
-                Assert.Contains("box: " + run.Message + "\n", output);
-                Assert.DoesNotContain("program still running", output);
+                string text = output.Result + errors.Result;
+                Assert.Contains("box: " + e[1] + "\n", text);
+                Assert.DoesNotContain("program still running", text);
             }
         }
 
