@@ -189,6 +189,7 @@ namespace MatchTrader.Frame
             // 
             this.textBox_input.Dock = DockStyle.Top;
             this.textBox_input.Font = new Font("宋体", 12F);
+            this.textBox_input.CharacterCasing = CharacterCasing.Upper;
             this.textBox_input.Name = "textBox_input";
             this.textBox_input.TabIndex = 0;
             this.textBox_input.TextChanged += new EventHandler(this.textBox_input_TextChanged);

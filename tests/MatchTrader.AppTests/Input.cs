@@ -11,7 +11,7 @@ namespace MatchTrader.Tests
     /// </summary>
     public static class Input
     {
-        const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101;
+        const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101, WM_CHAR = 0x102;
         const int WM_LBUTTONDOWN = 0x201, WM_LBUTTONUP = 0x202, WM_LBUTTONDBLCLK = 0x203;
         const int WM_RBUTTONDOWN = 0x204, WM_RBUTTONUP = 0x205;
 
@@ -30,6 +30,15 @@ namespace MatchTrader.Tests
         {
             Post(control, WM_KEYDOWN, (int)key, 0);
             Post(control, WM_KEYUP, (int)key, 0);
+        }
+
+        /// <summary>Characters typed into the control, as the keyboard sends them after their keys.</summary>
+        public static void Type(Control control, string text)
+        {
+            foreach (char c in text)
+            {
+                Post(control, WM_CHAR, c, 0);
+            }
         }
 
         /// <summary>A left (or right) click at a point in the control's client area.</summary>

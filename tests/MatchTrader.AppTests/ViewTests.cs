@@ -125,7 +125,8 @@ namespace MatchTrader.Tests
             QuickInputForm form = Dialogs.WaitForm<QuickInputForm>();
             TextBox box = App.On(() => App.Find<TextBox>(form, "textBox_input"));
             Assert.Equal(((char)first).ToString(), App.On(() => box.Text));
-            App.On(() => box.Text += rest);
+            Input.Type(box, rest);
+            Assert.True(App.WaitFor(() => App.On(() => box.Text) == (char)first + rest.ToUpperInvariant()));
             string[] keys = App.On(() => App.Find<ListView>(form, "listView_keys").Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[1].Text).ToArray());
             Input.Key(box, Keys.Enter);
             Assert.True(App.WaitFor(() => !form.Visible));
@@ -136,7 +137,7 @@ namespace MatchTrader.Tests
         public void QuickInput_PinyinOrCodeOpensTheKLine_HQLBGoesToTheList_NoMatchChangesNothing()
         {
             DataGridView grid = QuoteListTests.ShowList();
-            Assert.Equal(new[] { "YNPE 云南普洱100001" }, QuickInput(grid, Keys.Y, "NPE"));
+            Assert.Equal(new[] { "YNPE 云南普洱100001" }, QuickInput(grid, Keys.Y, "npe"));
             Expect("kchart/kChartForm");
             Assert.Equal(1, Global.CurrentProductId);
 
@@ -145,10 +146,10 @@ namespace MatchTrader.Tests
             Expect("kchart/kChartForm");
             Assert.Equal(4, Global.CurrentProductId);
 
-            Assert.Equal(new[] { "HQLB 行情列表" }, QuickInput(chart, Keys.H, "QLB"));
+            Assert.Equal(new[] { "HQLB 行情列表" }, QuickInput(chart, Keys.H, "qlb"));
             Expect("productlist/listForm");
 
-            Assert.Empty(QuickInput(grid, Keys.Q, "ZZZ"));
+            Assert.Empty(QuickInput(grid, Keys.Q, "zzz"));
             Expect("productlist/listForm");
             Assert.Equal(4, Global.CurrentProductId);
 
