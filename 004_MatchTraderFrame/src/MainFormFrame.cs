@@ -406,9 +406,9 @@ namespace MatchTrader.Frame
                     newForm.SetNews(newsList);
                     newForm.ShowDialog();
                 });
-                // BeginInvoke: the receive thread does not wait while the news dialog is open, so
-                // replies and heartbeats keep flowing.
-                this.BeginInvoke(call);
+                // Invoke waits until the modal news dialog is closed, so the calling thread blocks
+                // for that time.
+                this.Invoke(call);
             }
         }
 

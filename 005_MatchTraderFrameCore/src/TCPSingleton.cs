@@ -14,6 +14,7 @@ namespace MatchTrader.NetCore
     /// <summary>
     /// 交易服务器的TCP连接（进程内唯一）：UTF-8，每行一个JSON对象。
     /// 发出 {"t":"req","ts":…,"c":…} 和 {"t":"hb"}；收到 resp、hb、notice、relogin、stop。
+    /// 心跳、推送、异地登录和停止在接收线程上依次触发；应答回调在线程池上执行，回调等待时不耽误后面的行。
     /// 事件都在后台线程上触发，由订阅方自己切换到界面线程。
     /// </summary>
     public class TCPSingleton
@@ -111,7 +112,7 @@ namespace MatchTrader.NetCore
         }
 
         /// <summary>
-        /// 发送请求；应答到达时在接收线程上回调一次（绝不在本方法内回调）
+        /// 发送请求；应答到达时在线程池上回调一次（绝不在本方法内回调）
         /// </summary>
         public void FuncSend(string content, string timestamp, DataReceive callback)
         {
@@ -212,7 +213,17 @@ namespace MatchTrader.NetCore
                         if (ts == null || !callbacks.TryGetValue(ts, out callback)) return;
                         callbacks.Remove(ts);
                     }
-                    callback(new ReceiveData { Data = (string)message["d"] });
+                    ReceiveData data = new ReceiveData { Data = (string)message["d"] };
+                    ThreadPool.QueueUserWorkItem(state =>
+                    {
+                        try
+                        {
+                            callback(data);
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    });
                     break;
                 case "hb":
                     lock (sync)

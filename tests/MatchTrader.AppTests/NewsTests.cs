@@ -42,18 +42,19 @@ namespace MatchTrader.Tests
             NewsPopForm form = Dialogs.WaitForm<NewsPopForm>();
             Assert.Equal(new[] { "停市通知" }, Titles(form));
             Assert.Equal("明日停市一天。", App.On(() => App.Find<TextBox>(form, "textBox_content").Text));
-            Assert.True(App.WaitFor(() => MaxNewsId() == kept + 1));
             // While the window is open the client still gets its replies: the clock still refreshes.
             Assert.True(NetworkTests.ClockComesBackToTheStandInsTime());
             Button close = App.On(() => App.Find<Button>(form, "button_close"));
             Assert.True(App.On(() => close.Parent.ClientRectangle.Contains(close.Bounds)), "the close button lies outside its panel");
             Close(form);
+            // The id is kept once the window that shows the news is closed.
+            Assert.True(App.WaitFor(() => MaxNewsId() == kept + 1));
 
             App.StandIn.Command("news 复市通知|后日照常交易。");
             form = Dialogs.WaitForm<NewsPopForm>();
             Assert.Equal(new[] { "复市通知" }, Titles(form));
-            Assert.Equal(kept + 2, MaxNewsId());
             Close(form);
+            Assert.True(App.WaitFor(() => MaxNewsId() == kept + 2));
         }
     }
 }

@@ -151,6 +151,26 @@ namespace MatchTrader.Tests
         }
 
         [Fact]
+        public void AHeldReplyCallback_HoldsUpNeitherTheNextReplyNorTheHeartbeat()
+        {
+            ConnectToPeer();
+            var release = new ManualResetEventSlim();
+            var second = new ManualResetEventSlim();
+            var beat = new ManualResetEventSlim();
+            HeartBeartRecvHandler onBeat = () => beat.Set();
+            tcp.HeartBeatRecv += onBeat;
+            tcp.FuncSend("a=1", "t1", d => release.Wait(10000));
+            tcp.FuncSend("a=2", "t2", d => second.Set());
+            peer.Send("{\"t\":\"resp\",\"ts\":\"t1\",\"d\":\"{}\"}");
+            peer.Send("{\"t\":\"resp\",\"ts\":\"t2\",\"d\":\"{}\"}");
+            peer.Send("{\"t\":\"hb\"}");
+            bool arrived = second.Wait(5000) && beat.Wait(5000);
+            release.Set();
+            tcp.HeartBeatRecv -= onBeat;
+            Assert.True(arrived);
+        }
+
+        [Fact]
         public void HeartStop_AfterThePeerStopsAnsweringHeartbeats()
         {
             ConnectToPeer();
