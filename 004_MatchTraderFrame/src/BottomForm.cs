@@ -50,6 +50,13 @@ namespace MatchTrader.Frame
             this.buySellControl_buy.SetUI();
             this.buySellControl_sell.SetUI();
 
+            // Likewise the totals' grids on pages not yet shown: a grid whose handle is made after
+            // its first binding builds its columns anew and loses the headers that Prepare sets.
+            foreach (string grid in new[] { "dataGridView_done", "dataGridView_deputy" })
+            {
+                IntPtr handle = this.bottomTradeTotalControl1.Controls.Find(grid, true)[0].Handle;
+            }
+
             this.bottomTradeTotalControl1.Prepare();
             this.bottomTradeTotalControl1.ReSelectTab();
 
@@ -138,7 +145,7 @@ namespace MatchTrader.Frame
         }
 
         /// <summary>
-        /// Tabs are on the left so the 269 px high order controls fit the 270 px panel; the
+        /// Tabs are on the left so the order controls get the panel's whole height; the
         /// titles are drawn one character per line.
         /// </summary>
         private void tabControl_trade_DrawItem(object sender, DrawItemEventArgs e)
@@ -222,7 +229,6 @@ namespace MatchTrader.Frame
             // 
             this.buySellControl_buy.Location = new System.Drawing.Point(0, 0);
             this.buySellControl_buy.Name = "buySellControl_buy";
-            this.buySellControl_buy.Size = new System.Drawing.Size(385, 269);
             this.buySellControl_buy.TabIndex = 0;
             this.buySellControl_buy.TradeType = 0;
             // 
@@ -230,7 +236,6 @@ namespace MatchTrader.Frame
             // 
             this.buySellControl_sell.Location = new System.Drawing.Point(0, 0);
             this.buySellControl_sell.Name = "buySellControl_sell";
-            this.buySellControl_sell.Size = new System.Drawing.Size(385, 269);
             this.buySellControl_sell.TabIndex = 0;
             this.buySellControl_sell.TradeType = 1;
             // 

@@ -779,7 +779,7 @@ namespace MatchTrader.Frame
                 (productId , out flag);
             if (flag && p != null)
             {
-                if (this.comboBox_code.SelectedText != p.Code)
+                if ((string)this.comboBox_code.SelectedItem != p.Code)
                 {
                     // Selects the listed code matching the current product. If it is not listed,
                     // the selection stays as it is.

@@ -212,6 +212,55 @@ namespace MatchTrader.Tests
             Assert.Equal(view, App.On(() => container.ParamList));
         }
 
+        [Fact]
+        public void OrderPanels_ShowTheWholeBookRightOfTheInputs()
+        {
+            App.LogIn();
+            foreach (string name in new[] { "buySellControl_buy", "buySellControl_sell" })
+            {
+                BuySellControl panel = Find<BuySellControl>(name);
+                Control book = App.On(() => panel.Controls["threePriceControl1"]);
+                int inputs = App.On(() => new[] { "comboBox_code", "comboBox_name", "numericUpDown_price", "numericUpDown_count" }.Max(c => panel.Controls[c].Right));
+                Assert.True(App.On(() => book.Left) >= inputs, name + ": the book lies over the inputs");
+                Assert.True(App.On(() => panel.Left + book.Right <= panel.Parent.ClientSize.Width), name + ": the book is cut off");
+            }
+        }
+
+        [Fact]
+        public void FillsAndOrdersPages_ShowTheirHeadersTheFirstTimeTheyAreOpened()
+        {
+            App.LogIn();
+            TabControl tabs = Find<TabControl>("tabControl1");
+            int saved = App.On(() => tabs.SelectedIndex);
+            foreach (var page in new[] { new { Index = 1, Grid = "dataGridView_done", Column = "BuyCount", Header = "买入量" },
+                new { Index = 2, Grid = "dataGridView_deputy", Column = "Id", Header = "委托单号" } })
+            {
+                DataGridView grid = Find<DataGridView>(page.Grid);
+                App.On(() => tabs.SelectedIndex = page.Index);
+                Assert.Equal(page.Header, App.On(() => grid.Columns[page.Column].HeaderText));
+            }
+            App.On(() => tabs.SelectedIndex = saved);
+        }
+
+        [Fact]
+        public void SellPanel_SelectsTheProductAgainAfterARebuildLeftNothingSelected()
+        {
+            App.LogIn();
+            BuySellControl sell = Find<BuySellControl>("buySellControl_sell");
+            ComboBox sellCode = App.On(() => App.Find<ComboBox>(sell, "comboBox_code"));
+            Select(sell, "200001", "63.80");
+            // 100001 is not held: the rebuild after the positions reload selects nothing.
+            Global.CurrentProductId = 1;
+            Global.TradeTotalLoader.LoadPosition();
+            Assert.True(App.WaitFor(() => sellCode.SelectedIndex == -1 && sellCode.Items.Count > 0));
+
+            Global.CurrentProductId = 3;
+            App.On(() => GlobalEventSingleton.CreateInstance().BroadCast_ProductFormChange(ProductFormType.PriceControl));
+            Assert.Equal("200001", App.On(() => (string)sellCode.SelectedItem));
+            Assert.Equal("委托成功", Trade(sell, 63.50m, 1));
+            Assert.Equal("撤单成功", Cancel("button_cancelLast"));
+        }
+
         static List<DeputyModel_out> Mine(DataGridView orders)
         {
             return Rows<DeputyModel_out>(orders).Where(o => o.ProductCode == "100002" || o.ProductCode == "200001").ToList();
