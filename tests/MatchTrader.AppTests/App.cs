@@ -117,7 +117,19 @@ namespace MatchTrader.Tests
                     news.Close();
                     return titles;
                 });
+                // The window's own message loop may still take a message after Close, and a
+                // forced exit handled in it would end only that loop. The loader keeps the id once
+                // ShowDialog has returned.
+                Assert.True(WaitFor(() => MaxNewsId() > 0));
             }
+        }
+
+        /// <summary>The largest news id kept in config.ini (0 when none is kept).</summary>
+        public static int MaxNewsId()
+        {
+            int id;
+            int.TryParse(new IniFile(GlobalSingleton.CreateInstance().CfgFilePath).ReadValue("NewsCache", "MaxNewsId"), out id);
+            return id;
         }
 
         static void Type(string user, string password)

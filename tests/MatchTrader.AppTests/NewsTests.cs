@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
 using MatchTrader.Frame;
-using MatchTrader.Frame.Core;
 using Xunit;
 
 namespace MatchTrader.Tests
@@ -18,13 +17,6 @@ namespace MatchTrader.Tests
             return App.On(() => App.Find<ListView>(form, "listView_news").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray());
         }
 
-        static int MaxNewsId()
-        {
-            int id;
-            int.TryParse(new IniFile(GlobalSingleton.CreateInstance().CfgFilePath).ReadValue("NewsCache", "MaxNewsId"), out id);
-            return id;
-        }
-
         static void Close(NewsPopForm form)
         {
             App.On(() => App.Find<Button>(form, "button_close").PerformClick());
@@ -36,7 +28,7 @@ namespace MatchTrader.Tests
         {
             App.LogIn();
             Assert.Equal(new[] { "系统上线公告", "交易时间说明" }, App.StartNews);
-            int kept = MaxNewsId();
+            int kept = App.MaxNewsId();
 
             App.StandIn.Command("news 停市通知|明日停市一天。");
             NewsPopForm form = Dialogs.WaitForm<NewsPopForm>();
@@ -48,13 +40,13 @@ namespace MatchTrader.Tests
             Assert.True(App.On(() => close.Parent.ClientRectangle.Contains(close.Bounds)), "the close button lies outside its panel");
             Close(form);
             // The id is kept once the window that shows the news is closed.
-            Assert.True(App.WaitFor(() => MaxNewsId() == kept + 1));
+            Assert.True(App.WaitFor(() => App.MaxNewsId() == kept + 1));
 
             App.StandIn.Command("news 复市通知|后日照常交易。");
             form = Dialogs.WaitForm<NewsPopForm>();
             Assert.Equal(new[] { "复市通知" }, Titles(form));
             Close(form);
-            Assert.True(App.WaitFor(() => MaxNewsId() == kept + 2));
+            Assert.True(App.WaitFor(() => App.MaxNewsId() == kept + 2));
         }
     }
 }
