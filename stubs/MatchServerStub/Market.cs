@@ -470,7 +470,8 @@ namespace MatchServerStub
         {
             var news = new NewsModel_out
             {
-                Id = News.Count == 0 ? 1 : News.Max(n => n.Id) + 1,
+                // Seconds since 2020 stay above the ids an earlier run handed out; +1 keeps them rising within a run.
+                Id = Math.Max((int)(DateTime.UtcNow - new DateTime(2020, 1, 1)).TotalSeconds, News.Count == 0 ? 1 : News.Max(n => n.Id) + 1),
                 SysCreateTime = DateTime.Now, Title = title, Content = content
             };
             News.Add(news);

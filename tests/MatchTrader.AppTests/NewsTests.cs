@@ -39,14 +39,15 @@ namespace MatchTrader.Tests
             Button close = App.On(() => App.Find<Button>(form, "button_close"));
             Assert.True(App.On(() => close.Parent.ClientRectangle.Contains(close.Bounds)), "the close button lies outside its panel");
             Close(form);
-            // The id is kept once the window that shows the news is closed.
-            Assert.True(App.WaitFor(() => App.MaxNewsId() == kept + 1));
+            // The id is kept once the window that shows the news is closed; added ids only rise.
+            Assert.True(App.WaitFor(() => App.MaxNewsId() > kept));
+            kept = App.MaxNewsId();
 
             App.StandIn.Command("news 复市通知|后日照常交易。");
             form = Dialogs.WaitForm<NewsPopForm>();
             Assert.Equal(new[] { "复市通知" }, Titles(form));
             Close(form);
-            Assert.True(App.WaitFor(() => App.MaxNewsId() == kept + 2));
+            Assert.True(App.WaitFor(() => App.MaxNewsId() > kept));
         }
     }
 }
