@@ -38,9 +38,8 @@ namespace Galnelix.Framework.NetWork
         /// <returns>接口返回值值</returns>  
         public byte[] Download(string url, string referer, ref CookieContainer myCookieContainer, Encoding encoder, string UserAgent)
         {
-            // If the request fails, the caller gets this 1024-byte zero-filled array back rather
-            // than null.
-            byte[] ret = new byte[1024];
+            // If the request fails, the caller gets null, as from the other Download overload.
+            byte[] ret = null;
             try
             {
                 HttpWebRequest request = HttpWebRequest.Create(url) as HttpWebRequest;
@@ -176,16 +175,15 @@ namespace Galnelix.Framework.NetWork
         /// <returns>转换后输出</returns>
         public string GB2Unicode(string strSearch)
         {
-            // The result starts with a single space. Each byte then adds "% " plus its lowercase
-            // hex digits with no zero padding, so byte 0x0A adds "% a".
-            string strReturn = " ";
+            // Each byte adds "%" plus its two lowercase hex digits, so byte 0x0A adds "%0a".
+            string strReturn = "";
             // The text is encoded as GB2312 bytes before conversion, so characters that GB2312
             // cannot represent are replaced by the encoder.
             System.Text.Encoding uGB = System.Text.Encoding.GetEncoding("GB2312");
             byte[] bSearch = uGB.GetBytes(strSearch);
             for (int i = 0; i < bSearch.Length; i++)
             {
-                string b = "% " + bSearch[i].ToString("x");
+                string b = "%" + bSearch[i].ToString("x2");
                 strReturn = strReturn + b;
             }
             return strReturn;

@@ -604,9 +604,9 @@ namespace MatchServer.Model
             List<TickModel> tempList = new List<TickModel>();
             lock (this)
             {
-                // Walks from the last index toward 0 and stops at the first tick earlier than the
-                // cutoff. The result is in the reverse of the queue order.
-                for (int i = TickQueue.Count - 1; i >= 0; i--)
+                // Walks from index 0, the newest tick, and stops at the first tick earlier than the
+                // cutoff. The result keeps the queue order, newest first.
+                for (int i = 0; i < TickQueue.Count; i++)
                 {
                     TickModel model = TickQueue[i];
                     DateTime tempDtime = DateTime.Parse(tempDate + " " + model.DateTime);
@@ -713,11 +713,15 @@ namespace MatchServer.Model
 
                 // 0 means no high or low yet today, so the first price starts the range. The
                 // maxPrice and minPrice arguments are not used here; only the price of each notice
-                // widens the range.
-                if (MaxPrice == 0) { MaxPrice = price; } else { MaxPrice = Math.Max(MaxPrice, price); }
-                if (MinPrice == 0) { MinPrice = price; } else { MinPrice = Math.Min(MinPrice, price); }
+                // widens the range. A notice with price 0 (no trade) leaves the range and the
+                // price as they were.
+                if (price > 0)
+                {
+                    if (MaxPrice == 0) { MaxPrice = price; } else { MaxPrice = Math.Max(MaxPrice, price); }
+                    if (MinPrice == 0) { MinPrice = price; } else { MinPrice = Math.Min(MinPrice, price); }
 
-                Price = price;
+                    Price = price;
+                }
                 RefreshTime2 = DateTime.Now;
 
                 // An empty side of the book leaves the previous best price in place.
@@ -1156,27 +1160,32 @@ namespace MatchServer.Model
         public object Clone()
         {
             // MemberwiseClone shares the list references, so each list is replaced below with new
-            // items. This keeps later changes to the original out of the clone.
-            ProductModel_out model = (ProductModel_out)this.MemberwiseClone();
-            model.BuyDeputeList = new List<DeputeModels>();
-            foreach (var item in BuyDeputeList)
+            // items. This keeps later changes to the original out of the clone. The copy is made
+            // under the lock that the notice methods hold while they change the lists.
+            ProductModel_out model;
+            lock (this)
             {
-                model.BuyDeputeList.Add(new DeputeModels { Count = item.Count, Price = item.Price });
-            }
-            model.SellDeputeList = new List<DeputeModels>();
-            foreach (var item in SellDeputeList)
-            {
-                model.SellDeputeList.Add(new DeputeModels { Price = item.Price, Count = item.Count });
-            }
-            model.TickQueue = new List<TickModel>();
-            foreach (var item in TickQueue)
-            {
-                model.TickQueue.Add(new TickModel { Type = item.Type, Price = item.Price, DateTime = item.DateTime, Count = item.Count });
-            }
-            model.cacheKline = new List<KLineModel>();
-            foreach (var item in cacheKline)
-            {
-                model.cacheKline.Add(new KLineModel { Close = item.Close, High = item.High, Low = item.Low, Open = item.Open, time = item.time, Volume = item.Volume });
+                model = (ProductModel_out)this.MemberwiseClone();
+                model.BuyDeputeList = new List<DeputeModels>();
+                foreach (var item in BuyDeputeList)
+                {
+                    model.BuyDeputeList.Add(new DeputeModels { Count = item.Count, Price = item.Price });
+                }
+                model.SellDeputeList = new List<DeputeModels>();
+                foreach (var item in SellDeputeList)
+                {
+                    model.SellDeputeList.Add(new DeputeModels { Price = item.Price, Count = item.Count });
+                }
+                model.TickQueue = new List<TickModel>();
+                foreach (var item in TickQueue)
+                {
+                    model.TickQueue.Add(new TickModel { Type = item.Type, Price = item.Price, DateTime = item.DateTime, Count = item.Count });
+                }
+                model.cacheKline = new List<KLineModel>();
+                foreach (var item in cacheKline)
+                {
+                    model.cacheKline.Add(new KLineModel { Close = item.Close, High = item.High, Low = item.Low, Open = item.Open, time = item.time, Volume = item.Volume });
+                }
             }
             return model;
         }

@@ -72,6 +72,11 @@ namespace MatchTrader.Tests
 
             answer = new byte[] { 0, 1, 2, 250, 255 };
             Assert.Equal(answer, http.Download(url + "f.rar", ""));
+            CookieContainer cookies = new CookieContainer();
+            Assert.Equal(answer, http.Download(url + "f.rar", "", ref cookies, Encoding.UTF8, ""));
+
+            listener.Stop();
+            Assert.Null(http.Download(url + "f.rar", "", ref cookies, Encoding.UTF8, ""));
         }
 
         [Fact]
