@@ -209,7 +209,7 @@ namespace MatchTrader
 
         /// <summary>
         /// Each public property becomes name=value followed by "&amp;", so the result always ends
-        /// with "&amp;". A null value gives "Name=".
+        /// with "&amp;". The value is percent-encoded as a form post needs; a null value gives "Name=".
         /// </summary>
         public string ToParamStr()
         {
@@ -217,7 +217,7 @@ namespace MatchTrader
             var properties = this.GetType().GetProperties();
             foreach (var property in properties)
             {
-                param = param + property.Name + "=" + property.GetValue(this, null);
+                param = param + property.Name + "=" + Uri.EscapeDataString(Convert.ToString(property.GetValue(this, null)));
                 param = param + "&";
             }
             return param;

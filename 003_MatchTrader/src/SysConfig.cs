@@ -18,8 +18,8 @@ namespace MatchTrader
                                                  new Server() {Name = "本地服务器1", Host = "trade.example", Port = 9290},
                                                  new Server() {Name = "本地服务器2", Host = "trade.example", Port = 9291},
                                                  new Server() {Name = "本地服务器3", Host = "trade.example", Port = 9292},
-                                                 new Server() {Name = "本地服务器3", Host = "trade.example", Port = 9293},
-                                                 new Server() {Name = "本地服务器3", Host = "trade.example", Port = 9294},
+                                                 new Server() {Name = "本地服务器4", Host = "trade.example", Port = 9293},
+                                                 new Server() {Name = "本地服务器5", Host = "trade.example", Port = 9294},
                                              };
                                                
 

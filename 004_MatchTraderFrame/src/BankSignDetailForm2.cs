@@ -117,7 +117,7 @@ namespace MatchTrader.Frame
             {
                 comboBox_province.SelectedItem = model.Province;
             }
-            else
+            else if (comboBox_province.Items.Count > 0)
             {
                 comboBox_province.SelectedIndex = 0;
             }
@@ -210,12 +210,19 @@ namespace MatchTrader.Frame
                 Dictionary<string, string> errDict;
                 signFunc.Call("SignDetail", model_in, out errDict);
                 UIHelper.AlertFuncFail(this, errDict, model_in);
-                button_do.Enabled = false;
+                button_do.Enabled = errDict.Count > 0;
             }
         }
         private void signFunc_FuncResult(ResultModel_out result)
         {
             UIHelper.AlertFuncResult(this, result, true);
+            if (!result.IsSucc)
+            {
+                UIHelper.UIMethod(this, new MethodInvoker(() =>
+                {
+                    button_do.Enabled = true;
+                }));
+            }
         }
 
         private void signFunc_FuncError(ErrorModel_out error)
@@ -311,8 +318,8 @@ namespace MatchTrader.Frame
         private void BankSignDetailForm_Load(object sender, EventArgs e)
         {
             BankSignInfoDetailLoader loader = new BankSignInfoDetailLoader();
-            loader.LoadSignInfo();
             loader.LoadBankSignDetailSucc += new LoadBankSignDetailSuccHandler(loader_LoadBankSignDetailSucc);
+            loader.LoadSignInfo();
         }
 
         /// <summary>

@@ -229,7 +229,7 @@ namespace MatchTrader.Frame
 
                             // Rounds half away from zero. For example, 3 × 1.675 = 5.025 becomes
                             // "5.03", where the default banker's rounding would give 5.02.
-                            item.MarketValue = Math.Round(item.AllCount * pModel.Price, 2, MidpointRounding.AwayFromZero).ToString();
+                            item.MarketValue = Math.Round(item.AllCount * price, 2, MidpointRounding.AwayFromZero).ToString();
                             // With price 12, average 10 and 100 held, the profit is (12 − 10) ×
                             // 100 = 200. A fallback price of 0 or less gives a profit of 0.
                             decimal holdProfit = price <= 0 ? 0 : (price - decimal.Parse(item.AvgPrice)) * item.AllCount;
@@ -613,9 +613,9 @@ namespace MatchTrader.Frame
             {
                 // Checks again after the dialog closes, because the order list can reload while
                 // the dialog is open.
-                if (globalSingleton.TradeTotalLoader.GetAllDeputes().Count <= 0)
+                if (globalSingleton.TradeTotalLoader.GetAllBuyDeputes().Count <= 0)
                 {
-                    MessageBox.Show("暂无挂单");
+                    MessageBox.Show("暂无买单");
                     return;
                 }
                 CancelAll(0);
@@ -637,9 +637,9 @@ namespace MatchTrader.Frame
             DialogResult result = MessageBox.Show("您确认要撤销全部卖单吗？", "提示", MessageBoxButtons.OKCancel);
             if (result == DialogResult.OK)
             {
-                if (globalSingleton.TradeTotalLoader.GetAllDeputes().Count <= 0)
+                if (globalSingleton.TradeTotalLoader.GetAllSellDeputes().Count <= 0)
                 {
-                    MessageBox.Show("暂无挂单");
+                    MessageBox.Show("暂无卖单");
                     return;
                 }
                 CancelAll(1);
@@ -671,7 +671,9 @@ namespace MatchTrader.Frame
                 func.FuncResult += new FuncResultHandler<ResultModel_out>(cancelLastDeputeFunc_FuncResult);
                 func.FuncError += new FuncErrorHandler(cancelLastDeputeFunc_FuncError);
                 Dictionary<string, string> errDict = new Dictionary<string, string>();
-                func.Call("CancelLastDepute", new ModelInBase(), out errDict);
+                ModelInBase inModel = new ModelInBase();
+                func.Call("CancelLastDepute", inModel, out errDict);
+                UIHelper.AlertFuncFail(this, errDict, inModel);
             }
         }
 
@@ -775,13 +777,14 @@ namespace MatchTrader.Frame
         #endregion
 
         /// <summary>
-        /// Cancels the order in the double-clicked row after the user confirms. The row index is
-        /// used as an index into deputyList.
+        /// Cancels the order in the double-clicked row after the user confirms. The order is the
+        /// one the row shows when it is clicked, even if a reload replaces deputyList meanwhile.
         /// </summary>
         private void dataGridView_deputy_CellMouseDoubleClick(object sender, DataGridViewCellMouseEventArgs e)
         {
             if (e.RowIndex >= 0)
             {//双击
+                DeputyModel_out item = dataGridView_deputy.Rows[e.RowIndex].DataBoundItem as DeputyModel_out;
                 DialogResult result = MessageBox.Show("确认要撤单吗?", "提示",
                     MessageBoxButtons.OKCancel
                     );
@@ -790,7 +793,7 @@ namespace MatchTrader.Frame
                     int dId = 0;
                     try
                     {
-                        dId = deputyList[e.RowIndex].Id;
+                        dId = item.Id;
                         CancelById(dId);
                     }
                     catch
@@ -807,10 +810,12 @@ namespace MatchTrader.Frame
             func.FuncError += new FuncErrorHandler(cancelDeputeFunc_FuncError);
             func.FuncResult += new FuncResultHandler<ResultModel_out>(cancelDeputeFunc_FuncResult);
             Dictionary<string, string> errDict = new Dictionary<string, string>();
-            func.Call("CancelDepute", new CancelDeputeModel_in()
+            CancelDeputeModel_in inModel = new CancelDeputeModel_in()
             {
                 DeputeId = dId
-            }, out errDict);
+            };
+            func.Call("CancelDepute", inModel, out errDict);
+            UIHelper.AlertFuncFail(this, errDict, inModel);
         }
 
         void cancelDeputeFunc_FuncResult(ResultModel_out result)
@@ -836,7 +841,7 @@ namespace MatchTrader.Frame
                 int dId = 0;
                 try
                 {
-                    dId = deputyList[deputeRowIndex].Id;
+                    dId = ((DeputyModel_out)dataGridView_deputy.Rows[deputeRowIndex].DataBoundItem).Id;
                     CancelById(dId);
                 }
                 catch

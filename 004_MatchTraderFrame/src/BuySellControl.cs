@@ -551,10 +551,10 @@ namespace MatchTrader.Frame
             else
             {
                 List<PositionModel_out> positions = globalSingleton.TradeTotalLoader.GetAllPositions();
-                string code = this.comboBox_code.SelectedItem.ToString();
+                string code = Convert.ToString(this.comboBox_code.SelectedItem);
                 int count = 0;
-                // Uses the first position whose code matches the selected code. Without a match
-                // the sell count shows 0.
+                // Uses the first position whose code matches the selected code. Without a match,
+                // or with nothing selected, the sell count shows 0.
                 for (int i = 0; i < positions.Count; i++)
                 {
                     PositionModel_out p = positions[i];
@@ -687,9 +687,13 @@ namespace MatchTrader.Frame
             int productId = GlobalSingleton.CreateInstance().CurrentProductId;
             bool flag = false;
             this.product = globalSingleton.ProductPoolCache.GetProduct(productId, out flag);
+            if (this.product == null)
+            {
+                return ret;
+            }
             PositionModel_out position = globalSingleton.TradeTotalLoader.GetPosition(product.Code);
-            // Selects the current product only when a position exists and TradeStatus is 1. The
-            // return value tells whether the selection was made.
+            // Selects the current product only when it is in the pool, a position exists and
+            // TradeStatus is 1. The return value tells whether the selection was made.
             if (position != null && this.product.TradeStatus == 1)
             {
                 comboBox_code.SelectedItem = this.product.Code;

@@ -587,8 +587,8 @@ namespace MatchTrader.Frame
             globalSingleton.AddQuickKey(new QuickKey() { Key = "TDX", Name = "TDX", Note = "通道线", Param = "ChannelLine", Type = 3 });
             globalSingleton.AddQuickKey(new QuickKey() { Key = "XGSX", Name = "XGSX", Note = "下甘氏线", Param = "DownGannLine", Type = 3 });
             globalSingleton.AddQuickKey(new QuickKey() { Key = "SGSX", Name = "SGSX", Note = "上甘氏线", Param = "UpGannLine", Type = 3 });
-            globalSingleton.AddQuickKey(new QuickKey() { Key = "HJFGX", Name = "HJFGX", Note = "趋势线", Param = "GoldDivisioArcs", Type = 3 });
-            globalSingleton.AddQuickKey(new QuickKey() { Key = "SX", Name = "SX", Note = "横线", Param = "Vertically", Type = 3 });
+            globalSingleton.AddQuickKey(new QuickKey() { Key = "HJFGH", Name = "HJFGH", Note = "黄金分割弧", Param = "GoldDivisioArcs", Type = 3 });
+            globalSingleton.AddQuickKey(new QuickKey() { Key = "SX", Name = "SX", Note = "竖线", Param = "Vertically", Type = 3 });
             globalSingleton.AddQuickKey(new QuickKey() { Key = "HX", Name = "HX", Note = "竖线", Param = "Vertically", Type = 3 });
             globalSingleton.AddQuickKey(new QuickKey() { Key = "HJFGX", Name = "HJFGX", Note = "黄金分割线", Param = "GoldDivisioLine", Type = 3 });
             globalSingleton.AddQuickKey(new QuickKey() { Key = "FBNQX", Name = "FBNQX", Note = "斐波那契线", Param = "FibonacciLine", Type = 3 });

@@ -175,49 +175,56 @@ namespace MatchTrader.Frame
         }
 
         /// <summary>
-        /// The flash lasts about 300 ms. A new thread sleeps, then restores only the rows whose
-        /// product id is in dict.
+        /// The flash lasts about 300 ms. A new thread sleeps, then restores, on the UI thread, only
+        /// the rows whose product id is in dict.
         /// </summary>
         void HighlightRestore(Dictionary<int, int> dict)
         {
             Thread t = new Thread(() =>
             {
                 Thread.Sleep(300);
-
-                for (int i = 0; i < productList.Count; i++)
+                if (this.IsDisposed || !this.IsHandleCreated)
                 {
-                    int productId = productList[i].Id;
-                    if (dict.ContainsKey(productId))
-                    {
-                        bool result = false;
-
-                        ProductModel_out p = globalSingleton.ProductPoolCache.GetProduct(productList[i].Id, out result);
-                        decimal TW_Close = p.TW_Close;
-                        decimal TopRate = p.TopRate;
-                        decimal BottomRate = p.BottomRate;
-
-                        // A product with no previous close, TW_Close 0, is measured against its
-                        // IPO price and IPO limits instead. The same rule appears in
-                        // ModifyProducts, ToViewModel and SetProductRowCellFontColor.
-                        if (p.TW_Close == 0)
-                        {
-                            TW_Close = p.IPOPrice;
-                            TopRate = p.IPOTopRate;
-                            BottomRate = p.IPOBottomRate;
-                        }
-
-                        HighlightCellRestore(i, "Price", p.Price, TW_Close);
-                        HighlightCellRestore(i, "UpDown", p.Price - TW_Close, 0);
-                        HighlightCellRestore(i, "UpDownRate", p.Price - TW_Close, 0);
-                        HighlightCellRestore(i, "High", p.MaxPrice, TW_Close);
-                        HighlightCellRestore(i, "Low", p.MinPrice, TW_Close);
-                        // Average price is AllMoney / DayAllTrade, taken as 0 when nothing has
-                        // traded, which avoids division by zero.
-                        HighlightCellRestore(i, "AvgPrice", p.DayAllTrade == 0 ? 0 : p.AllMoney / p.DayAllTrade, TW_Close);
-                        HighlightCellRestore(i, "AskPrice", p.BuyFirstPrice, TW_Close);
-                        HighlightCellRestore(i, "BidPrice", p.SellFirstPrice, TW_Close);
-                    }
+                    return;
                 }
+                // The grid and the bound list belong to the UI thread, so the restore runs there.
+                UIHelper.UIMethod(this, new MethodInvoker(() =>
+                {
+                    for (int i = 0; i < productList.Count; i++)
+                    {
+                        int productId = productList[i].Id;
+                        if (dict.ContainsKey(productId))
+                        {
+                            bool result = false;
+
+                            ProductModel_out p = globalSingleton.ProductPoolCache.GetProduct(productList[i].Id, out result);
+                            decimal TW_Close = p.TW_Close;
+                            decimal TopRate = p.TopRate;
+                            decimal BottomRate = p.BottomRate;
+
+                            // A product with no previous close, TW_Close 0, is measured against its
+                            // IPO price and IPO limits instead. The same rule appears in
+                            // ModifyProducts, ToViewModel and SetProductRowCellFontColor.
+                            if (p.TW_Close == 0)
+                            {
+                                TW_Close = p.IPOPrice;
+                                TopRate = p.IPOTopRate;
+                                BottomRate = p.IPOBottomRate;
+                            }
+
+                            HighlightCellRestore(i, "Price", p.Price, TW_Close);
+                            HighlightCellRestore(i, "UpDown", p.Price - TW_Close, 0);
+                            HighlightCellRestore(i, "UpDownRate", p.Price - TW_Close, 0);
+                            HighlightCellRestore(i, "High", p.MaxPrice, TW_Close);
+                            HighlightCellRestore(i, "Low", p.MinPrice, TW_Close);
+                            // Average price is AllMoney / DayAllTrade, taken as 0 when nothing has
+                            // traded, which avoids division by zero.
+                            HighlightCellRestore(i, "AvgPrice", p.DayAllTrade == 0 ? 0 : p.AllMoney / p.DayAllTrade, TW_Close);
+                            HighlightCellRestore(i, "AskPrice", p.BuyFirstPrice, TW_Close);
+                            HighlightCellRestore(i, "BidPrice", p.SellFirstPrice, TW_Close);
+                        }
+                    }
+                }));
             });
             t.Start();
         }

@@ -62,7 +62,8 @@ namespace MatchTrader.Frame
         private Timer timeTimer1;
 
         /// <summary>
-        /// The order panel starts expanded at 270 pixels; Load collapses it to 0 for guests.
+        /// The order panel starts expanded at 270 pixels; Load collapses it to 0 for guests and
+        /// when the user setting does not ask for the split order panel.
         /// </summary>
         public TradeContainerForm()
         {
@@ -99,11 +100,11 @@ namespace MatchTrader.Frame
                 else
                 {
                     this.IsExpend = false;
+                    this.panel1.Height = 0;
                 } 
             }
 
-            // These global subscriptions are never removed here, so the singleton keeps this form
-            // reachable after it closes.
+            // These global subscriptions are removed again in Dispose.
             this.globalEventSingleton.ProductFormChangeEvent += new ProductFormChangeHandler(TradeContainerForm_ProductFormChangeEvent);
             this.globalEventSingleton.NetStatusChangeEvent += new NetStatusChangeHandler(TradeContainerForm_NetStatusChangeEvent);
             this.globalEventSingleton.KeyDownEvent += new KeyDownHandler(globalEventSingleton_KeyDownEvent);
@@ -166,6 +167,7 @@ namespace MatchTrader.Frame
                 quickInputForm.ShowTop = this.Top + this.Height;
                 quickInputForm.InputString = ((char)e.KeyValue).ToString();
                 quickInputForm.ShowDialog();
+                quickInputForm.Dispose();
 
                 return;
             }
@@ -177,6 +179,7 @@ namespace MatchTrader.Frame
                 quickInputForm.ShowTop = this.Top + this.Height;
                 quickInputForm.InputString = e.KeyCode.ToString().ToLower().Replace("numpad", "");
                 quickInputForm.ShowDialog();
+                quickInputForm.Dispose();
 
                 return;
             }
@@ -573,6 +576,13 @@ namespace MatchTrader.Frame
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                this.globalEventSingleton.ProductFormChangeEvent -= new ProductFormChangeHandler(TradeContainerForm_ProductFormChangeEvent);
+                this.globalEventSingleton.NetStatusChangeEvent -= new NetStatusChangeHandler(TradeContainerForm_NetStatusChangeEvent);
+                this.globalEventSingleton.KeyDownEvent -= new KeyDownHandler(globalEventSingleton_KeyDownEvent);
+                this.globalEventSingleton.QuickCommandEvent -= new QuickCommandHandler(globalEventSingleton_QuickCommandEvent);
             }
             base.Dispose(disposing);
         }

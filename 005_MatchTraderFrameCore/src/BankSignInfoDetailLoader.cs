@@ -68,6 +68,6 @@ namespace MatchTrader.Frame.Core
         /// <summary>
         /// 是否正在调用LoadSignInfo
         /// </summary>
-        static bool isLoading = false;
+        bool isLoading = false;
     }
 }

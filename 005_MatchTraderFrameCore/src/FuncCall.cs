@@ -43,8 +43,15 @@ namespace MatchTrader.Frame.Core
                 {
                     globalSingleTon.TCPSingleton.FuncSend(content, timestamp, FuncDataReceive);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    // A request that cannot be sent is answered with an error, on the thread pool
+                    // as a reply would be.
+                    ErrorModel_out error = new ErrorModel_out { ErrorCode = "NET", ErrorMsg = ex.Message, Timestamp = timestamp };
+                    if (this.FuncError != null)
+                    {
+                        System.Threading.ThreadPool.QueueUserWorkItem(state => this.FuncError(error));
+                    }
                 }
             }
             return timestamp;

@@ -36,7 +36,7 @@ namespace MatchTrader.Frame.Core
             this.globalSingleTon.LastHeartBeat = System.DateTime.Now;
 
             // Handlers are attached to the shared TCPSingleton in the constructor, once per
-            // instance, not in Start.
+            // instance, not in Start, and removed again by Abort.
             this.globalSingleTon.TCPSingleton.HeartBeatRecv += new HeartBeartRecvHandler(TCPSingleton_HeartBeatRecv);
             this.globalSingleTon.TCPSingleton.HeartStop += new HeartStopHandler(TCPSingleton_HeartStop);
         }
@@ -58,6 +58,8 @@ namespace MatchTrader.Frame.Core
 
         public void Abort()
         {
+            this.globalSingleTon.TCPSingleton.HeartBeatRecv -= new HeartBeartRecvHandler(TCPSingleton_HeartBeatRecv);
+            this.globalSingleTon.TCPSingleton.HeartStop -= new HeartStopHandler(TCPSingleton_HeartStop);
             if (th != null && th.IsAlive)
             {
                 try

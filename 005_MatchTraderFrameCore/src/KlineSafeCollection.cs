@@ -127,24 +127,20 @@ namespace MatchTrader.Frame.Core
                         var currentUnix = myProcesser.GetStandTime(currentK.time, periodIndex);
                         var lastUnix = myProcesser.GetStandTime(lastK.time, periodIndex);
 
-                        // For the Unit period a new candle is appended only when the time moves
-                        // forward. For every other period the last candle is always merged, even
-                        // if the new data falls in a later period.
-                        if (periodIndex == (int)PeriodType.Unit)
+                        // In every period a new candle is appended when the data falls in a later
+                        // period than the last candle; otherwise the last candle is merged.
+                        if (currentUnix > lastUnix)
                         {
-                            if (currentUnix > lastUnix)
+                            lastK = new KLineModel()
                             {
-                                KlineCollection.Add(new KLineModel()
-                                {
-                                    Close = currentK.Close,
-                                    Volume = currentK.Volume,
-                                    Low = currentK.Low,
-                                    High = currentK.High,
-                                    time = currentUnix,
-                                    Open = currentK.Open
-                                });
-
-                            }
+                                Close = currentK.Close,
+                                Volume = currentK.Volume,
+                                Low = currentK.Low,
+                                High = currentK.High,
+                                time = currentUnix,
+                                Open = currentK.Open
+                            };
+                            KlineCollection.Add(lastK);
                         }
                         else
                         {

@@ -86,12 +86,13 @@ namespace MatchTrader.Frame.Core
         }
 
         /// <summary>
-        /// Requires a non-empty list; callers check Count first. Example: ids 5, 9, 7 store 9.
+        /// The stored id never moves back. Example: ids 5, 9, 7 store 9; with 12 stored, they
+        /// leave 12.
         /// </summary>
         private void WriteMaxId(List<NewsModel_out> newsList)
         {
-            int curMaxNewsId = newsList[0].Id;
-            for (int i = 1; i < newsList.Count; i++)
+            int curMaxNewsId = ReadMaxId();
+            for (int i = 0; i < newsList.Count; i++)
             {
                 if (newsList[i].Id > curMaxNewsId)
                 {

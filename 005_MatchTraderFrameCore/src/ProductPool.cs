@@ -13,8 +13,8 @@ namespace MatchTrader.Frame.Core
     public class ProductPool
     {
         /// <summary>
-        /// This lock is static, so it guards every instance; per-product updates instead use
-        /// LockSingleton objects.
+        /// This lock is static, so it guards every instance; per-product updates take it inside
+        /// their LockSingleton object, so a reload cannot change the collections under them.
         /// </summary>
         static object obj = new object();
         Dictionary<int, ProductModel_out> productDict = new Dictionary<int, ProductModel_out>();
@@ -32,7 +32,10 @@ namespace MatchTrader.Frame.Core
         public ProductModel_out GetProduct(int id, out bool isExist)
         {
             ProductModel_out product = null;
-            isExist = productDict.TryGetValue(id, out product);
+            lock (obj)
+            {
+                isExist = productDict.TryGetValue(id, out product);
+            }
             return product;
         }
 
@@ -204,6 +207,7 @@ namespace MatchTrader.Frame.Core
             {
                 object pObj = LockSingleton.CreateInstance().GetProductObj(pair.Key);
                 lock (pObj)
+                lock (obj)
                 {
                     list.Add(pair.Key);
                     if (productDict.ContainsKey(pair.Key))
@@ -225,6 +229,7 @@ namespace MatchTrader.Frame.Core
             {
                 object pObj = LockSingleton.CreateInstance().GetProductObj(pair.Key);
                 lock (pObj)
+                lock (obj)
                 {
                     list.Add(pair.Key);
                     int catetoryId = 0;
@@ -312,6 +317,7 @@ namespace MatchTrader.Frame.Core
             {
                 object pObj = LockSingleton.CreateInstance().GetProductObj(pair.Key);
                 lock (pObj)
+                lock (obj)
                 {
                     list.Add(pair.Key);
                     if (productDict.ContainsKey(pair.Key))

@@ -112,7 +112,7 @@ namespace MatchTrader.NetCore
         }
 
         /// <summary>
-        /// 发送请求；应答到达时在线程池上回调一次（绝不在本方法内回调）
+        /// 发送请求；应答到达时在线程池上回调一次（绝不在本方法内回调）；发不出去时抛出 IOException
         /// </summary>
         public void FuncSend(string content, string timestamp, DataReceive callback)
         {
@@ -126,6 +126,7 @@ namespace MatchTrader.NetCore
                 {
                     callbacks.Remove(timestamp);
                 }
+                throw new IOException("网络连接中断，请求未能发出");
             }
         }
 

@@ -144,11 +144,12 @@ namespace MatchTrader.Frame.Core
             }
         }
 
-        /// <summary>
-        /// Errors from this request are ignored, so LoadErr is never raised for account info.
-        /// </summary>
         void loadCustomerInfoFunc_FuncError(ErrorModel_out error)
         {
+            if (LoadErr != null)
+            {
+                LoadErr(error.ErrorMsg);
+            }
         }
         #endregion
 
@@ -291,9 +292,11 @@ namespace MatchTrader.Frame.Core
         /// <returns></returns>
         public decimal AllMoney()
         {
-            // Throws if Money is null or not a number, for example before the first account load
+            // 0 while Money is null or not a number, for example before the first account load
             // returns.
-            return decimal.Parse(CustomerInfo.Money);
+            decimal money;
+            decimal.TryParse(CustomerInfo.Money, out money);
+            return money;
         }
         /// <summary>
         /// 获取以品种代码作为索引值的持仓字典

@@ -1,5 +1,5 @@
 // Stand-in for the trade server, which is not part of this project: the k-line site (PROTOCOL.md §8) with its
-// 24-byte little-endian records, and POST /Home/Receive, the bug report, printed to the console.
+// 24-byte little-endian records, and POST /Home/Receive, the bug report, decoded and printed to the console.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -63,7 +63,7 @@ namespace MatchServerStub
                 {
                     string text;
                     using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) text = reader.ReadToEnd();
-                    Console.WriteLine("bug report: " + text);
+                    Console.WriteLine("bug report: " + WebUtility.UrlDecode(text));
                     body = Encoding.UTF8.GetBytes("ok");
                     contentType = "text/plain; charset=utf-8";
                 }

@@ -108,6 +108,15 @@ namespace MatchTrader.Tests
                 Thread.Sleep(200);
 
                 Assert.Equal("5", new IniFile(global.CfgFilePath).ReadValue("NewsCache", "MaxNewsId"));
+                // A page of older news leaves the stored id where it is.
+                var paged = new ManualResetEventSlim();
+                loader.NewsListLoadFinish += page => paged.Set();
+                loader.GetNewsList(null, DateTime.Now, 1, 10);
+                ts = (string)JObject.Parse(peer.Read())["ts"];
+                var older = new PageResultModel_out<NewsModel_out> { Timestamp = ts, EntityCollection = new List<NewsModel_out> { new NewsModel_out { Id = 2 } } };
+                peer.Send(JsonConvert.SerializeObject(new { t = "resp", ts = ts, d = JsonConvert.SerializeObject(older) }));
+                Assert.True(paged.Wait(5000));
+                Thread.Sleep(200);
                 loader.GetNewsListByMaxId();
                 Assert.StartsWith("Id=5&", (string)JObject.Parse(peer.Read())["c"]);
                 TCPSingleton.CreateInstance().Close();
@@ -119,6 +128,23 @@ namespace MatchTrader.Tests
             Assert.Equal("trade", ini.ReadValue("SysCfg", "DefaultPage"));
             Assert.Equal("", ini.ReadValue("SysCfg", "Missing"));
             Assert.Equal("", new IniFile(global.CfgFilePath + ".absent").ReadValue("SysCfg", "DefaultPage"));
+        }
+
+        [Fact]
+        public void Loaders_WithTheConnectionDown_GetAnErrorAndLoadAgain_MoneyIsZeroBeforeTheAccountLoads()
+        {
+            TCPSingleton.CreateInstance().Close();
+            var errors = new System.Collections.Concurrent.BlockingCollection<string>();
+            var loader = new BankSignInfoDetailLoader();
+            loader.LoadError += msg => errors.Add(msg);
+            string error;
+            loader.LoadSignInfo();
+            Assert.True(errors.TryTake(out error, 5000));
+            loader.LoadSignInfo();
+            Assert.True(errors.TryTake(out error, 5000));
+            Assert.Equal("网络连接中断，请求未能发出", error);
+
+            Assert.Equal(0m, new TradeTotalLoader().AllMoney());
         }
 
         static byte[] Records(params float[][] bars)
@@ -155,6 +181,16 @@ namespace MatchTrader.Tests
             Assert.Equal(new[] { 11.5m, 13.5m, 11, 12m }, new[] { all[1].Open, all[1].High, all[1].Low, all[1].Close });
             Assert.Equal(75, all[1].Volume);
             Assert.Equal(14m, all[2].Open);
+
+            // A bar of a later five-minute period starts a candle; one of the same period merges.
+            var listed = new KlineSafeCollection();
+            listed.Set(processer.Read(77, 0, 2));
+            listed.ComputeList(77, new List<KLineModel> { new KLineModel { time = 960, Open = 15, High = 16, Low = 15, Close = 16, Volume = 3 } }, (int)PeriodType.M5);
+            listed.ComputeList(77, new List<KLineModel> { new KLineModel { time = 1000, Open = 16, High = 17, Low = 14, Close = 14, Volume = 2 } }, (int)PeriodType.M5);
+            List<KLineModel> five = listed.GetAll();
+            Assert.Equal(new[] { 660, 720, 900 }, five.Select(b => b.time));
+            Assert.Equal(new[] { 15m, 17, 14, 14 }, new[] { five[2].Open, five[2].High, five[2].Low, five[2].Close });
+            Assert.Equal(5, five[2].Volume);
             File.Delete(path);
         }
     }

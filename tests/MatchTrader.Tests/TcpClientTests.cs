@@ -124,7 +124,7 @@ namespace MatchTrader.Tests
             SendFailHandler onFail = () => fails++;
             tcp.SendFail += onFail;
             tcp.HeartBeat();
-            tcp.FuncSend("a=1", "ts", d => { });
+            Assert.Throws<System.IO.IOException>(() => tcp.FuncSend("a=1", "ts", d => { }));
             tcp.SendFail -= onFail;
             Assert.Equal(2, fails);
         }
