@@ -226,9 +226,8 @@ namespace MatchTrader.Frame.Core
 
                 if (!isTimeOut && myDataBuffer != null)
                 {
-                    // isAppend is false, so the file is opened with OpenOrCreate and overwritten
-                    // from offset 0. If the new data is shorter than the old file, the old bytes
-                    // past the new end remain.
+                    // isAppend is false, so the file is opened with Create and replaced by the
+                    // new data, also when the new data is shorter than the old file.
                     Write(myPath, productId, i, myDataBuffer, false);
                 }
             }
@@ -420,12 +419,12 @@ namespace MatchTrader.Frame.Core
 
             if (!File.Exists(path))
             {
-                // Creates the file first so that Append mode and OpenOrCreate mode both have a
-                // file to open. The FileStream is disposed right away to release its handle.
+                // Creates the file first so that Append mode and Create mode both have a file to
+                // open. The FileStream is disposed right away to release its handle.
                 File.Create(path).Dispose();
             }
 
-            FileMode myMode = isAppend ? FileMode.Append : FileMode.OpenOrCreate;
+            FileMode myMode = isAppend ? FileMode.Append : FileMode.Create;
 
             using (FileStream myStream = new FileStream(path, myMode, FileAccess.Write))
             {

@@ -157,5 +157,19 @@ namespace MatchTrader.Tests
             Assert.Equal(14m, all[2].Open);
             File.Delete(path);
         }
+
+        [Fact]
+        public void KLineCache_OverwriteWithShorterDownloadDropsOldRecords()
+        {
+            var processer = new KLineProcesser();
+            Directory.CreateDirectory(global.DataCachPath);
+            string path = string.Format(@"{0}\{1}_{2}.dat", global.DataCachPath, 78, 0);
+            File.Delete(path);
+            processer.Write(path, 78, 0, Records(new float[] { 10, 11, 9, 10.5f, 100, 600 }, new float[] { 10.5f, 12, 10, 11.5f, 50, 660 }), false);
+            processer.Write(path, 78, 0, Records(new float[] { 20, 21, 19, 20.5f, 30, 1200 }), false);
+
+            Assert.Equal(new[] { 1200 }, processer.Read(78, 0, 10).Select(b => b.time));
+            File.Delete(path);
+        }
     }
 }
