@@ -36,8 +36,8 @@ namespace MatchTrader.Frame.Core
                 globalSingleton.KlineDownLoadSite, productId, type, num);
 
             byte[] myDataBuffer = null;
-            // The WebClient is never disposed here. Any exception from DownloadData, not only a
-            // timeout, is swallowed and treated as "no data".
+            // Any exception from DownloadData, not only a timeout, is swallowed and treated as
+            // "no data".
             System.Net.WebClient dl = new System.Net.WebClient();
             bool isTimeOut = false;
 
@@ -49,6 +49,7 @@ namespace MatchTrader.Frame.Core
             {
                 isTimeOut = true;
             }
+            dl.Dispose();
 
             if (!isTimeOut && myDataBuffer != null)
             {
@@ -86,6 +87,7 @@ namespace MatchTrader.Frame.Core
             {
                 isTimeOut = true;
             }
+            dl.Dispose();
 
             if (!isTimeOut && myDataBuffer != null)
             {
@@ -145,6 +147,7 @@ namespace MatchTrader.Frame.Core
             catch 
             {
             }
+            dl.Dispose();
             return myDataBuffer;
         }
 
@@ -173,6 +176,7 @@ namespace MatchTrader.Frame.Core
             {
                 isTimeOut = true;
             }
+            dl.Dispose();
 
             if (!isTimeOut && myDataBuffer != null)
             {
@@ -231,6 +235,7 @@ namespace MatchTrader.Frame.Core
                     Write(myPath, productId, i, myDataBuffer, false);
                 }
             }
+            dl.Dispose();
 
             // Raised even when some or all of the period downloads failed. It runs on whichever
             // thread called LoadProduct, which takes an object so it can serve as a thread-start
