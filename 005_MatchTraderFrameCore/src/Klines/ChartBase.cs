@@ -439,11 +439,16 @@ namespace MatchTrader.Frame.Core.Klines
 
                         // Indexes HLineCollection in parallel with DrawHLineCollection, so both
                         // lists must have the same length, which ComputeDraw ensures.
-                        g.DrawString(HLineCollection[j].ToString("0.00"),
-                                new Font("宋体", 9f),
-                                new SolidBrush(globalSingleton.SysSettingColor.GridColor),
-                                new PointF(Parent.Left + Parent.Width, DrawHLineCollection[j] - 5));
+                        using (var myFont = new Font("宋体", 9f))
+                        using (var myBrush = new SolidBrush(globalSingleton.SysSettingColor.GridColor))
+                        {
+                            g.DrawString(HLineCollection[j].ToString("0.00"),
+                                    myFont,
+                                    myBrush,
+                                    new PointF(Parent.Left + Parent.Width, DrawHLineCollection[j] - 5));
+                        }
                     }
+                    myPen.Dispose();
                 }
             }
         }
@@ -473,12 +478,12 @@ namespace MatchTrader.Frame.Core.Klines
                    
                     var myFontb = new Font("宋体", 9, FontStyle.Bold);
                     var myFont = new Font("宋体", 9);
-                    g.DrawString(DisplayName + "【", myFontb, new SolidBrush(Color.White),
+                    var myWhite = new SolidBrush(Color.White);
+                    g.DrawString(DisplayName + "【", myFontb, myWhite,
                         new PointF(Parent.WordLeftOffset, Parent.Top + 5));
 
-                    // Measured with the regular font even though the bold font was used to draw,
-                    // so the next text's offset can be slightly short.
-                    var mySize = g.MeasureString(DisplayName + "【", myFont);
+                    // Measured with the bold font it was drawn with.
+                    var mySize = g.MeasureString(DisplayName + "【", myFontb);
                     Parent.WordLeftOffset += (int)mySize.Width;
 
                     foreach (var KLineWord in myModel)
@@ -487,14 +492,20 @@ namespace MatchTrader.Frame.Core.Klines
 
                         var myOffset = g.MeasureString(myValue, myFont);
 
-                        g.DrawString(myValue, myFont, new SolidBrush(KLineWord.DrawColor),
-                            new PointF(Parent.WordLeftOffset, Parent.Top + 5));
+                        using (var myBrush = new SolidBrush(KLineWord.DrawColor))
+                        {
+                            g.DrawString(myValue, myFont, myBrush,
+                                new PointF(Parent.WordLeftOffset, Parent.Top + 5));
+                        }
 
                         Parent.WordLeftOffset += (int)myOffset.Width;
                     }
 
-                    g.DrawString("】", myFontb, new SolidBrush(Color.White),
+                    g.DrawString("】", myFontb, myWhite,
                         new PointF(Parent.WordLeftOffset, Parent.Top + 5));
+                    myWhite.Dispose();
+                    myFont.Dispose();
+                    myFontb.Dispose();
 
                     // WordLeftOffset is shared on Parent, so each chart's label continues where
                     // the previous chart's ended. The caller has to reset it before each paint.
