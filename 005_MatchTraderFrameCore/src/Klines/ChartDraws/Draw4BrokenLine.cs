@@ -56,7 +56,10 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
                             // value[key] is read without a check, so every key in keyCollection
                             // must be present in the current point's dictionary.
                             var to = new PointF(x, (float)value[key].Y);
-                            g.DrawLine(new Pen(color,3), from, to);
+                            using (var myLinePen = new Pen(color, 3))
+                            {
+                                g.DrawLine(myLinePen, from, to);
+                            }
 
                             // Only segments longer than 1 px in both X and Y are added to the hit
                             // path, so flat or vertical segments cannot be clicked.
@@ -73,7 +76,10 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
                             // values.
                             if (Chart.Selected && (x - myMarkX) % myOffset == 0)
                             {
-                                g.FillRectangle(new SolidBrush(color), x - 2, (float)value[key].Y - 2, 4, 4);
+                                using (var myBrush = new SolidBrush(color))
+                                {
+                                    g.FillRectangle(myBrush, x - 2, (float)value[key].Y - 2, 4, 4);
+                                }
                             }
                         }
                     }

@@ -40,7 +40,10 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
                             PointF p1 = new PointF(lastX, (float)lastValue[key].Y);
                             PointF p2 = new PointF(x, (float)value[key].Y);
                        
-                            g.DrawLine(new Pen(color,1.3f), p1, p2);
+                            using (Pen linePen = new Pen(color, 1.3f))
+                            {
+                                g.DrawLine(linePen, p1, p2);
+                            }
                             // Short or purely horizontal or vertical segments are left out of the
                             // hit path, so only diagonal segments longer than one pixel can be
                             // selected.
@@ -57,7 +60,10 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
                             // first marker is a whole multiple of px.
                             if (Chart.Selected && (x - firstBornX) % px == 0)
                             {
-                                g.FillRectangle(new SolidBrush(color),x-2,(float)value[key].Y-2,4,4);
+                                using (SolidBrush brush = new SolidBrush(color))
+                                {
+                                    g.FillRectangle(brush,x-2,(float)value[key].Y-2,4,4);
+                                }
                             }
                         }
                     }

@@ -44,14 +44,20 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
                         // A 2x2 px circle is drawn at each point. Its outline, widened by 8 px,
                         // becomes the clickable area.
                         var myRectangle = new RectangleF(to.X - 1, (float)to.Y - 1, 2, 2);
-                        g.DrawEllipse(new Pen(color), myRectangle);
+                        using (var myCirclePen = new Pen(color))
+                        {
+                            g.DrawEllipse(myCirclePen, myRectangle);
+                        }
                         myPath.AddEllipse(myRectangle);
 
                         myPath.Widen(myPen);
 
                         if (Chart.Selected && (x - myMarkX) % myOffset == 0)
                         {
-                            g.FillRectangle(new SolidBrush(color), x - 2, (float)value[key].Y - 2, 4, 4);
+                            using (var myBrush = new SolidBrush(color))
+                            {
+                                g.FillRectangle(myBrush, x - 2, (float)value[key].Y - 2, 4, 4);
+                            }
                         }
                     }
 

@@ -56,14 +56,16 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
                 strickColor = global.SysSettingColor.DownKLineColor;
                 fillColor = global.SysSettingColor.DownKFillColor;
             }
-            g.DrawLine(new Pen(strickColor), new PointF(x, (float)low), new PointF(x, (float)value["high"].Y));
+            Pen strickPen = new Pen(strickColor);
+            SolidBrush fillBrush = new SolidBrush(fillColor);
+            g.DrawLine(strickPen, new PointF(x, (float)low), new PointF(x, (float)value["high"].Y));
             if (Chart.Parent.KWidth > 1)
             {
                 // A body of one pixel or less is drawn as a horizontal tick, because a rectangle
                 // that thin would have no fill.
                 if (close == open || System.Math.Abs(open - close) <= 1)
                 {
-                    g.DrawLine(new Pen(strickColor), new PointF(x - Chart.Parent.KWidth / 2, (float)open), new PointF(x + Chart.Parent.KWidth / 2, (float)open));
+                    g.DrawLine(strickPen, new PointF(x - Chart.Parent.KWidth / 2, (float)open), new PointF(x + Chart.Parent.KWidth / 2, (float)open));
                 }
                 else
                 {
@@ -71,17 +73,19 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
                     // on screen; the top edge of the rectangle is the smaller Y.
                     if (open > close)
                     {
-                        g.DrawRectangle(new Pen(strickColor), new Rectangle((int)(x - Chart.Parent.KWidth / 2), (int)close, Chart.Parent.KWidth, (int)(open - close)));
+                        g.DrawRectangle(strickPen, new Rectangle((int)(x - Chart.Parent.KWidth / 2), (int)close, Chart.Parent.KWidth, (int)(open - close)));
                         // The fill is inset one pixel so the outline stays visible around it.
-                        g.FillRectangle(new SolidBrush(fillColor), new Rectangle((int)(x - Chart.Parent.KWidth / 2 + 1), (int)close + 1, Chart.Parent.KWidth - 1, (int)(open - close) - 1));
+                        g.FillRectangle(fillBrush, new Rectangle((int)(x - Chart.Parent.KWidth / 2 + 1), (int)close + 1, Chart.Parent.KWidth - 1, (int)(open - close) - 1));
                     }
                     else
                     {
-                        g.DrawRectangle(new Pen(strickColor), new Rectangle((int)(x - Chart.Parent.KWidth / 2), (int)open, Chart.Parent.KWidth, (int)(close - open)));
-                        g.FillRectangle(new SolidBrush(fillColor), new Rectangle((int)(x - Chart.Parent.KWidth / 2 + 1), (int)open + 1, Chart.Parent.KWidth - 1, (int)(close - open) - 1));
+                        g.DrawRectangle(strickPen, new Rectangle((int)(x - Chart.Parent.KWidth / 2), (int)open, Chart.Parent.KWidth, (int)(close - open)));
+                        g.FillRectangle(fillBrush, new Rectangle((int)(x - Chart.Parent.KWidth / 2 + 1), (int)open + 1, Chart.Parent.KWidth - 1, (int)(close - open) - 1));
                     }
                 }
             }
+            strickPen.Dispose();
+            fillBrush.Dispose();
         }
     }
 }

@@ -35,12 +35,18 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
                         // selection marker.
                         if (p1.Y != p2.Y)
                         {
-                            g.DrawLine(new Pen(color), p1, p2);
+                            using (Pen linePen = new Pen(color))
+                            {
+                                g.DrawLine(linePen, p1, p2);
+                            }
                             path.AddLine(p1, p2);
                             path.Widen(pen);
                             if (Chart.Selected && (x - firstBornX) % px == 0)
                             {
-                                g.FillRectangle(new SolidBrush(color), x - 2, (float)value[key].Y - 2, 4, 4);
+                                using (SolidBrush brush = new SolidBrush(color))
+                                {
+                                    g.FillRectangle(brush, x - 2, (float)value[key].Y - 2, 4, 4);
+                                }
                             }
                         }
                     }

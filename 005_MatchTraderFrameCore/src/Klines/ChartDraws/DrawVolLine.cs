@@ -32,17 +32,21 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
                 fillColor = global.SysSettingColor.DownKFillColor;
             }
 
+            Pen strickPen = new Pen(strickColor);
+            SolidBrush fillBrush = new SolidBrush(fillColor);
             if (type == 1)
             {
                 // y is above zero on screen, so zero - y is the bar height in pixels.
-                g.DrawRectangle(new Pen(strickColor), new Rectangle((int)(x - Chart.Parent.KWidth / 2), (int)y, Chart.Parent.KWidth, (int)(zero - y)));
-                g.FillRectangle(new SolidBrush(fillColor), new Rectangle((int)(x - Chart.Parent.KWidth / 2 + 1), (int)y + 1, Chart.Parent.KWidth - 1, (int)(zero - y) - 1));
+                g.DrawRectangle(strickPen, new Rectangle((int)(x - Chart.Parent.KWidth / 2), (int)y, Chart.Parent.KWidth, (int)(zero - y)));
+                g.FillRectangle(fillBrush, new Rectangle((int)(x - Chart.Parent.KWidth / 2 + 1), (int)y + 1, Chart.Parent.KWidth - 1, (int)(zero - y) - 1));
             }
             else
             {
-                g.DrawRectangle(new Pen(strickColor), new Rectangle((int)(x - Chart.Parent.KWidth / 2), (int)y, Chart.Parent.KWidth, (int)(zero - y)));
-                g.FillRectangle(new SolidBrush(fillColor), new Rectangle((int)(x - Chart.Parent.KWidth / 2 + 1), (int)y + 1, Chart.Parent.KWidth - 1, (int)(zero - y) - 1));
+                g.DrawRectangle(strickPen, new Rectangle((int)(x - Chart.Parent.KWidth / 2), (int)y, Chart.Parent.KWidth, (int)(zero - y)));
+                g.FillRectangle(fillBrush, new Rectangle((int)(x - Chart.Parent.KWidth / 2 + 1), (int)y + 1, Chart.Parent.KWidth - 1, (int)(zero - y) - 1));
             }
+            strickPen.Dispose();
+            fillBrush.Dispose();
         }
     }
 }

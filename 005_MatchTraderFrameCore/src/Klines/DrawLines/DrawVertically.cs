@@ -42,14 +42,20 @@ namespace MatchTrader.Frame.Core.Klines.DrawLines
             // A selected line is drawn 2 pixels wide so it stands out from unselected ones.
             if (Selected)
             {
+                p.Dispose();
                 p = new Pen(LineColor, 2);
             }
             int x = Parent.TimeToX(HandlePointList[0].time);
             //将线画到画布上
             g.DrawLine(p, new PointF(x, 0), new PointF(x, Parent.Height + Parent.Top));
+            p.Dispose();
             // The label sits 3 pixels right of the line and 30 pixels above the bottom edge,
             // showing the point's Unix time as a full date and time.
-            g.DrawString(MatchTrader.Frame.Core.Util.UnixToTime(HandlePointList[0].time).ToString("yyyy年MM月dd日 HH:mm:ss"), new Font("宋体", 10), new SolidBrush(LineColor), new PointF(x + 3, Parent.Height + Parent.Top - 30));
+            using (Font font = new Font("宋体", 10))
+            using (SolidBrush brush = new SolidBrush(LineColor))
+            {
+                g.DrawString(MatchTrader.Frame.Core.Util.UnixToTime(HandlePointList[0].time).ToString("yyyy年MM月dd日 HH:mm:ss"), font, brush, new PointF(x + 3, Parent.Height + Parent.Top - 30));
+            }
 
         }
     }
