@@ -61,9 +61,9 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
                                 g.DrawLine(myLinePen, from, to);
                             }
 
-                            // Only segments longer than 1 px in both X and Y are added to the hit
-                            // path, so flat or vertical segments cannot be clicked.
-                            if (Math.Abs(from.X - to.X) > 1.0 && Math.Abs(from.Y - to.Y) > 1.0)
+                            // Only segments longer than 1 px in X or Y are added to the hit path,
+                            // so flat and vertical segments can be clicked too.
+                            if (Math.Abs(from.X - to.X) > 1.0 || Math.Abs(from.Y - to.Y) > 1.0)
                             {
                                 myPath.AddLine(from, to);
                                 // Widen replaces the path with its 8 px outline. It runs after

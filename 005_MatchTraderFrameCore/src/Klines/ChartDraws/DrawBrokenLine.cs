@@ -44,10 +44,9 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
                             {
                                 g.DrawLine(linePen, p1, p2);
                             }
-                            // Short or purely horizontal or vertical segments are left out of the
-                            // hit path, so only diagonal segments longer than one pixel can be
-                            // selected.
-                            if (System.Math.Abs(p1.X - p2.X) > 1 && System.Math.Abs(p1.Y - p2.Y) > 1)
+                            // Segments no longer than one pixel in both X and Y are left out of the
+                            // hit path; flat and vertical segments can be selected.
+                            if (System.Math.Abs(p1.X - p2.X) > 1 || System.Math.Abs(p1.Y - p2.Y) > 1)
                             {
                                 path.AddLine(p1, p2);
                                 // Widening with the 8px pen makes the hit region thicker than the
