@@ -509,6 +509,7 @@ namespace MatchTrader.Frame.Core.Klines
                 if (selectedChart.ResultList.Count == model.Count)
                 {
                     selectedChart.ResultList = model;
+                    success = true;
                 }
             }
             return success;
@@ -1513,7 +1514,7 @@ namespace MatchTrader.Frame.Core.Klines
             bool isLeft = true;
             // The note flips to the left of the cursor when it would come within 30 px of the
             // right edge.
-            if (x + priceNoteWidth + 30 > width)
+            if (x + priceNoteWidth + 30 > left + width)
             {
                 isLeft = false;
             }
