@@ -36,8 +36,8 @@ namespace MatchTrader.Frame.Core
                 globalSingleton.KlineDownLoadSite, productId, type, num);
 
             byte[] myDataBuffer = null;
-            // The WebClient is never disposed here. Any exception from DownloadData, not only a
-            // timeout, is swallowed and treated as "no data".
+            // Any exception from DownloadData, not only a timeout, is swallowed and treated as
+            // "no data".
             System.Net.WebClient dl = new System.Net.WebClient();
             bool isTimeOut = false;
 
@@ -49,6 +49,7 @@ namespace MatchTrader.Frame.Core
             {
                 isTimeOut = true;
             }
+            dl.Dispose();
 
             if (!isTimeOut && myDataBuffer != null)
             {
@@ -86,6 +87,7 @@ namespace MatchTrader.Frame.Core
             {
                 isTimeOut = true;
             }
+            dl.Dispose();
 
             if (!isTimeOut && myDataBuffer != null)
             {
@@ -145,6 +147,7 @@ namespace MatchTrader.Frame.Core
             catch 
             {
             }
+            dl.Dispose();
             return myDataBuffer;
         }
 
@@ -173,6 +176,7 @@ namespace MatchTrader.Frame.Core
             {
                 isTimeOut = true;
             }
+            dl.Dispose();
 
             if (!isTimeOut && myDataBuffer != null)
             {
@@ -226,12 +230,12 @@ namespace MatchTrader.Frame.Core
 
                 if (!isTimeOut && myDataBuffer != null)
                 {
-                    // isAppend is false, so the file is opened with OpenOrCreate and overwritten
-                    // from offset 0. If the new data is shorter than the old file, the old bytes
-                    // past the new end remain.
+                    // isAppend is false, so the file is opened with Create and replaced by the
+                    // new data, also when the new data is shorter than the old file.
                     Write(myPath, productId, i, myDataBuffer, false);
                 }
             }
+            dl.Dispose();
 
             // Raised even when some or all of the period downloads failed. It runs on whichever
             // thread called LoadProduct, which takes an object so it can serve as a thread-start
@@ -420,12 +424,12 @@ namespace MatchTrader.Frame.Core
 
             if (!File.Exists(path))
             {
-                // Creates the file first so that Append mode and OpenOrCreate mode both have a
-                // file to open. The FileStream is disposed right away to release its handle.
+                // Creates the file first so that Append mode and Create mode both have a file to
+                // open. The FileStream is disposed right away to release its handle.
                 File.Create(path).Dispose();
             }
 
-            FileMode myMode = isAppend ? FileMode.Append : FileMode.OpenOrCreate;
+            FileMode myMode = isAppend ? FileMode.Append : FileMode.Create;
 
             using (FileStream myStream = new FileStream(path, myMode, FileAccess.Write))
             {
