@@ -60,6 +60,14 @@ namespace MatchTrader.Tests
         }
 
         [Fact]
+        public void XToTime_GivesZeroOnACandlePaneWithNoBars()
+        {
+            Section pane = Pane(new List<KLineModel>(), "KChart");
+            pane.ComputeData(0);
+            Assert.Equal(0, pane.XToTime(100));
+        }
+
+        [Fact]
         public void MVol_RecomputesFromTheLastBarAsAFullComputeDoes()
         {
             List<KLineModel> bars = Bars(30, 60);

@@ -11,7 +11,8 @@ namespace MatchTrader.Tests
 {
     /// <summary>
     /// The indicator charts against their standard definitions, each computed through
-    /// Section.AddChart and ComputeData(0) on a fixed series of 40 bars, with default parameters.
+    /// Section.AddChart and ComputeData(0) on a fixed series of 40 bars, with default parameters
+    /// (where a case varies the bars, a parameter or the start, it says so).
     /// EMA(p) below is always seeded with the first value: e[0] = x[0], e[i] = a·x[i] + (1 − a)·e[i−1],
     /// a = 2/(p+1). SMA(p) at i is the mean of the last p values, of i+1 values while i &lt; p−1.
     /// </summary>
@@ -45,12 +46,12 @@ namespace MatchTrader.Tests
             return list;
         }
 
-        /// <summary>A fresh section holding the bars and one chart, computed from bar 0.</summary>
-        static ChartBase Chart(string name)
+        /// <summary>A fresh section holding the bars (the fixed series by default) and one chart, computed from bar 0.</summary>
+        static ChartBase Chart(string name, List<KLineModel> bars = null)
         {
             var section = new Section(800, 400, 0, 0, 0, 0, 0, 0, 0);
             section.KlineSafeCollection = new KlineSafeCollection();
-            section.KlineSafeCollection.Set(Bars);
+            section.KlineSafeCollection.Set(bars ?? Bars);
             Assert.Equal(AddChartResult.Success, section.AddChart(name));
             section.ComputeData(0);
             return section.ChartList.Last();
@@ -166,6 +167,22 @@ namespace MatchTrader.Tests
         }
 
         [Fact]
+        public void CHV_IsZeroWhileTheRangeItComparesWithIsZero()
+        {
+            // A first bar that trades at one price has no range, so the smoothed range at the
+            // comparison point is 0 up to bar 10; from bar 11 it includes bar 1.
+            var bars = MakeBars();
+            bars[0].High = bars[0].Low = bars[0].Open = bars[0].Close;
+            var chv = Values(Chart("CHV", bars));
+            decimal[] emaRange = Ema(bars.Select(b => b.High - b.Low).ToArray(), 10);
+            for (int i = 0; i < Count; i++)
+            {
+                int h = Math.Max(0, i - 10);
+                Near(i <= 10 ? 0 : (emaRange[i] - emaRange[h]) / emaRange[h] * 100, chv[i]["CHV"], "CHV", i);
+            }
+        }
+
+        [Fact]
         public void MassIndex_SumsTheEmaRatioOverNineBars()
         {
             var v = Values(Chart("MassIndex"));
@@ -224,6 +241,55 @@ namespace MatchTrader.Tests
                 Near(diPlus[i], v[i]["DI+"], "DI+", i);
                 Near(diMinus[i], v[i]["DI-"], "DI-", i);
                 Near(adx[i], v[i]["ADX"], "ADX", i);
+            }
+        }
+
+        /// <summary>
+        /// Computes the chart over all bars but the last, then adds the last bar and resumes at it, as a
+        /// view does when a new bar arrives: every value must be that of a full compute over all bars.
+        /// </summary>
+        static void ResumesAsAFullCompute(string name)
+        {
+            ChartBase resumed = Chart(name, Bars.Take(Count - 1).ToList());
+            resumed.Parent.KlineSafeCollection.Set(Bars);
+            resumed.Parent.ComputeData(Count - 1);
+            var full = Values(Chart(name));
+            for (int i = 0; i < Count; i++)
+            {
+                foreach (var value in full[i]) Near(value.Value, Values(resumed)[i][value.Key], name + " " + value.Key, i);
+            }
+        }
+
+        [Fact]
+        public void ADXAndSAR_ResumedAtANewBarGiveTheValuesOfAFullCompute()
+        {
+            ResumesAsAFullCompute("ADX");
+            ResumesAsAFullCompute("SAR");
+        }
+
+        [Fact]
+        public void SAR_FactorGrowsByTheStepUpToTheMaximum()
+        {
+            // Long, the SAR moves the factor's share of the way toward the previous low, short toward
+            // the previous high; the factor starts at the step and grows by it a bar up to 0.2, and
+            // starts again after a close crosses the SAR, which turns the direction. A step of 0.06
+            // reaches 0.2 (not 0.24) within the trends of this series.
+            ChartBase chart = Chart("SAR");
+            chart.ParameterList[0].Value = 0.06m;
+            chart.Compute(0);
+            var v = Values(chart);
+            decimal sar = L[0], af = 0;
+            bool isLong = true;
+            for (int i = 1; i < Count; i++)
+            {
+                af = Math.Min(af + 0.06m, 0.2m);
+                sar += af * ((isLong ? L[i - 1] : H[i - 1]) - sar);
+                Near(sar, v[i]["SAR"], "SAR", i);
+                if (isLong ? C[i] < sar : C[i] > sar)
+                {
+                    isLong = !isLong;
+                    af = 0;
+                }
             }
         }
 

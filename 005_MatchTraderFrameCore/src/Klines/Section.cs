@@ -932,7 +932,7 @@ namespace MatchTrader.Frame.Core.Klines
 
         /// <summary>
         /// Candlestick mode returns the time of the bar under x. Past the last visible bar it
-        /// returns the last bar's time.
+        /// returns the last bar's time, and 0 while there are no bars.
         /// </summary>
         public int XToTime(int x)
         {
@@ -961,7 +961,7 @@ namespace MatchTrader.Frame.Core.Klines
                 {
                     time = KLineCollection[start + index].time;
                 }
-                else
+                else if (KLineCollection.Count > 0)
                 {
                     time = KLineCollection[KLineCollection.Count - 1].time;
                 }

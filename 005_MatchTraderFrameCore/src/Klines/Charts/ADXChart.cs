@@ -130,30 +130,30 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                         mdmList.Add(0);
                     }
                 }
-                // The EMA result replaces the whole list, so values before num are smoothed again
-                // on every call.
-                pdmList = ChartUitilty.EMA(pdmList, period);
+                // The smoothed lines go into new lists, so the buffers keep the raw values and a
+                // call from num gives what a call from 0 gives.
+                var pdiList = ChartUitilty.EMA(pdmList, period);
 
-                mdmList = ChartUitilty.EMA(mdmList, period);
+                var mdiList = ChartUitilty.EMA(mdmList, period);
 
                 // Example: with DI+ 30 and DI- 10 the raw ADX value is 100 * 20 / 40 = 50.
                 var count = Math.Min(pdmList.Count, mdmList.Count);
                 for (int i = num; i < count; i++) {
-                    var sum = Math.Abs( pdmList[i] + mdmList[i]);
+                    var sum = Math.Abs( pdiList[i] + mdiList[i]);
                     if (sum == 0)
                     {
                         adxList.Add(0);
                     }
                     else
                     {
-                        var val = Math.Abs(pdmList[i] - mdmList[i]) / sum;
+                        var val = Math.Abs(pdiList[i] - mdiList[i]) / sum;
                         adxList.Add(100*val);
                     }
                 }
 
-                adxList = ChartUitilty.EMA(adxList, period);
+                var adxLine = ChartUitilty.EMA(adxList, period);
                 // The order here must match ResultList: DI+, DI-, ADX.
-                var lists = new List<decimal>[] { pdmList, mdmList, adxList };
+                var lists = new List<decimal>[] { pdiList, mdiList, adxLine };
                 for (int i = num; i < count; i++)
                 {
                     List<DrawTypeModel> dy = new List<DrawTypeModel>();

@@ -92,9 +92,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     decimal eMA = ChartUitilty.EMA(HL, period1, i);
                     decimal num4 = ChartUitilty.EMA(HL, period1, num1);
                     // Percent change of the smoothed range over the lookback; e.g. 12 against 10
-                    // gives 20. At i=0 the two EMAs are equal, so this gives 0 unless num4 is
-                    // zero.
-                    decimal datas = ((eMA - num4) / num4) * 100m;
+                    // gives 20. At i=0 the two EMAs are equal, so this gives 0; a zero range at the
+                    // comparison point (bars with high equal to low) gives 0 too.
+                    decimal datas = num4 == 0 ? 0 : ((eMA - num4) / num4) * 100m;
                     List<DrawTypeModel> drawList = new List<DrawTypeModel>();
                     Dictionary<string, decimal> tempByfinderValues = new Dictionary<string, decimal>();
                     List<DrawWordModel> drawWordCollection = new List<DrawWordModel>();

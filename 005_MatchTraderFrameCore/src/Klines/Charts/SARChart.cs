@@ -30,6 +30,12 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// </summary>
         private List<decimal> list = new List<decimal>();
         /// <summary>
+        /// The direction (1 long, 0 short) and the factor after each bar, truncated with the rows,
+        /// so that a call from num carries on from bar num - 1 as a call from 0 does.
+        /// </summary>
+        private List<int> longList = new List<int>();
+        private List<decimal> afList = new List<decimal>();
+        /// <summary>
         /// 初始化指标的参数
         /// </summary>
         public override void InitParameter()
@@ -78,6 +84,8 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
                 DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
                 list.RemoveRange(num, list.Count - num);
+                longList.RemoveRange(num, longList.Count - num);
+                afList.RemoveRange(num, afList.Count - num);
                 #endregion
 
 
@@ -87,9 +95,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 decimal step = ParameterList[0].Value;
                 decimal max = ParameterList[1].Value;
 
-                // The direction is not stored per bar. Every call restarts in the long direction
-                // at num, whatever direction held before num.
-                int isLong = 1;
+                // The direction and the factor go on from the bar before num; bar 0 starts long.
+                int isLong = num > 0 ? longList[num - 1] : 1;
+                decimal AF = num > 0 ? afList[num - 1] : 0;
                 for (int i = num; i < model.Count; i++)
                 {
                     decimal sar = 0;
@@ -104,10 +112,10 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                         // The previous bar's SAR is read from the buffer, so entries 0 to i-1 must
                         // exist.
                         decimal preSar = list[i - 1];
-                        decimal AF = step;
+                        // The factor grows by step on each bar up to max; a turn starts it again.
                         if (AF < max)
                         {
-                            AF = max + AF;
+                            AF = Math.Min(max, AF + step);
                         }
                         if (isLong == 0)
                         {
@@ -118,6 +126,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                             if (model[i].Close > sar)
                             {
                                 isLong = 1;
+                                AF = 0;
                             }
                             else
                             {
@@ -134,6 +143,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                             if (model[i].Close < sar)
                             {
                                 isLong = 0;
+                                AF = 0;
                             }
                             else
                             {
@@ -143,6 +153,8 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                         }
 
                     }
+                    longList.Add(isLong);
+                    afList.Add(AF);
 
 
 
