@@ -30,9 +30,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         {
             lock (drawLock)
             {
-                // A start below zero or past the result count falls back to 0, so the whole chart
+                // A start below zero or past the stored rows falls back to 0, so the whole chart
                 // is recomputed.
-                if (start < 0 || start > ResultList.Count)
+                if (start < 0 || start > ComputeList.Count)
                 {
                     start = 0;
                 }

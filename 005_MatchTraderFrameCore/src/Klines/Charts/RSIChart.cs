@@ -145,11 +145,11 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     }
                     PosBuffer.Add(currpos);
                     NegBuffer.Add(currneg);
-                    // With no average loss the ratio is undefined, so RSI is reported as 0 in that
-                    // case, even in a pure uptrend.
+                    // With no average loss the ratio is undefined: gains alone give the limit 100,
+                    // no change at all gives 0.
                     if (currneg == 0)
                     {
-                        rsi = 0;
+                        rsi = currpos > 0 ? 100 : 0;
                     }
                     else
                     {
