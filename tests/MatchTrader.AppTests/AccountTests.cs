@@ -66,6 +66,19 @@ namespace MatchTrader.Tests
             Do(form);
             Assert.Equal("系统密码不正确", Dialogs.Answer());
 
+            // A branch name over 30 characters is refused; the button stays usable for the retry.
+            Set(form, "textBox_BankDetail", new string('支', 31));
+            Set(form, "textBox_pwd", "123456");
+            Do(form);
+            Form refusal = Dialogs.WaitForm<Form>(f => f.Name == "MsgBox");
+            Assert.Equal("支行信息字符过长", App.On(() =>
+            {
+                refusal.DialogResult = DialogResult.OK;
+                return refusal.Controls["label_text"].Text;
+            }));
+            Assert.True(App.WaitFor(() => !refusal.Visible && App.Find<Button>(form, "button_do").Enabled));
+            Set(form, "textBox_BankDetail", "招商银行北京朝阳支行");
+
             Set(form, "textBox_pwd", "123456");
             Do(form);
             Assert.Equal("签约成功", Dialogs.Answer());

@@ -45,6 +45,8 @@ namespace MatchTrader.Tests
             Assert.True(App.WaitFor(() => main.KLineCollection.Count > 40 && main.Rate != 0 && view.Visible), "daily bars not shown");
             App.On(() => main.RemoveAllDraw());
 
+            Quick("HJFGX");
+            Assert.Equal("GoldDivisioLine", App.On(() => Field<string>(view, "drawName")));
             Quick("QSX");
             int shown = App.On(() => Math.Min(main.ShowKNum, main.KLineCollection.Count));
             Point a = App.On(() => new Point(main.IndexToX(shown - 30), main.Top + (int)main.Height / 2));

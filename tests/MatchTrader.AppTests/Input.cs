@@ -21,15 +21,20 @@ namespace MatchTrader.Tests
 
         static void Post(Control control, int message, int wParam, int lParam)
         {
-            IntPtr handle = App.On(() => control.Handle);
+            Post(App.On(() => control.Handle), message, wParam, lParam);
+        }
+
+        static void Post(IntPtr handle, int message, int wParam, int lParam)
+        {
             post.Invoke(null, new object[] { handle, Enum.ToObject(msgType, message), (IntPtr)wParam, (IntPtr)lParam });
         }
 
-        /// <summary>A key pressed and released on the control.</summary>
+        /// <summary>A key pressed and released on the control (the press may close and dispose it).</summary>
         public static void Key(Control control, Keys key)
         {
-            Post(control, WM_KEYDOWN, (int)key, 0);
-            Post(control, WM_KEYUP, (int)key, 0);
+            IntPtr handle = App.On(() => control.Handle);
+            Post(handle, WM_KEYDOWN, (int)key, 0);
+            Post(handle, WM_KEYUP, (int)key, 0);
         }
 
         /// <summary>Characters typed into the control, as the keyboard sends them after their keys.</summary>

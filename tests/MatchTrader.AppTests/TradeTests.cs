@@ -204,6 +204,17 @@ namespace MatchTrader.Tests
                 return warning.Controls["label_text"].Text;
             }));
 
+            // With no current product the sell panel refuses the same way.
+            Assert.True(App.WaitFor(() => !warning.Visible));
+            Global.CurrentProductId = 0;
+            Dialogs.Post(() => GlobalEventSingleton.CreateInstance().BroadCast_FlashSell());
+            warning = Dialogs.WaitForm<Form>(f => f.Name == "MsgBox");
+            Assert.Equal("您没有该藏品的持仓，或该藏品暂不可交易，无法卖出！", App.On(() =>
+            {
+                warning.DialogResult = DialogResult.OK;
+                return warning.Controls["label_text"].Text;
+            }));
+
             // A double-click on the holding of 200001 opens the sell panel on it; the view stays.
             App.On(() => { tabs.SelectedIndex = 0; App.Find<TabControl>(App.MainForm, "tabControl1").SelectedIndex = 0; });
             DataGridView holds = Find<DataGridView>("dataGridView_hold");
@@ -249,6 +260,9 @@ namespace MatchTrader.Tests
             BuySellControl sell = Find<BuySellControl>("buySellControl_sell");
             ComboBox sellCode = App.On(() => App.Find<ComboBox>(sell, "comboBox_code"));
             Select(sell, "200001", "63.80");
+            // With nothing selected the sell count shows 0.
+            App.On(() => sellCode.SelectedIndex = -1);
+            Assert.Equal("0", App.On(() => App.Find<Label>(sell, "label_canCount").Text));
             // 100001 is not held: the rebuild after the positions reload selects nothing.
             Global.CurrentProductId = 1;
             Global.TradeTotalLoader.LoadPosition();
@@ -314,6 +328,34 @@ namespace MatchTrader.Tests
 
             Assert.Equal("撤单成功", Cancel("button_cancelLast"));
             Assert.True(App.WaitFor(() => Mine(orders).Count == 0 && Money()["冻结资金"] == money["冻结资金"] && Money()["可用资金"] == money["可用资金"]));
+        }
+
+        [Fact]
+        public void CancelByDoubleClick_CancelsTheOrderClicked_WhenAFillReloadsTheOrdersMeanwhile()
+        {
+            App.LogIn();
+            BuySellControl buy = Find<BuySellControl>("buySellControl_buy");
+            DataGridView orders = Find<DataGridView>("dataGridView_deputy");
+            Select(buy, "100002", "28.16");
+            Assert.Equal("委托成功", Trade(buy, 23.50m, 1));
+            Assert.Equal("委托成功", Trade(buy, 23.60m, 1));
+            Assert.Equal("委托成功", Trade(buy, 23.70m, 1));
+            Assert.True(App.WaitFor(() => Mine(orders).Count == 3));
+
+            // While the confirmation is open bob fills 23.70, the newest order, listed above 23.60.
+            Dialogs.Post(() => Mouse(orders, "OnCellMouseDoubleClick", Row(orders, "100002", 23.60m), MouseButtons.Left, 2));
+            Assert.Equal("确认要撤单吗?", Dialogs.Answer(DialogResult.OK, text =>
+            {
+                using (var bob = new SecondClient("bob", "123456"))
+                {
+                    Assert.Equal("委托成功，成交1", (string)bob.Call("Depute", "Count=1", "IsBuy=false", "IsDepute=true", "Price=23.70", "ProductId=2")["Msg"]);
+                }
+                Assert.True(App.WaitFor(() => Mine(orders).Count == 2));
+            }));
+            Assert.Equal("撤单成功", Dialogs.Answer(DialogResult.OK));
+            Assert.True(App.WaitFor(() => Mine(orders).Count == 1));
+            Assert.Equal(23.50m, App.On(() => Mine(orders).Single().Price));
+            Assert.Equal("撤单成功", Cancel("button_cancelLast"));
         }
 
         [Fact]
