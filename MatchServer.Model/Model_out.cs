@@ -543,13 +543,13 @@ namespace MatchServer.Model
         {
             // Items are copied under the lock, so callers can enumerate the result while notices
             // replace or change the book.
-            List<DeputeModels> temp = new List<DeputeModels>();
+            List<DeputeModels> list = new List<DeputeModels>();
             lock (this)
                 foreach (var item in BuyDeputeList)
                 {
-                    temp.Add(new DeputeModels { Count = item.Count, Price = item.Price });
+                    list.Add(new DeputeModels { Count = item.Count, Price = item.Price });
                 }
-            return temp;
+            return list;
         }
 
         /// <summary>
@@ -558,13 +558,13 @@ namespace MatchServer.Model
         /// <returns></returns>
         public List<DeputeModels> GetSellList()
         {
-            List<DeputeModels> temp = new List<DeputeModels>();
+            List<DeputeModels> list = new List<DeputeModels>();
             lock (this)
                 foreach (var item in SellDeputeList)
                 {
-                    temp.Add(new DeputeModels { Price = item.Price, Count = item.Count });
+                    list.Add(new DeputeModels { Price = item.Price, Count = item.Count });
                 }
-            return temp;
+            return list;
         }
         /// <summary>
         /// 返回当前Tick
@@ -573,21 +573,21 @@ namespace MatchServer.Model
         public List<TickModel> GetTickList()
         {
             // Copies every tick with the newest first, matching the queue order.
-            List<TickModel> tempList = new List<TickModel>(); ;
+            List<TickModel> list = new List<TickModel>();
             lock (this)
             {
                 for (int i = 0; i < TickQueue.Count; i++)
                 {
-                    var tempModel = TickQueue[i];
+                    var tick = TickQueue[i];
                     TickModel model = new TickModel();
-                    model.Count = tempModel.Count;
-                    model.DateTime = tempModel.DateTime;
-                    model.Price = tempModel.Price;
-                    model.Type = tempModel.Type;
-                    tempList.Add(model);
+                    model.Count = tick.Count;
+                    model.DateTime = tick.DateTime;
+                    model.Price = tick.Price;
+                    model.Type = tick.Type;
+                    list.Add(model);
                 }
             }
-            return tempList;
+            return list;
         }
 
         /// <summary>
@@ -599,9 +599,9 @@ namespace MatchServer.Model
         {
             // time is a clock time such as "09:30:00", and both it and each tick's time are tied
             // to today's date. A string that does not parse as a date throws FormatException.
-            string tempDate = DateTime.Now.ToString("yyyy-MM-dd");
-            DateTime tempTime = DateTime.Parse(tempDate + " " + time);
-            List<TickModel> tempList = new List<TickModel>();
+            string today = DateTime.Now.ToString("yyyy-MM-dd");
+            DateTime cutoff = DateTime.Parse(today + " " + time);
+            List<TickModel> list = new List<TickModel>();
             lock (this)
             {
                 // Walks from index 0, the newest tick, and stops at the first tick earlier than the
@@ -609,12 +609,12 @@ namespace MatchServer.Model
                 for (int i = 0; i < TickQueue.Count; i++)
                 {
                     TickModel model = TickQueue[i];
-                    DateTime tempDtime = DateTime.Parse(tempDate + " " + model.DateTime);
-                    if (tempDtime < tempTime)
+                    DateTime tickTime = DateTime.Parse(today + " " + model.DateTime);
+                    if (tickTime < cutoff)
                     {
                         break;
                     }
-                    tempList.Add(new TickModel
+                    list.Add(new TickModel
                     {
                         Count = model.Count,
                         DateTime = model.DateTime,
@@ -623,7 +623,7 @@ namespace MatchServer.Model
                     });
                 }
             }
-            return tempList;
+            return list;
         }
 
         /// <summary>
@@ -686,7 +686,7 @@ namespace MatchServer.Model
             decimal maxPrice, decimal minPrice, decimal nowMoney, int nowCount, int bSuccCount, int sSuccCount, int deputeBCount,
             int deputeSCount, List<DeputeModels> buyDeputeList, List<DeputeModels> sellDeputeList, List<TickModel> ticksList, int time,int volume)
         {
-            Boolean flag = false;
+            Boolean hadBar = false;
             lock (this)
             {
                 // The opening price is taken from the first priced notice of the day. This applies
@@ -744,29 +744,29 @@ namespace MatchServer.Model
                 //K线统计
                 if (price > 0)
                 {
-                    // faa stays true when a new bar has to be started, either because the cache is
+                    // newBar stays true when a new bar has to be started, either because the cache is
                     // empty or because the minute has changed.
-                    Boolean faa = true;
+                    Boolean newBar = true;
                     if (cacheKline.Count > 0)
                     {
-                        var temp = cacheKline[cacheKline.Count - 1];
+                        var lastBar = cacheKline[cacheKline.Count - 1];
                         // Same minute: the existing bar is extended. Close takes the latest price,
                         // high and low widen, and volume adds up.
-                        if (temp.time == time)
+                        if (lastBar.time == time)
                         {
-                            temp.Close = price;
-                            temp.High = Math.Max(price, temp.High);
-                            temp.Low = Math.Min(price, temp.Low);
-                            temp.Volume = temp.Volume + volume;
-                            faa = false;
+                            lastBar.Close = price;
+                            lastBar.High = Math.Max(price, lastBar.High);
+                            lastBar.Low = Math.Min(price, lastBar.Low);
+                            lastBar.Volume = lastBar.Volume + volume;
+                            newBar = false;
                         }
                         // The result is true whenever a bar already existed before this notice,
                         // whether it was extended or replaced. The very first priced notice
                         // returns false.
-                        flag = true;
+                        hadBar = true;
                     }
 
-                    if (faa)
+                    if (newBar)
                     {
                         // Only the current minute's bar is kept. A new minute discards the
                         // previous bar, so GetKLine returns at most one bar.
@@ -775,7 +775,7 @@ namespace MatchServer.Model
                     }
                 }
             }
-            return flag;
+            return hadBar;
         }
 
         /// <summary>
@@ -786,7 +786,7 @@ namespace MatchServer.Model
             decimal maxPrice, decimal minPrice, decimal nowMoney, int nowCount, int bSuccCount, int sSuccCount, int deputeBCount,
             int deputeSCount, List<DeputeModels> buyDeputeList, List<DeputeModels> sellDeputeList, List<TickModel> ticksList, int time)
         {
-            Boolean flag = false;
+            Boolean hadBar = false;
             // Same minute flooring as TradeNotice. Here the floored value is also stored as
             // RefreshTime.
             time = (time / 60) * 60;
@@ -853,31 +853,31 @@ namespace MatchServer.Model
                 //K线统计
                 if (price > 0)
                 {
-                    Boolean faa = true;
+                    Boolean newBar = true;
                     if (cacheKline.Count > 0)
                     {
-                        var temp = cacheKline[cacheKline.Count - 1];
-                        if (temp.time == time)
+                        var lastBar = cacheKline[cacheKline.Count - 1];
+                        if (lastBar.time == time)
                         {
-                            temp.Close = price;
-                            temp.High = Math.Max(price, temp.High);
-                            temp.Low = Math.Min(price, temp.Low);
+                            lastBar.Close = price;
+                            lastBar.High = Math.Max(price, lastBar.High);
+                            lastBar.Low = Math.Min(price, lastBar.Low);
                             // Bar volume here grows by allCount, the trade-count increment, rather
                             // than by a separate volume argument.
-                            temp.Volume = temp.Volume + allCount;
-                            faa = false;
+                            lastBar.Volume = lastBar.Volume + allCount;
+                            newBar = false;
                         }
-                        flag = true;
+                        hadBar = true;
                     }
 
-                    if (faa)
+                    if (newBar)
                     {
                         cacheKline.Clear();
                         cacheKline.Add(new KLineModel { Low = price, High = price, Close = price, time = time, Open = price, Volume = allCount });
                     }
                 }
             }
-            return flag;
+            return hadBar;
         }
 
         /// <summary>
@@ -1117,9 +1117,9 @@ namespace MatchServer.Model
                     {
                         this.BuyDeputeList.Add(new DeputeModels { Count = item.C, Price = item.P });
                     }
-                    foreach (DeputeModel item1 in details.SL)
+                    foreach (DeputeModel item in details.SL)
                     {
-                        this.SellDeputeList.Add(new DeputeModels() { Price = item1.P, Count = item1.C });
+                        this.SellDeputeList.Add(new DeputeModels() { Price = item.P, Count = item.C });
                     }
                 }
                 catch
@@ -1130,15 +1130,13 @@ namespace MatchServer.Model
         /// <summary>
         /// unix时间转换成日期（取机器本地时间）
         /// </summary>
-        /// <param name="it"></param>
+        /// <param name="seconds"></param>
         /// <returns></returns>
-        private static System.DateTime UnixToTime(int it)
+        private static System.DateTime UnixToTime(int seconds)
         {
             // The epoch is shifted by the local time-zone offset, so the result is local time,
             // e.g. 0 seconds at UTC+8 gives 1970-01-01 08:00.
-            System.DateTime dt = System.DateTime.MinValue;
-            dt = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddSeconds(it);
-            return dt;
+            return TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddSeconds(seconds);
         }
         /// <summary>
         /// 时间转换成1970年以来的秒
@@ -1147,14 +1145,10 @@ namespace MatchServer.Model
         /// <returns></returns>
         private static uint TimeToUnix(DateTime time)
         {
-            uint it = 0;
-
             // Uses the same local epoch as UnixToTime, so a local DateTime turns into UTC-based
             // seconds. The cast to uint wraps or fails for times before the epoch.
-            DateTime d1 = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-            it = (uint)time.Subtract(d1).TotalSeconds;
-
-            return it;
+            DateTime epoch = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
+            return (uint)time.Subtract(epoch).TotalSeconds;
         }
 
         public object Clone()
