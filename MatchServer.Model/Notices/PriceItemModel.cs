@@ -6,7 +6,7 @@ namespace MatchServer.Model.Notices
     public class PriceItemModel
     {
         /// <summary>
-        /// One price level in the PL list of ProductNotice.
+        /// One trade (price, Unix seconds, count) in the PL list of ProductNotice.
         /// </summary>
         public decimal P { get; set; }
         public int T { get; set; }
