@@ -135,7 +135,7 @@ namespace MatchTrader
         /// </summary>
         string _soft;
         string _version;
-        string _denNet;
+        string _dotNet;
         /// <summary>
         /// 用户名
         /// </summary>
@@ -176,8 +176,8 @@ namespace MatchTrader
         }
         public string DotNet
         {
-            get { return _denNet; }
-            set { _denNet = value; }
+            get { return _dotNet; }
+            set { _dotNet = value; }
         }
         public string UserName
         {
