@@ -66,30 +66,25 @@ namespace MatchTrader
         /// </summary>
         static string GetResolution()
         {
-            string resolution = "";
-            int x = Screen.PrimaryScreen.Bounds.Height;
-            int y = Screen.PrimaryScreen.Bounds.Width;
-            resolution = x + "X" + y;
-            return resolution;
+            int height = Screen.PrimaryScreen.Bounds.Height;
+            int width = Screen.PrimaryScreen.Bounds.Width;
+            return height + "X" + width;
         }
 
         static string GetDotNetVersion()
         {
-            string net = Environment.Version.ToString();
-            return net;
+            return Environment.Version.ToString();
         }
 
         static string GetVersion()
         {
             // Null when the SoftVersion key is absent.
-            string version = ConfigurationManager.AppSettings["SoftVersion"];
-            return version;
+            return ConfigurationManager.AppSettings["SoftVersion"];
         }
 
         static string GetOSName()
         {
-            string os = Environment.OSVersion.ToString();
-            return os;
+            return Environment.OSVersion.ToString();
         }
 
         /// <summary>
