@@ -414,7 +414,7 @@ namespace Galnelix.Framework.NetWork
             {
                 request.ContentLength = 0;
             }
-            request.CookieContainer = (myCookieContainer);
+            request.CookieContainer = myCookieContainer;
             request.Headers.Add("Cache-Control", "no-cache");
             // Turning off Expect: 100-continue sends the body straight away instead of waiting for
             // an interim server reply.
