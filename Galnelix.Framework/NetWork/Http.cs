@@ -755,9 +755,9 @@ namespace Galnelix.Framework.NetWork
 
         /// <summary>
         /// The stream is read from its current position, but the length counts the whole stream, so
-        /// mo must be positioned at 0.
+        /// fileStream must be positioned at 0.
         /// </summary>
-        public string Upload(string url, string fileKeyName, string fileName, MemoryStream mo, NameValueCollection stringDict)
+        public string Upload(string url, string fileKeyName, string fileName, MemoryStream fileStream, NameValueCollection stringDict)
         {
             string boundary = "-------------------" + DateTime.Now.Ticks.ToString("X");
 
@@ -790,7 +790,7 @@ namespace Galnelix.Framework.NetWork
             byte[] bBeginBytes = Encoding.UTF8.GetBytes(sb.ToString());
 
             // As in the file overload, the declared length must match the bytes written exactly.
-            long length = endBytes.Length + bBeginBytes.Length + mo.Length;
+            long length = endBytes.Length + bBeginBytes.Length + fileStream.Length;
             var request = HttpWebRequest.Create(url) as HttpWebRequest;
             request.Accept = "text/*";
             request.ContentType = "multipart/form-data; boundary=" + boundary;
@@ -804,9 +804,9 @@ namespace Galnelix.Framework.NetWork
                 rs.Write(bBeginBytes, 0, bBeginBytes.Length);
 
                 // Copy the file in 4k chunks
-                byte[] buffer = new byte[Math.Min(4096, (int)mo.Length)];
+                byte[] buffer = new byte[Math.Min(4096, (int)fileStream.Length)];
                 int bytesRead = 0;
-                while ((bytesRead = mo.Read(buffer, 0, buffer.Length)) != 0)
+                while ((bytesRead = fileStream.Read(buffer, 0, buffer.Length)) != 0)
                     rs.Write(buffer, 0, bytesRead);
 
                 // Add the file's epilogue boundry (our key to know when to stop sending binary)
