@@ -66,30 +66,25 @@ namespace MatchTrader
         /// </summary>
         static string GetResolution()
         {
-            string resolution = "";
-            int x = Screen.PrimaryScreen.Bounds.Height;
-            int y = Screen.PrimaryScreen.Bounds.Width;
-            resolution = x + "X" + y;
-            return resolution;
+            int height = Screen.PrimaryScreen.Bounds.Height;
+            int width = Screen.PrimaryScreen.Bounds.Width;
+            return height + "X" + width;
         }
 
         static string GetDotNetVersion()
         {
-            string net = Environment.Version.ToString();
-            return net;
+            return Environment.Version.ToString();
         }
 
         static string GetVersion()
         {
             // Null when the SoftVersion key is absent.
-            string version = ConfigurationManager.AppSettings["SoftVersion"];
-            return version;
+            return ConfigurationManager.AppSettings["SoftVersion"];
         }
 
         static string GetOSName()
         {
-            string os = Environment.OSVersion.ToString();
-            return os;
+            return Environment.OSVersion.ToString();
         }
 
         /// <summary>
@@ -135,7 +130,7 @@ namespace MatchTrader
         /// </summary>
         string _soft;
         string _version;
-        string _denNet;
+        string _dotNet;
         /// <summary>
         /// 用户名
         /// </summary>
@@ -176,8 +171,8 @@ namespace MatchTrader
         }
         public string DotNet
         {
-            get { return _denNet; }
-            set { _denNet = value; }
+            get { return _dotNet; }
+            set { _dotNet = value; }
         }
         public string UserName
         {
