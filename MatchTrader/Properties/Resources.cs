@@ -3,7 +3,7 @@ using System.Drawing;
 namespace MatchTrader.Properties
 {
     /// <summary>
-    /// 资源：登录窗体背景。图片是空白图，嵌入在本程序集里。
+    /// 资源：登录窗体背景。图片是空白占位图（原图不在项目中），嵌入在本程序集里。
     /// </summary>
     internal class Resources
     {
