@@ -61,7 +61,7 @@ namespace MatchTrader.Frame.Core
             {
                 // Keys and values are not URL-encoded, so '&' or '=' inside them breaks the
                 // result.
-                sb.Append(key.ToString());
+                sb.Append(key);
                 sb.Append("=");
                 sb.Append(data[key]);
                 sb.Append("&");
@@ -84,21 +84,18 @@ namespace MatchTrader.Frame.Core
             // The epoch is taken as local time, so the result is seconds since 1970-01-01 in local
             // time. Convert.ToInt32 rounds and throws once the value passes int.MaxValue.
             TimeSpan span = dt - TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-            int result = Convert.ToInt32(span.TotalSeconds);
-            return result;
+            return Convert.ToInt32(span.TotalSeconds);
         }
         /// <summary>
         /// 将Unix时间戳换为 Datetime
         /// </summary>
-        /// <param name="it"></param>
+        /// <param name="unixTime"></param>
         /// <returns></returns>
-        public static DateTime UnixToTime(int it)
+        public static DateTime UnixToTime(int unixTime)
         {
-            DateTime dateResult = DateTime.MinValue;
             // The reverse of ToUnixTimp: 0 gives the local-time 1970-01-01 and 86400 gives one day
             // later.
-            dateResult = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)).AddSeconds(it);
-            return dateResult;
+            return TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)).AddSeconds(unixTime);
         }
         /// <summary>
         /// 字典排序
@@ -139,9 +136,7 @@ namespace MatchTrader.Frame.Core
             MD5 md5 = new MD5CryptoServiceProvider();
             byte[] md5Bytes = md5.ComputeHash(bytes);
             // 32 lowercase hex characters with no separators.
-            string result = BitConverter.ToString(md5Bytes).Replace("-", "").ToLower();
-
-            return result;
+            return BitConverter.ToString(md5Bytes).Replace("-", "").ToLower();
         }
         /// <summary>
         /// 产生随机数
