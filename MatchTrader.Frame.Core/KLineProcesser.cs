@@ -75,7 +75,7 @@ namespace MatchTrader.Frame.Core
 
             string myUrlString =
                 string.Format(@"{0}/DataLoader/LoadByTimeNum?productId={1}&type={2}&num={3}&year={4}&month={5}&day={6}&hour={7}&minute={8}",
-                globalSingleton.KlineDownLoadSite, productId, (int)type, num, dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute);
+                globalSingleton.KlineDownLoadSite, productId, type, num, dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute);
             byte[] myDataBuffer = null;
             System.Net.WebClient dl = new System.Net.WebClient();
             bool isTimeOut = false;
@@ -209,7 +209,7 @@ namespace MatchTrader.Frame.Core
 
             // Downloads period files 0 through 7 and caches each one as "{productId}_{i}.dat". A
             // period that fails to download leaves any existing cache file untouched.
-            for (int i = 0; i <= 7; i++)
+            for (int i = 0; i <= (int)PeriodType.W; i++)
             {
                 string myUrlString =
                  string.Format(@"{0}/DataFile/{1}_{2}.rar",
@@ -312,17 +312,13 @@ namespace MatchTrader.Frame.Core
 
         public  int GetDayTime(int time)
         {
-            var myRet = time;
-
             // Formats to yyyy-MM-dd and parses back, which gives local midnight of that day. This
             // relies on the current culture parsing that format.
-            myRet = Util.ToUnixTimp(DateTime.Parse(UnixToTime(time).ToString("yyyy-MM-dd")));
-            return myRet;
+            return Util.ToUnixTimp(DateTime.Parse(UnixToTime(time).ToString("yyyy-MM-dd")));
         }
 
         public  int GetWeekTime(int time)
         {
-            var myRet = time;
             var myTime = UnixToTime(time);
 
             var myWeekDay = (int)myTime.DayOfWeek;
@@ -334,32 +330,25 @@ namespace MatchTrader.Frame.Core
                 myWeekDay = 7;
             }
 
-            myRet = Util.ToUnixTimp(DateTime.Parse(myTime.AddDays(-myWeekDay + 1).ToString("yyyy-MM-dd")));
-
-            return myRet;
+            return Util.ToUnixTimp(DateTime.Parse(myTime.AddDays(-myWeekDay + 1).ToString("yyyy-MM-dd")));
         }
 
         public  int GetMonthTime(int time)
         {
-            var myRet = time;
             var myTime = UnixToTime(time);
 
             var myMonthDay = myTime.Day;
 
             // Subtracting Day - 1 days gives the 1st of the month, for example the 17th minus 16
             // days.
-            myRet = Util.ToUnixTimp(DateTime.Parse(myTime.AddDays(-myMonthDay + 1).ToString("yyyy-MM-dd")));
-
-            return myRet;
+            return Util.ToUnixTimp(DateTime.Parse(myTime.AddDays(-myMonthDay + 1).ToString("yyyy-MM-dd")));
         }
 
-        private static DateTime UnixToTime(int it)
+        private static DateTime UnixToTime(int unixTime)
         {
-            DateTime target = DateTime.MinValue;
             // The local time is taken from the current time zone at the epoch, so the result can
             // be off by an hour across a daylight-saving change.
-            target = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddSeconds(it);
-            return target;
+            return TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddSeconds(unixTime);
         }
 
         #endregion
@@ -380,13 +369,13 @@ namespace MatchTrader.Frame.Core
 
             if (File.Exists(myPath))
             {
-                using (FileStream f1 = new FileStream(myPath, FileMode.Open))
+                using (FileStream myStream = new FileStream(myPath, FileMode.Open))
                 {
                     // Each record is 24 bytes, so this reads only the last num records. For
                     // example, num = 100 means the last 2400 bytes, or the whole file if it is
                     // smaller.
                     long needLength = (long)num * 24;
-                    long myFileLength = f1.Length;
+                    long myFileLength = myStream.Length;
                     long index = 0;
 
                     if (myFileLength > needLength)
@@ -399,10 +388,10 @@ namespace MatchTrader.Frame.Core
                     }
 
                     byte[] myPathBuffer = new byte[needLength > 0 ? needLength : 0];
-                    f1.Seek(index, SeekOrigin.Begin);
-                    var my = f1.Read(myPathBuffer, 0, myPathBuffer.Length);
+                    myStream.Seek(index, SeekOrigin.Begin);
+                    var readLength = myStream.Read(myPathBuffer, 0, myPathBuffer.Length);
                     // A short read leaves the list empty instead of parsing a partial buffer.
-                    if (my == needLength)
+                    if (readLength == needLength)
                     {
                         myList = SplitBuf(myPathBuffer);
                     }
