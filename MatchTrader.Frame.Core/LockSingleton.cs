@@ -15,7 +15,7 @@ namespace MatchTrader.Frame.Core
 
         private static LockSingleton instance = new LockSingleton();
 
-        private static object pObj = new object();
+        private static object dictLock = new object();
 
         /// <summary>
         /// 返回Product对象锁。
@@ -24,18 +24,18 @@ namespace MatchTrader.Frame.Core
         /// <returns></returns>
         public object GetProductObj(int productId)
         {
-            object obj = null;
+            object productLock = null;
             // The shared lock makes check-and-add atomic, so two threads asking for the same id
             // always get the same object.
-            lock (pObj)
+            lock (dictLock)
             {
                 if (!this.productDict.ContainsKey(productId))
                 {
                     this.productDict[productId] = new object();
                 }
-                obj = this.productDict[productId];
+                productLock = this.productDict[productId];
             }
-            return obj;
+            return productLock;
         }
 
 

@@ -16,7 +16,7 @@ namespace MatchTrader.Frame.Core
         /// This lock is static, so it guards every instance; per-product updates take it inside
         /// their LockSingleton object, so a reload cannot change the collections under them.
         /// </summary>
-        static object obj = new object();
+        static object poolLock = new object();
         Dictionary<int, ProductModel_out> productDict = new Dictionary<int, ProductModel_out>();
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace MatchTrader.Frame.Core
         public ProductModel_out GetProduct(int id, out bool isExist)
         {
             ProductModel_out product = null;
-            lock (obj)
+            lock (poolLock)
             {
                 isExist = productDict.TryGetValue(id, out product);
             }
@@ -45,7 +45,7 @@ namespace MatchTrader.Frame.Core
         public ProductModel_out GetProduct(string code)
         {
             ProductModel_out product = null;
-            lock (obj)
+            lock (poolLock)
             {
                 foreach (KeyValuePair<int, ProductModel_out> pair in productDict)
                 {
@@ -65,7 +65,7 @@ namespace MatchTrader.Frame.Core
         public ProductModel_out GetProductByName(string name)
         {
             ProductModel_out product = null;
-            lock (obj)
+            lock (poolLock)
             {
                 foreach (KeyValuePair<int, ProductModel_out> pair in productDict)
                 {
@@ -85,8 +85,8 @@ namespace MatchTrader.Frame.Core
         /// <param name="product"></param>
         public bool AddProduct(ProductModel_out product)
         {
-            bool b = false;
-            lock (obj)
+            bool isAdded = false;
+            lock (poolLock)
             {
                 productDict[product.Id] = product;
                 productCollection.Add(product);
@@ -95,9 +95,9 @@ namespace MatchTrader.Frame.Core
                     categoryProductDict[product.CategoryId] = new List<ProductModel_out>();
                 }
                 categoryProductDict[product.CategoryId].Add(product);
-                b = true;
+                isAdded = true;
             }
-            return b;
+            return isAdded;
         }
 
         /// <summary>
@@ -106,8 +106,8 @@ namespace MatchTrader.Frame.Core
         /// </summary>
         public bool AddProduct(List<ProductModel_out> products)
         {
-            bool b = true;
-            lock (obj)
+            bool isAdded = true;
+            lock (poolLock)
             {
                 // All three views are cleared together so they always describe the same set of
                 // products.
@@ -124,10 +124,10 @@ namespace MatchTrader.Frame.Core
                     }
                     categoryProductDict[product.CategoryId].Add(product);
 
-                    b = true;
+                    isAdded = true;
                 }
             }
-            return b;
+            return isAdded;
         }
 
         /// <summary>
@@ -136,7 +136,7 @@ namespace MatchTrader.Frame.Core
         /// <param name="category"></param>
         public void AddCategory(ProductCategoryModel_out category)
         {
-            lock (obj)
+            lock (poolLock)
             {
                 categoryCollection.Add(category);
             }
@@ -144,7 +144,7 @@ namespace MatchTrader.Frame.Core
 
         public void AddCategory(List<ProductCategoryModel_out> categories)
         {
-            lock (obj)
+            lock (poolLock)
             {
                 categoryCollection.AddRange(categories);
             }
@@ -178,7 +178,7 @@ namespace MatchTrader.Frame.Core
         public List<ProductModel_out> GetAllProduct(int categoryId)
         {
             List<ProductModel_out> productList = new List<ProductModel_out>();
-            lock (obj)
+            lock (poolLock)
             {
                 if (categoryId == 0)
                 {
@@ -205,16 +205,15 @@ namespace MatchTrader.Frame.Core
             ProductModel_out modP;
             foreach (KeyValuePair<int, ProductNotice> pair in model)
             {
-                object pObj = LockSingleton.CreateInstance().GetProductObj(pair.Key);
-                lock (pObj)
-                lock (obj)
+                object productLock = LockSingleton.CreateInstance().GetProductObj(pair.Key);
+                lock (productLock)
+                lock (poolLock)
                 {
                     list.Add(pair.Key);
                     if (productDict.ContainsKey(pair.Key))
                     {
                         modP = productDict[pair.Key];
                         ModifyProduct(modP, pair.Value);
-                        int catetoryId = modP.CategoryId;
                     }
                 }
             }
@@ -227,9 +226,9 @@ namespace MatchTrader.Frame.Core
             ProductModel_out modP;
             foreach (KeyValuePair<int, ProductDeputeCountModel> pair in model)
             {
-                object pObj = LockSingleton.CreateInstance().GetProductObj(pair.Key);
-                lock (pObj)
-                lock (obj)
+                object productLock = LockSingleton.CreateInstance().GetProductObj(pair.Key);
+                lock (productLock)
+                lock (poolLock)
                 {
                     list.Add(pair.Key);
                     int catetoryId = 0;
@@ -315,26 +314,24 @@ namespace MatchTrader.Frame.Core
             List<int> list = new List<int>();
             foreach (KeyValuePair<int, ProductDetailsNotice> pair in model)
             {
-                object pObj = LockSingleton.CreateInstance().GetProductObj(pair.Key);
-                lock (pObj)
-                lock (obj)
+                object productLock = LockSingleton.CreateInstance().GetProductObj(pair.Key);
+                lock (productLock)
+                lock (poolLock)
                 {
                     list.Add(pair.Key);
                     if (productDict.ContainsKey(pair.Key))
                     {
                         ProductModel_out modP = productDict[pair.Key];
                         ModifyProductDetail(modP, pair.Value, isInit);
-
-                        int catetoryId = modP.CategoryId;
                     }
                 }
             }
             return list;
         }
 
-        void ModifyProductDetail(ProductModel_out oldP, ProductDetailsNotice productDetailsNotice, bool IsInit = false)
+        void ModifyProductDetail(ProductModel_out oldP, ProductDetailsNotice productDetailsNotice, bool isInit = false)
         {
-            oldP.ModifyProductDetail(productDetailsNotice, IsInit);
+            oldP.ModifyProductDetail(productDetailsNotice, isInit);
         }
 
         #endregion
@@ -343,12 +340,9 @@ namespace MatchTrader.Frame.Core
         /// Converts milliseconds since 1970-01-01 to local time. For example, 86400000 is one day
         /// after the local conversion of that date.
         /// </summary>
-        public static DateTime ConvertIntDateTime(double d)
+        public static DateTime ConvertIntDateTime(double milliseconds)
         {
-            DateTime time = DateTime.MinValue;
-
-            time = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)).AddMilliseconds(d);
-            return time;
+            return TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)).AddMilliseconds(milliseconds);
         }
 
         /// <summary>
@@ -359,7 +353,7 @@ namespace MatchTrader.Frame.Core
         {
             int id = productId;
             int index = -1;
-            lock (obj)
+            lock (poolLock)
             {
                 index = 0;
                 for (int i = 0; i < productCollection.Count; i++)
@@ -386,7 +380,7 @@ namespace MatchTrader.Frame.Core
         {
             int id = productId;
             int index = -1;
-            lock (obj)
+            lock (poolLock)
             {
                 index = 0;
                 for (int i = 0; i < productCollection.Count; i++)
