@@ -115,8 +115,6 @@ namespace MatchTrader.Frame.Core
         /// </summary>
         public void LoadCustomerInfo()
         {
-            Dictionary<string, string> headerMap = new Dictionary<string, string>();
-
             // A new call object per load, so handlers from earlier loads are not attached again.
             FuncCall<ModelInBase, CustomerInfoModel_out> loadCustomerInfoFunc = new FuncCall<ModelInBase, CustomerInfoModel_out>();
 
@@ -159,8 +157,6 @@ namespace MatchTrader.Frame.Core
         /// </summary>
         public void LoadDoneTotal()
         {
-            Dictionary<string, string> headerMap = new Dictionary<string, string>();
-
             FuncCall<ModelInBase, ListModel_out<DoneTotalModel_out>> loadDoneTotalFunc = new FuncCall<ModelInBase, ListModel_out<DoneTotalModel_out>>();
 
             loadDoneTotalFunc.FuncError += new FuncErrorHandler(doneFunc_FuncError);
@@ -203,8 +199,6 @@ namespace MatchTrader.Frame.Core
         /// </summary>
         public void LoadDepute(string code = "")
         {
-            Dictionary<string, string> headerMap = new Dictionary<string, string>();
-
             FuncCall<LoadDeputeModel_in, ListModel_out<DeputyModel_out>> loadDeputeFunc = new FuncCall<LoadDeputeModel_in, ListModel_out<DeputyModel_out>>();
 
             loadDeputeFunc.FuncError += new FuncErrorHandler(loadDeputeFunc_FuncError);
@@ -230,8 +224,6 @@ namespace MatchTrader.Frame.Core
         /// </summary>
         public void LoadPosition()
         {
-            Dictionary<string, string> headerMap = new Dictionary<string, string>();
-
             FuncCall<ModelInBase, ListModel_out<PositionModel_out>> loadPositionFunc = new FuncCall<ModelInBase, ListModel_out<PositionModel_out>>();
             loadPositionFunc.FuncError += new FuncErrorHandler(loadPositionFunc_FuncError);
             loadPositionFunc.FuncResult += new FuncResultHandler<ListModel_out<PositionModel_out>>(loadPositionFunc_FuncResult);
