@@ -33,8 +33,7 @@ namespace MatchTrader.Frame.Core
             }
 
             model_in.Sys_Key = keyStr;
-            Dictionary<string, string> paramDict = new Dictionary<string, string>(); ;
-            paramDict = SplitParam(model_in, keyStr);
+            Dictionary<string, string> paramDict = SplitParam(model_in, keyStr);
 
             if (model_in.Validate(paramDict, out errorMsgDictionary))
             {
@@ -122,14 +121,14 @@ namespace MatchTrader.Frame.Core
                 string valueStr = "";
                 try
                 {
-                    object obj = property.GetValue(model_in, null);
-                    if (obj is bool)
+                    object value = property.GetValue(model_in, null);
+                    if (value is bool)
                     {
-                        valueStr = obj.ToString().ToLower();
+                        valueStr = value.ToString().ToLower();
                     }
                     else
                     {
-                        valueStr = obj.ToString();
+                        valueStr = value.ToString();
                     }
                 }
                 catch

@@ -27,9 +27,9 @@ namespace MatchTrader.Frame.Core
             FuncCall<IDModel_in, ListModel_out<NewsModel_out>> fc = new FuncCall<IDModel_in, ListModel_out<NewsModel_out>>();
             fc.FuncResult += new FuncResultHandler<ListModel_out<NewsModel_out>>(getListByMaxIdFunc_FuncResult);
             fc.FuncError += new FuncErrorHandler(getListByMaxIdFunc_FuncError);
-            IDModel_in intModel = new IDModel_in() { Id = curMaxNewsId };
+            IDModel_in inModel = new IDModel_in() { Id = curMaxNewsId };
             // Handlers are attached before the call so a result is not missed.
-            fc.Call("GetNewsListByMaxId", intModel, out result);
+            fc.Call("GetNewsListByMaxId", inModel, out result);
         }
 
         /// <summary>
