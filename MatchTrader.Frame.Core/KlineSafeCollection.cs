@@ -51,16 +51,16 @@ namespace MatchTrader.Frame.Core
         }
 
         /// <summary>
-        /// num is a start index, not a count. For example, num = 10 with 50 items returns items 10
-        /// through 49. A negative num throws.
+        /// start is a start index, not a count. For example, start = 10 with 50 items returns items 10
+        /// through 49. A negative start throws.
         /// </summary>
-        public List<KLineModel> GetAll(int num)
+        public List<KLineModel> GetAll(int start)
         {
             List<KLineModel> myList = new List<KLineModel>();
 
             lock (this)
             {
-                for (int i = num; i < KlineCollection.Count; i++)
+                for (int i = start; i < KlineCollection.Count; i++)
                 {
                     KLineModel myModel = KlineCollection[i];
                     myList.Add(new KLineModel()
