@@ -222,7 +222,7 @@ namespace MatchTrader.Frame.Core
         /// <summary>
         /// 当前周期索引
         /// </summary>
-        public int CurrentPeroidIndex = 6;
+        public int CurrentPeroidIndex = (int)PeriodType.D;
 
         /// <summary>
         /// 当前商品，该项为局部配置
