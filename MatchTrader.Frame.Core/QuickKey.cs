@@ -51,8 +51,8 @@ namespace MatchTrader.Frame.Core
             int ret = 0;
             try
             {
-                QuickKey ot = (QuickKey)obj;
-                ret = string.Compare(Key, ot.Key);
+                QuickKey other = (QuickKey)obj;
+                ret = string.Compare(Key, other.Key);
             }
             catch { }
             return ret;
