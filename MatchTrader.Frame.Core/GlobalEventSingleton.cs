@@ -87,7 +87,7 @@ namespace MatchTrader.Frame.Core
         /// <summary>
         /// 系统配色方案修改事件
         /// </summary>
-        public event SysColorChangeHandler SysChangeChangeEvent;
+        public event SysColorChangeHandler SysColorChangeEvent;
 
         /// <summary>
         /// 分时周期改变事件
@@ -107,13 +107,13 @@ namespace MatchTrader.Frame.Core
         /// <summary>
         /// 系统配色方案修改事件
         /// </summary>
-        public void BroadCast_SysChangeChange()
+        public void BroadCast_SysColorChange()
         {
-            if (SysChangeChangeEvent != null)
+            if (SysColorChangeEvent != null)
             {
                 // This event carries no arguments, so subscribers learn only that the colour
                 // scheme changed.
-                SysChangeChangeEvent();
+                SysColorChangeEvent();
             }
         }
         /// <summary>

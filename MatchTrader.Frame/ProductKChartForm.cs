@@ -79,7 +79,7 @@ namespace MatchTrader.Frame
             this.globalEventSingleton.DrawLineEvent += globalEventSingleton_DrawLineEvent;
             this.globalEventSingleton.KeyDownEvent += globalEventSingleton_KeyDownEvent;
             this.globalEventSingleton.MouseWheelEvent += globalEventSingleton_MouseWheelEvent;
-            this.globalEventSingleton.SysChangeChangeEvent += globalEventSingleton_SysChangeChangeEvent;
+            this.globalEventSingleton.SysColorChangeEvent += globalEventSingleton_SysColorChangeEvent;
         }
 
         public bool IsActive
@@ -545,7 +545,7 @@ namespace MatchTrader.Frame
             }
         }
 
-        void globalEventSingleton_SysChangeChangeEvent()
+        void globalEventSingleton_SysColorChangeEvent()
         {
             UIHelper.UIMethod(this, () => this.Invalidate());
         }
@@ -570,7 +570,7 @@ namespace MatchTrader.Frame
                 this.globalEventSingleton.DrawLineEvent -= globalEventSingleton_DrawLineEvent;
                 this.globalEventSingleton.KeyDownEvent -= globalEventSingleton_KeyDownEvent;
                 this.globalEventSingleton.MouseWheelEvent -= globalEventSingleton_MouseWheelEvent;
-                this.globalEventSingleton.SysChangeChangeEvent -= globalEventSingleton_SysChangeChangeEvent;
+                this.globalEventSingleton.SysColorChangeEvent -= globalEventSingleton_SysColorChangeEvent;
                 this.menu.Dispose();
             }
             base.Dispose(disposing);

@@ -604,7 +604,7 @@ namespace MatchTrader.Frame
             globalEvt.ProductDeputeNoticeEvent += new ProductDeputeNoticeEventHandler(globalEvt_ProductDeputeNoticeEvent);
             globalEvt.ReloginEvent += new ReloginFinishHandler(globalEvt_ReloginEvent);
 
-            GlobalEventSingleton.CreateInstance().SysChangeChangeEvent += new SysColorChangeHandler(ProductListForm_SysChangeChangeEvent);
+            GlobalEventSingleton.CreateInstance().SysColorChangeEvent += new SysColorChangeHandler(ProductListForm_SysColorChangeEvent);
 
             dS_HScoreBar1.Scroll += new ScrollHandler(dS_HScoreBar1_Scroll);
             dS_VScoreBar1.Scroll += new ScrollHandler(dS_VScoreBar1_Scroll);
@@ -671,7 +671,7 @@ namespace MatchTrader.Frame
             InitProduct();
         }
 
-        void ProductListForm_SysChangeChangeEvent()
+        void ProductListForm_SysColorChangeEvent()
         {
             SetDgvStyle();
         }

@@ -53,7 +53,7 @@ namespace MatchTrader.Frame
 
             // 行情在隐藏时也并入分时
             this.globalEventSingleton.ProductNoticeEvent += globalEventSingleton_ProductNoticeEvent;
-            this.globalEventSingleton.SysChangeChangeEvent += globalEventSingleton_SysChangeChangeEvent;
+            this.globalEventSingleton.SysColorChangeEvent += globalEventSingleton_SysColorChangeEvent;
         }
 
         public bool IsActive
@@ -233,7 +233,7 @@ namespace MatchTrader.Frame
             UIHelper.UIMethod(this, () => this.Compute(start));
         }
 
-        void globalEventSingleton_SysChangeChangeEvent()
+        void globalEventSingleton_SysColorChangeEvent()
         {
             UIHelper.UIMethod(this, () => this.Invalidate());
         }
@@ -243,7 +243,7 @@ namespace MatchTrader.Frame
             if (disposing)
             {
                 this.globalEventSingleton.ProductNoticeEvent -= globalEventSingleton_ProductNoticeEvent;
-                this.globalEventSingleton.SysChangeChangeEvent -= globalEventSingleton_SysChangeChangeEvent;
+                this.globalEventSingleton.SysColorChangeEvent -= globalEventSingleton_SysColorChangeEvent;
             }
             base.Dispose(disposing);
         }

@@ -180,7 +180,7 @@ namespace MatchTrader.Frame
             {
                 colorProps[i].SetValue(globalSingleton.SysSettingColor, colors[i], null);
             }
-            GlobalEventSingleton.CreateInstance().BroadCast_SysChangeChange();
+            GlobalEventSingleton.CreateInstance().BroadCast_SysColorChange();
             DialogResult = DialogResult.OK;
             Close();
         }
