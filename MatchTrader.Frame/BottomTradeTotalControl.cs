@@ -49,7 +49,7 @@ namespace MatchTrader.Frame
         /// Shared by the price-notice, position-load and order-load handlers, so only one of them
         /// rebuilds the lists at a time.
         /// </summary>
-        private object uiAreObj = new object();
+        private object listLock = new object();
         /// <summary>
         /// Keys are the labels shown in the funds tab, and the values are shown as given.
         /// </summary>
@@ -211,12 +211,12 @@ namespace MatchTrader.Frame
         /// </summary>
         void BottomTradeTotalControl_ProductNoticeEvent(Dictionary<int, MatchServer.Model.Notices.ProductNotice> model)
         {
-            lock (uiAreObj)
+            lock (listLock)
             {
                 foreach (int i in model.Keys)
                 {
-                    bool res = false;
-                    ProductModel_out pModel = globalSingleton.ProductPoolCache.GetProduct(i, out res);
+                    bool found = false;
+                    ProductModel_out pModel = globalSingleton.ProductPoolCache.GetProduct(i, out found);
                     for (int j = 0; j < positionList.Count; j++)
                     {
                         PositionModel_out item = positionList[j];
@@ -270,7 +270,7 @@ namespace MatchTrader.Frame
 
         void TradeTotalLoader_PositionLoadSucc()
         {
-            lock (uiAreObj)
+            lock (listLock)
             {
                 InitPositionDgv(globalSingleton.TradeTotalLoader.GetAllPositions());
             }
@@ -283,7 +283,7 @@ namespace MatchTrader.Frame
 
         void TradeTotalLoader_DeputeLoadSucc()
         {
-            lock (uiAreObj)
+            lock (listLock)
             {
                 InitDeputeDgv(globalSingleton.TradeTotalLoader.GetAllDeputes());
             }
@@ -790,11 +790,11 @@ namespace MatchTrader.Frame
                     );
                 if (result == DialogResult.OK)
                 {
-                    int dId = 0;
+                    int deputeId = 0;
                     try
                     {
-                        dId = item.Id;
-                        CancelById(dId);
+                        deputeId = item.Id;
+                        CancelById(deputeId);
                     }
                     catch
                     {
@@ -804,7 +804,7 @@ namespace MatchTrader.Frame
             }
         }
 
-        private void CancelById(int dId)
+        private void CancelById(int deputeId)
         {
             FuncCall<CancelDeputeModel_in, ResultModel_out> func = new FuncCall<CancelDeputeModel_in, ResultModel_out>();
             func.FuncError += new FuncErrorHandler(cancelDeputeFunc_FuncError);
@@ -812,7 +812,7 @@ namespace MatchTrader.Frame
             Dictionary<string, string> errDict = new Dictionary<string, string>();
             CancelDeputeModel_in inModel = new CancelDeputeModel_in()
             {
-                DeputeId = dId
+                DeputeId = deputeId
             };
             func.Call("CancelDepute", inModel, out errDict);
             UIHelper.AlertFuncFail(this, errDict, inModel);
@@ -838,11 +838,11 @@ namespace MatchTrader.Frame
         {
             if (deputeRowIndex >= 0)
             {
-                int dId = 0;
+                int deputeId = 0;
                 try
                 {
-                    dId = ((DeputyModel_out)dataGridView_deputy.Rows[deputeRowIndex].DataBoundItem).Id;
-                    CancelById(dId);
+                    deputeId = ((DeputyModel_out)dataGridView_deputy.Rows[deputeRowIndex].DataBoundItem).Id;
+                    CancelById(deputeId);
                 }
                 catch
                 {

@@ -71,14 +71,14 @@ namespace MatchTrader.Frame
         }
 
 
-        object uiAreObj = new object();
+        object noticeLock = new object();
 
         /// <summary>
         /// 持仓改变事件
         /// </summary>
         void TradeTotalLoader_PositionLoadSucc()
         {
-            lock (uiAreObj)
+            lock (noticeLock)
             {
                 UIHelper.UIMethod(this, new MethodInvoker(() =>
                 {
@@ -137,7 +137,7 @@ namespace MatchTrader.Frame
         {
             // This handler and the position handler take the same lock before handing work to
             // UIHelper.UIMethod, so they are not entered at the same time.
-            lock (uiAreObj)
+            lock (noticeLock)
             {
                 UIHelper.UIMethod(this, new MethodInvoker(() =>
                     {
@@ -244,10 +244,10 @@ namespace MatchTrader.Frame
                 }
 
                 // 定位当前产品id
-                bool flag = false;
+                bool found = false;
                 ProductModel_out p = globalSingleton.ProductPoolCache.GetProduct
-                    (globalSingleton.CurrentProductId, out flag);
-                if (flag == false)
+                    (globalSingleton.CurrentProductId, out found);
+                if (found == false)
                 {
                     return;
                 }
@@ -685,8 +685,8 @@ namespace MatchTrader.Frame
             bool ret = false;
 
             int productId = GlobalSingleton.CreateInstance().CurrentProductId;
-            bool flag = false;
-            this.product = globalSingleton.ProductPoolCache.GetProduct(productId, out flag);
+            bool found = false;
+            this.product = globalSingleton.ProductPoolCache.GetProduct(productId, out found);
             if (this.product == null)
             {
                 return ret;
@@ -707,13 +707,13 @@ namespace MatchTrader.Frame
         {
             bool ret = false;
             int productId = GlobalSingleton.CreateInstance().CurrentProductId;
-            bool flag = false;
-            this.product = globalSingleton.ProductPoolCache.GetProduct(productId, out flag);
+            bool found = false;
+            this.product = globalSingleton.ProductPoolCache.GetProduct(productId, out found);
             if (this.product != null)
             {
                 // Requires the product to be found in the pool and TradeStatus to be 1 before
                 // selecting it.
-                if (flag && product.TradeStatus == 1)
+                if (found && product.TradeStatus == 1)
                 {
                     comboBox_code.SelectedItem = this.product.Code;
                     comboBox_name.SelectedItem = this.product.Name;
@@ -761,12 +761,12 @@ namespace MatchTrader.Frame
                 new PositionLoadSuccHandler(TradeTotalLoader_PositionLoadSucc);
 
             // Shows funds once at load. Later changes arrive through CustomerInfoLoadSucc.
-            CustomerInfoModel_out cClass = globalSingleton.TradeTotalLoader.GetCustomerInfo();
-            if (cClass != null)
+            CustomerInfoModel_out customerInfo = globalSingleton.TradeTotalLoader.GetCustomerInfo();
+            if (customerInfo != null)
             {
                 UIHelper.UIMethod(this, new MethodInvoker(() =>
                 {
-                    this.label_canUseMoney.Text = cClass.Money;
+                    this.label_canUseMoney.Text = customerInfo.Money;
                 }));
             }
         }
@@ -777,11 +777,11 @@ namespace MatchTrader.Frame
         /// <param name="formType">表示哪个表单导致变动事件</param>
         void BuySellControl_ProductFormChangeEvent(ProductFormType formType)
         {
-            bool flag = false;
+            bool found = false;
             int productId = GlobalSingleton.CreateInstance().CurrentProductId;
             ProductModel_out p = globalSingleton.ProductPoolCache.GetProduct
-                (productId , out flag);
-            if (flag && p != null)
+                (productId , out found);
+            if (found && p != null)
             {
                 if ((string)this.comboBox_code.SelectedItem != p.Code)
                 {
