@@ -121,10 +121,10 @@ namespace MatchTrader.Frame
         /// Only the keys of the notice are used. Fresh values are read from ProductPoolCache, not
         /// from the notice.
         /// </summary>
-        void globalEvt_ProductNoticeEvent(Dictionary<int, ProductNotice> pIdList)
+        void globalEvt_ProductNoticeEvent(Dictionary<int, ProductNotice> notices)
         {
             Dictionary<int, int> idDict = new Dictionary<int, int>();
-            foreach (int id in pIdList.Keys)
+            foreach (int id in notices.Keys)
             {
                 idDict[id] = id;
             }
@@ -195,9 +195,9 @@ namespace MatchTrader.Frame
                         int productId = productList[i].Id;
                         if (dict.ContainsKey(productId))
                         {
-                            bool result = false;
+                            bool found = false;
 
-                            ProductModel_out p = globalSingleton.ProductPoolCache.GetProduct(productList[i].Id, out result);
+                            ProductModel_out p = globalSingleton.ProductPoolCache.GetProduct(productList[i].Id, out found);
                             decimal TW_Close = p.TW_Close;
                             decimal TopRate = p.TopRate;
                             decimal BottomRate = p.BottomRate;
@@ -247,9 +247,9 @@ namespace MatchTrader.Frame
                 int productId = pmodel.Id;
                 if (dict.ContainsKey(productId))
                 {
-                    bool result = false;
+                    bool found = false;
 
-                    ProductModel_out p = globalSingleton.ProductPoolCache.GetProduct(productId, out result);
+                    ProductModel_out p = globalSingleton.ProductPoolCache.GetProduct(productId, out found);
 
                     decimal TW_Close = p.TW_Close;
                     decimal TopRate = p.TopRate;
@@ -306,8 +306,8 @@ namespace MatchTrader.Frame
             }
 
             // Depute difference as a float, so the ratio below is not integer division.
-            float num = dataModel.DeputeBCount - dataModel.DeputeSCount;
-            int deputeC = dataModel.DeputeSCount + dataModel.DeputeBCount;
+            float deputeDif = dataModel.DeputeBCount - dataModel.DeputeSCount;
+            int deputeTotal = dataModel.DeputeSCount + dataModel.DeputeBCount;
 
             viewModel.AskPrice = AdjustStr(dataModel.BuyFirstPrice);
             viewModel.AskTradeCount = AdjustStr(dataModel.BuyFirstCount);
@@ -328,7 +328,7 @@ namespace MatchTrader.Frame
             viewModel.DeputeDif = dataModel.DeputeBCount - dataModel.DeputeSCount;
             // Bid/ask ratio is (B - S) / (B + S). Example: B=300, S=100 gives 200/400, shown as
             // "50.00%". It shows "-" when the total is 0 or less.
-            viewModel.DeputeRate = deputeC <= 0 ? "-" : (num / deputeC).ToString("0.00%");
+            viewModel.DeputeRate = deputeTotal <= 0 ? "-" : (deputeDif / deputeTotal).ToString("0.00%");
             viewModel.High = AdjustStr(dataModel.MaxPrice);
             viewModel.Id = dataModel.Id;
             viewModel.Low = AdjustStr(dataModel.MinPrice);
@@ -395,9 +395,9 @@ namespace MatchTrader.Frame
                     for (int i = 0; i < productList.Count; i++)
                     {
                         ProductModel pmodel = productList[i];
-                        bool result = false;
+                        bool found = false;
 
-                        ProductModel_out p = globalSingleton.ProductPoolCache.GetProduct(pmodel.Id, out result);
+                        ProductModel_out p = globalSingleton.ProductPoolCache.GetProduct(pmodel.Id, out found);
 
                         decimal TW_Close = p.TW_Close;
                         decimal TopRate = p.TopRate;
@@ -530,15 +530,15 @@ namespace MatchTrader.Frame
                 // Keys in the file with no entry in productHeadDict are skipped.
                 if (productHeadDict.ContainsKey(key))
                 {
-                    var phm = productHeadDict[key];
-                    dataGridView1.Columns[phm.Key].HeaderText = phm.Text;
-                    dataGridView1.Columns[phm.Key].DefaultCellStyle.ForeColor = phm.ForeColor;
-                    dataGridView1.Columns[phm.Key].Frozen = phm.Frozen;
+                    var head = productHeadDict[key];
+                    dataGridView1.Columns[head.Key].HeaderText = head.Text;
+                    dataGridView1.Columns[head.Key].DefaultCellStyle.ForeColor = head.ForeColor;
+                    dataGridView1.Columns[head.Key].Frozen = head.Frozen;
                     // Display order follows the position of the key in the saved list.
-                    dataGridView1.Columns[phm.Key].DisplayIndex = i;
-                    if (phm.Width > 0)
+                    dataGridView1.Columns[head.Key].DisplayIndex = i;
+                    if (head.Width > 0)
                     {
-                        dataGridView1.Columns[phm.Key].Width = phm.Width;
+                        dataGridView1.Columns[head.Key].Width = head.Width;
                     }
                 }
             }
@@ -574,13 +574,13 @@ namespace MatchTrader.Frame
             dS_HScoreBar1.Value = 0;
             dS_HScoreBar1.Minimum = 0;
 
-            int ccount = dataGridView1.DisplayedRowCount(false);
-            int dcount = dataGridView1.Rows.Count;
+            int displayedCount = dataGridView1.DisplayedRowCount(false);
+            int rowCount = dataGridView1.Rows.Count;
             // Vertical range is the number of rows that do not fit. Example: 50 rows with 20
             // displayed gives 0..30.
-            int remove = dcount - ccount;
+            int hiddenCount = rowCount - displayedCount;
 
-            dS_VScoreBar1.Maximum = remove;
+            dS_VScoreBar1.Maximum = hiddenCount;
             dS_VScoreBar1.Step = 1;
             dS_VScoreBar1.Value = 0;
             dS_VScoreBar1.Minimum = 0;
@@ -797,13 +797,11 @@ namespace MatchTrader.Frame
         }
 
         /// <summary>
-        /// d is milliseconds since 1970-01-01, taken as local time.
+        /// milliseconds are counted since 1970-01-01, taken as local time.
         /// </summary>
-        public static DateTime ConvertIntDateTime(double d)
+        public static DateTime ConvertIntDateTime(double milliseconds)
         {
-            DateTime time = DateTime.MinValue;
-            time = System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddMilliseconds(d);
-            return time;
+            return System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddMilliseconds(milliseconds);
         }
         #endregion
 
@@ -887,19 +885,19 @@ namespace MatchTrader.Frame
         List<string> loadAllHeader()
         {
             List<string> list = new List<string>();
-            string[] ss = allHeaders;
+            string[] keys = allHeaders;
             string path = globalSingleton.ListHeaderFilePath;
             if (File.Exists(path))
             {
-                string temp = File.ReadAllText(path);
-                if (!string.IsNullOrEmpty(temp))
+                string text = File.ReadAllText(path);
+                if (!string.IsNullOrEmpty(text))
                 {
                     // Keys are separated by '#'. An empty file falls back to allHeaders.
-                    ss = temp.Split(new char[] { '#' });
+                    keys = text.Split(new char[] { '#' });
                 }
             }
 
-            list.AddRange(ss);
+            list.AddRange(keys);
 
             return list;
         }
