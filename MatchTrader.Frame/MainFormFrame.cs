@@ -31,7 +31,7 @@ namespace MatchTrader.Frame
         string defaultPage = "";
         NewsLoader newsLoader = new NewsLoader();
         AutoResetEvent connectResetEvent = new AutoResetEvent(false);
-        bool fist = true;
+        bool first = true;
         public Color borderColor { set; get; }
         public LoginControl loginControl { set; get; }
 
@@ -88,11 +88,11 @@ namespace MatchTrader.Frame
                     // Subscribed before the broadcasting thread starts, so the MainFormLoaded
                     // event cannot be raised before a handler is attached.
                     OptimizeSingleton.CreateInstance().MainFormLoaded += MainFormFrame_MainFormLoaded;
-                    Thread oneTread = new Thread(new ThreadStart(() =>
+                    Thread loadedThread = new Thread(new ThreadStart(() =>
                     {
                         OptimizeSingleton.CreateInstance().BroadCast_MainFormLoaded();
                     }));
-                    oneTread.Start();
+                    loadedThread.Start();
 
                     GlobalEventSingleton.CreateInstance().ProductDeputeClearEvent += MainFormFrame_ProductDeputeClearEvent;
 
@@ -167,20 +167,20 @@ namespace MatchTrader.Frame
                             // the rest of the list.
                             try
                             {
-                                CustomerNotice jzs = JsonConvert.DeserializeObject<CustomerNotice>(item.Value);
-                                if (jzs.IsNotice)
+                                CustomerNotice customerNotice = JsonConvert.DeserializeObject<CustomerNotice>(item.Value);
+                                if (customerNotice.IsNotice)
                                 {
                                     // When both Position and Depute are listed, only LoadAll runs.
-                                    if (jzs.CodeList.Contains("Position"))
+                                    if (customerNotice.CodeList.Contains("Position"))
                                     {
                                         globalSingleton.TradeTotalLoader.LoadAll();
                                     }
-                                    else if (jzs.CodeList.Contains("Depute"))
+                                    else if (customerNotice.CodeList.Contains("Depute"))
                                     {
                                         globalSingleton.TradeTotalLoader.LoadDepute("");
                                     }
 
-                                    if (jzs.CodeList.Contains("Clear"))
+                                    if (customerNotice.CodeList.Contains("Clear"))
                                     {
                                         UIHelper.UIMethod(this, () =>
                                         {
@@ -193,12 +193,12 @@ namespace MatchTrader.Frame
                                         });
                                     }
 
-                                    if (jzs.CodeList.Contains("MoneyChange"))
+                                    if (customerNotice.CodeList.Contains("MoneyChange"))
                                     {
                                         globalEvent.BroadCast_MoneyChange();
                                     }
 
-                                    if (jzs.CodeList.Contains("ProductChange"))
+                                    if (customerNotice.CodeList.Contains("ProductChange"))
                                     {
                                         UIHelper.UIMethod(this, () =>
                                         {
@@ -208,7 +208,7 @@ namespace MatchTrader.Frame
                                         });
                                     }
 
-                                    if (jzs.CodeList.Contains("News"))
+                                    if (customerNotice.CodeList.Contains("News"))
                                     {
                                         // The guard stops a second news request while one is
                                         // pending. newsLoader_NewsListByMaxIdLoadFinish clears it.
@@ -219,11 +219,11 @@ namespace MatchTrader.Frame
                                         }
                                     }
                                 }
-                                else if (jzs.IsRemoteLogin)
+                                else if (customerNotice.IsRemoteLogin)
                                 {
                                     UIHelper.UIMethod(this, () =>
                                     {
-                                        MessageBox.Show(String.Format("您的账户在异地登陆，请检查您的账户安全\r\n登陆地址为{0}\r\n", jzs.RemoteIP), "安全提醒", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                        MessageBox.Show(String.Format("您的账户在异地登陆，请检查您的账户安全\r\n登陆地址为{0}\r\n", customerNotice.RemoteIP), "安全提醒", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                         this.isForceExit = true;
                                         this.Close();
                                     });
@@ -237,33 +237,31 @@ namespace MatchTrader.Frame
                         case (int)NoticeType.ProductNotice:
                             try
                             {
-                                Dictionary<int, ProductNotice> pr = JsonConvert.DeserializeObject<Dictionary<int, ProductNotice>>(item.Value);
-                                globalSingleton.ProductPoolCache.ModifyProducts(pr);
-                                globalEvent.BroadCast_ProductNotice(pr);
+                                Dictionary<int, ProductNotice> notices = JsonConvert.DeserializeObject<Dictionary<int, ProductNotice>>(item.Value);
+                                globalSingleton.ProductPoolCache.ModifyProducts(notices);
+                                globalEvent.BroadCast_ProductNotice(notices);
                             }
-                            catch (Exception ex)
+                            catch
                             {
-                                string xx = ex.Message;
                             }
                             break;
                         case (int)NoticeType.ProductDetailNotice:
                             try
                             {
-                                Dictionary<int, ProductDetailsNotice> pr = JsonConvert.DeserializeObject<Dictionary<int, ProductDetailsNotice>>(item.Value);
+                                Dictionary<int, ProductDetailsNotice> notices = JsonConvert.DeserializeObject<Dictionary<int, ProductDetailsNotice>>(item.Value);
                                 // The returned list holds the product ids to broadcast.
-                                List<int> pIdList = globalSingleton.ProductPoolCache.ModifyProducts(pr, false);
+                                List<int> pIdList = globalSingleton.ProductPoolCache.ModifyProducts(notices, false);
                                 globalEvent.BroadCast_ProductDetailNotice(pIdList);
                             }
-                            catch (Exception ex)
+                            catch
                             {
-                                string xx = ex.Message;
                             }
                             break;
                         case (int)NoticeType.DeputeNotice:
                             try
                             {
-                                Dictionary<int, ProductDeputeCountModel> pr = JsonConvert.DeserializeObject<Dictionary<int, ProductDeputeCountModel>>(item.Value);
-                                List<int> pIdList = globalSingleton.ProductPoolCache.ModifyProducts(pr);
+                                Dictionary<int, ProductDeputeCountModel> notices = JsonConvert.DeserializeObject<Dictionary<int, ProductDeputeCountModel>>(item.Value);
+                                List<int> pIdList = globalSingleton.ProductPoolCache.ModifyProducts(notices);
                                 globalEvent.BroadCast_ProductDepute(pIdList);
                             }
                             catch
@@ -287,11 +285,11 @@ namespace MatchTrader.Frame
         /// Invoke blocks until the user dismisses the message box. Only then does the process exit
         /// with code 0.
         /// </summary>
-        void TCPSingleton_ReLoginOtherPlace(string IP)
+        void TCPSingleton_ReLoginOtherPlace(string ip)
         {
             this.Invoke(new MethodInvoker(() =>
             {
-                MessageBox.Show("您的账户已经在异地登录，IP：" + IP + "，如有疑问请联系客服人员！");
+                MessageBox.Show("您的账户已经在异地登录，IP：" + ip + "，如有疑问请联系客服人员！");
             }));
             Environment.Exit(0);
         }
@@ -536,12 +534,12 @@ namespace MatchTrader.Frame
         }
 
         /// <summary>
-        /// KeyValue 48 to 90 covers the digit keys 0–9 and the letters A–Z. These are not
+        /// KeyValue D0 to Z covers the digit keys 0–9 and the letters A–Z. These are not
         /// broadcast. All other keys are.
         /// </summary>
         private void MainFormFrame_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyValue >= 48 && e.KeyValue <= 90)
+            if (e.KeyValue >= (int)Keys.D0 && e.KeyValue <= (int)Keys.Z)
             {
                 return;
             }
@@ -555,14 +553,14 @@ namespace MatchTrader.Frame
 
             // Each entry has the form Key,Name,Note,Type, and entries are separated by ';'.
             // Entries without exactly four fields are skipped, and Param is set equal to Key.
-            string sx = "MACD,MACD,平滑异均线,0;MA,MA,平均线,0;CCI,CCI,CCI,0;BOLL,BOLL,BOLL,0;DEM,DEM,DEM,0;VOL,VOL,成交量,0;SAR,SAR,动态止损,0;KDJ,KDJ,KDJ,0";
-            string[] sp = sx.Split(';');
-            foreach (string s in sp)
+            string indicatorKeys = "MACD,MACD,平滑异均线,0;MA,MA,平均线,0;CCI,CCI,CCI,0;BOLL,BOLL,BOLL,0;DEM,DEM,DEM,0;VOL,VOL,成交量,0;SAR,SAR,动态止损,0;KDJ,KDJ,KDJ,0";
+            string[] entries = indicatorKeys.Split(';');
+            foreach (string entry in entries)
             {
-                string[] ds = s.Split(',');
-                if (ds.Length == 4)
+                string[] fields = entry.Split(',');
+                if (fields.Length == 4)
                 {
-                    globalSingleton.AddQuickKey(new QuickKey() { Key = ds[0], Name = ds[1], Note = ds[2], Type = int.Parse(ds[3]), Param = ds[0] });
+                    globalSingleton.AddQuickKey(new QuickKey() { Key = fields[0], Name = fields[1], Note = fields[2], Type = int.Parse(fields[3]), Param = fields[0] });
                 }
             }
 
@@ -626,10 +624,10 @@ namespace MatchTrader.Frame
         private string GetCharSpellCode(string CnChar)
         {
             long iCnChar;
-            byte[] ZW = Encoding.GetEncoding(936).GetBytes(CnChar);
+            byte[] bytes = Encoding.GetEncoding(936).GetBytes(CnChar);
             // A character that encodes to a single byte is returned upper-cased, so ASCII letters
             // and digits pass through unchanged. For example, "ab1" becomes "AB1".
-            if (ZW.Length == 1)
+            if (bytes.Length == 1)
             {
                 return CnChar.ToUpper();
             }
@@ -638,9 +636,9 @@ namespace MatchTrader.Frame
                 // The first two bytes of the character in GB2312 (code page 936) are combined as first *
                 // 256 + second. For example, bytes 200 and 100 give 51300. That value is then
                 // matched against the letter ranges below.
-                int i1 = (short)(ZW[0]);
-                int i2 = (short)(ZW[1]);
-                iCnChar = i1 * 256 + i2;
+                int firstByte = bytes[0];
+                int secondByte = bytes[1];
+                iCnChar = firstByte * 256 + secondByte;
             }
             if ((iCnChar >= 45217) && (iCnChar <= 45252))
             {
