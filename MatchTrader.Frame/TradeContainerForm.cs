@@ -17,7 +17,7 @@ namespace MatchTrader.Frame
     /// </summary>
     public class TradeContainerForm : FormFrame
     {
-        private BottomForm bform;
+        private BottomForm bottomForm;
 
 
         FormFrame topForm;
@@ -70,7 +70,7 @@ namespace MatchTrader.Frame
 
             this.InitializeComponent();
 
-            this.bform = new BottomForm();
+            this.bottomForm = new BottomForm();
 
             this.panel1.Height = 270;
         }
@@ -159,7 +159,7 @@ namespace MatchTrader.Frame
         /// </summary>
         private void ShowQuickCommand(KeyEventArgs e)
         {
-            if (e.KeyValue >= 48 && e.KeyValue <= 90 && e.Modifiers == Keys.None)
+            if (e.KeyValue >= (int)Keys.D0 && e.KeyValue <= (int)Keys.Z && e.Modifiers == Keys.None)
             {
                 QuickInputForm quickInputForm = new QuickInputForm();
                 // Places the dialog by the form's bottom-right corner in screen coordinates.
@@ -428,9 +428,9 @@ namespace MatchTrader.Frame
             if (this.isFirst)
             {
                 this.isFirst = false;
-                this.bform.TradeContainerForm = this;
-                this.bform.ParentPanel = panel1;
-                this.bform.ShowInParent(panel1);
+                this.bottomForm.TradeContainerForm = this;
+                this.bottomForm.ParentPanel = panel1;
+                this.bottomForm.ShowInParent(panel1);
 
             }
         }
@@ -547,7 +547,7 @@ namespace MatchTrader.Frame
 
         private void LoadServerTime()
         {
-            Dictionary<string, string> ext;
+            Dictionary<string, string> errDict;
 
             MatchTrader.Frame.Core.FuncCall<Galnelix.Framework.WinFormMVC.ModelInBase, ServerTimeModel_out> funcCall
                  = new MatchTrader.Frame.Core.FuncCall<Galnelix.Framework.WinFormMVC.ModelInBase, ServerTimeModel_out>();
@@ -556,9 +556,9 @@ namespace MatchTrader.Frame
             funcCall.FuncResult += new FuncResultHandler<ServerTimeModel_out>(funcCall_FuncResult);
 
 
-            Galnelix.Framework.WinFormMVC.ModelInBase ppm = new Galnelix.Framework.WinFormMVC.ModelInBase();
+            Galnelix.Framework.WinFormMVC.ModelInBase model = new Galnelix.Framework.WinFormMVC.ModelInBase();
 
-            funcCall.Call("ServerTime", ppm, out ext);
+            funcCall.Call("ServerTime", model, out errDict);
 
         }
 
