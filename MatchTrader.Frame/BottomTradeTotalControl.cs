@@ -160,25 +160,25 @@ namespace MatchTrader.Frame
         {
             listView1.Items.Clear();
             listView1.Columns.Clear();
-            ColumnHeader specCH = new ColumnHeader();
-            specCH.Text = "项目";
-            specCH.Width = 150;
-            listView1.Columns.Add(specCH);
-            ColumnHeader nameCH = new ColumnHeader();
+            ColumnHeader itemHeader = new ColumnHeader();
+            itemHeader.Text = "项目";
+            itemHeader.Width = 150;
+            listView1.Columns.Add(itemHeader);
+            ColumnHeader valueHeader = new ColumnHeader();
 
-            nameCH.Width = 150;
-            nameCH.Text = "项目值";
-            listView1.Columns.Add(nameCH);
+            valueHeader.Width = 150;
+            valueHeader.Text = "项目值";
+            listView1.Columns.Add(valueHeader);
 
-            ColumnHeader specCH2 = new ColumnHeader();
-            specCH2.Text = "项目";
-            specCH2.Width = 150;
-            listView1.Columns.Add(specCH2);
-            ColumnHeader nameCH2 = new ColumnHeader();
+            ColumnHeader itemHeader2 = new ColumnHeader();
+            itemHeader2.Text = "项目";
+            itemHeader2.Width = 150;
+            listView1.Columns.Add(itemHeader2);
+            ColumnHeader valueHeader2 = new ColumnHeader();
 
-            nameCH2.Width = 150;
-            nameCH2.Text = "项目值";
-            listView1.Columns.Add(nameCH2);
+            valueHeader2.Width = 150;
+            valueHeader2.Text = "项目值";
+            listView1.Columns.Add(valueHeader2);
 
             List<string> keyList = new List<string>(infoDict.Keys);
             for (int i = 0; i < keyList.Count; i++)
