@@ -3,7 +3,7 @@ using System.Drawing;
 namespace MatchTrader.Frame.Properties
 {
     /// <summary>
-    /// 资源：网络状态图标（空白图片），嵌入在本程序集里。
+    /// 资源：网络状态图标。图片是空白占位图（原图不在项目中），嵌入在本程序集里。
     /// </summary>
     internal class Resources
     {
