@@ -41,24 +41,24 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             };
         }
 
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
                 // A start index past the cached results would leave gaps, so everything is
                 // recomputed from zero instead.
-                if (num > ComputeList.Count) { num = 0; }
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                if (start > ComputeList.Count) { start = 0; }
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
                 // The raw DM buffers are trimmed to the same index as the outputs so that
                 // appending keeps list index equal to bar index.
-                pdmList.RemoveRange(num, pdmList.Count - num);
-                mdmList.RemoveRange(num, mdmList.Count - num);
-                adxList.RemoveRange(num, adxList.Count - num);
+                pdmList.RemoveRange(start, pdmList.Count - start);
+                mdmList.RemoveRange(start, mdmList.Count - start);
+                adxList.RemoveRange(start, adxList.Count - start);
                 var period = (int)ParameterList[0].Value;
                 var kCollection = Parent.KLineCollection;
-                for (int n = num; n < kCollection.Count; n++)
+                for (int n = start; n < kCollection.Count; n++)
                 {
                     // Bar 0 has no previous bar, so it gets zero movement.
                     if (n > 0)
@@ -131,14 +131,14 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     }
                 }
                 // The smoothed lines go into new lists, so the buffers keep the raw values and a
-                // call from num gives what a call from 0 gives.
+                // call from start gives what a call from 0 gives.
                 var pdiList = ChartUitilty.EMA(pdmList, period);
 
                 var mdiList = ChartUitilty.EMA(mdmList, period);
 
                 // Example: with DI+ 30 and DI- 10 the raw ADX value is 100 * 20 / 40 = 50.
                 var count = Math.Min(pdmList.Count, mdmList.Count);
-                for (int i = num; i < count; i++) {
+                for (int i = start; i < count; i++) {
                     var sum = Math.Abs( pdiList[i] + mdiList[i]);
                     if (sum == 0)
                     {
@@ -154,7 +154,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 var adxLine = ChartUitilty.EMA(adxList, period);
                 // The order here must match ResultList: DI+, DI-, ADX.
                 var lists = new List<decimal>[] { pdiList, mdiList, adxLine };
-                for (int i = num; i < count; i++)
+                for (int i = start; i < count; i++)
                 {
                     List<DrawTypeModel> dy = new List<DrawTypeModel>();
                     Dictionary<string, decimal> dict = new Dictionary<string, decimal>();

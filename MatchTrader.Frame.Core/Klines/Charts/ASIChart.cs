@@ -31,21 +31,21 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             };
         }
 
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
-                if (num > ComputeList.Count) { num = 0; }
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                if (start > ComputeList.Count) { start = 0; }
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
                 // Each ASI adds to asiArray[i - 1], so the list must hold every earlier bar.
-                // Trimming it to num keeps it in step with the outputs.
-                asiArray.RemoveRange(num, asiArray.Count - num);
+                // Trimming it to start keeps it in step with the outputs.
+                asiArray.RemoveRange(start, asiArray.Count - start);
 
                 var kCollection = Parent.KLineCollection;
 
-                for (int i = num; i < kCollection.Count; i++)
+                for (int i = start; i < kCollection.Count; i++)
                 {
                     var kModel = kCollection[i];//今日各项价格
                    var kAsi = (decimal)0;//Accumulating Swing Index

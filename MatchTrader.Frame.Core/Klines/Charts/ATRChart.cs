@@ -45,7 +45,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 获取所有计算数据
         /// </summary>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // The lock covers trimming and refilling, so a reader holding drawLock never sees the
             // output lists at different lengths.
@@ -53,23 +53,23 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             {
                 // A start index past the stored results cannot be resumed from, so everything is
                 // recomputed from the first candle.
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
                 // The true-range buffer is trimmed to the same index so that tempBuffer[i] stays
                 // aligned with candle i.
-                tempBuffer.RemoveRange(num, tempBuffer.Count - num);
+                tempBuffer.RemoveRange(start, tempBuffer.Count - start);
                 //当前数据
                 List<KLineModel> historyKCollection = Parent.KLineCollection;
                 //参数
                 int period = (int)ParameterList[0].Value;
                 //计算TR
-                for (int i = num; i < historyKCollection.Count; i++)
+                for (int i = start; i < historyKCollection.Count; i++)
                 {
                     var k = historyKCollection[i];
                     decimal h = k.High;
@@ -91,9 +91,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 }
                 //计算ATR的SMA
                 var datas = ChartUitilty.SMA(tempBuffer, period);
-                // The SMA is rebuilt over the whole buffer, but only entries from num onward are
+                // The SMA is rebuilt over the whole buffer, but only entries from start onward are
                 // appended, because earlier outputs were kept.
-                for (int i = num; i < datas.Count; i++)
+                for (int i = start; i < datas.Count; i++)
                 {
                     List<DrawTypeModel> drawList = new List<DrawTypeModel>();
                     Dictionary<string, decimal> tempByfinderValues = new Dictionary<string, decimal>();

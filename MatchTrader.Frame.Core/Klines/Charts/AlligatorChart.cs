@@ -11,7 +11,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
     {
         /// <summary>
         /// Holds the median price (High + Low) / 2 per bar; SMMA reads it by bar index, so it is
-        /// trimmed to num along with the outputs.
+        /// trimmed to start along with the outputs.
         /// </summary>
         private List<decimal> highLowList = new List<decimal>();
 
@@ -45,15 +45,15 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             };
         }
 
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
-                if (num > ComputeList.Count) { num = 0; }
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
-                highLowList.RemoveRange(num, highLowList.Count - num);
+                if (start > ComputeList.Count) { start = 0; }
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
+                highLowList.RemoveRange(start, highLowList.Count - start);
 
                 var kCollection = Parent.KLineCollection;
                 // The three periods are parameters 0 to 2 (default 8, 5, 3), cast to int; they
@@ -61,7 +61,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 var up = (int)ParameterList[0].Value;
                 var middle = (int)ParameterList[1].Value;
                 var down = (int)ParameterList[2].Value;
-                for (int i = num; i < kCollection.Count; i++)
+                for (int i = start; i < kCollection.Count; i++)
                 {
                     var tt = kCollection[i];
                     highLowList.Add((tt.High + tt.Low) / 2);

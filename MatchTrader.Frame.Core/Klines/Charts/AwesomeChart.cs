@@ -40,7 +40,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 获取所有计算数据
         /// </summary>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // Trimming and appending happen under one lock, so the three output lists and both
             // buffers keep equal lengths.
@@ -48,22 +48,22 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             {
                 // A start index past the stored results means the cache cannot be resumed, so all
                 // candles are recomputed.
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
-                priceBuffer.RemoveRange(num, priceBuffer.Count - num);
-                // Both buffers are cut back to num so that index i in each still matches candle i.
-                extBuffer.RemoveRange(num, extBuffer.Count - num);
+                priceBuffer.RemoveRange(start, priceBuffer.Count - start);
+                // Both buffers are cut back to start so that index i in each still matches candle i.
+                extBuffer.RemoveRange(start, extBuffer.Count - start);
                 //当前数据
                 List<KLineModel> historyKCollection = Parent.KLineCollection;
 
 
-                for (int i = num; i < historyKCollection.Count; i++)
+                for (int i = start; i < historyKCollection.Count; i++)
                 {
                     var k = historyKCollection[i];
                     // The median price must be appended before the SMA calls below, because they

@@ -53,21 +53,21 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 获取所有计算数据
         /// </summary>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
                 // Trimmed with the outputs so that MovingBuffer[j] keeps matching candle j when
-                // resuming from num.
-                MovingBuffer.RemoveRange(num, MovingBuffer.Count - num);
+                // resuming from start.
+                MovingBuffer.RemoveRange(start, MovingBuffer.Count - start);
                 //当前数据
                 List<KLineModel> kCollection = Parent.KLineCollection;
                 //N周期
@@ -75,7 +75,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 //布林线偏差
                 decimal bands_dev = ParameterList[2].Value;
                 //计算当前的SMA值
-                for (int i = num; i < kCollection.Count; i++)
+                for (int i = start; i < kCollection.Count; i++)
                 {
                     //当前周期的平均值，即中心线
                     decimal sma = ChartUitilty.SMA(kCollection, period, i);
@@ -91,11 +91,11 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     else
                     {
                         decimal std_dev = 0.0m;
-                        int start = i - period + 1;
+                        int windowStart = i - period + 1;
                         // Early windows are clipped at 0, but the sum is still divided by the full
                         // period below.
-                        start = start < 0 ? 0 : start;
-                        for (int j = start; j <= i; j++)
+                        windowStart = windowStart < 0 ? 0 : windowStart;
+                        for (int j = windowStart; j <= i; j++)
                         {
                             // Each close is compared with the current middle line.
                             decimal std = kCollection[j].Close - MovingBuffer[i];

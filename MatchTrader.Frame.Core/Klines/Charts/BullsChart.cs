@@ -43,7 +43,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 获取所有计算数据
         /// </summary>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // Holding the lock keeps the outputs and the buffer aligned while they are trimmed and
             // refilled.
@@ -51,22 +51,22 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             {
                 // A start index past the existing results cannot be resumed, so everything is
                 // rebuilt from candle 0.
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
-                // The EMA buffer is trimmed to num so that tempBuffer[i] refers to candle i.
-                tempBuffer.RemoveRange(num, tempBuffer.Count - num);
+                // The EMA buffer is trimmed to start so that tempBuffer[i] refers to candle i.
+                tempBuffer.RemoveRange(start, tempBuffer.Count - start);
                 //当前数据
                 List<KLineModel> historyKCollection = Parent.KLineCollection;
                 //参数
                 int period = (int)ParameterList[0].Value;
                 //计算当前的EMA值
-                for (int i = num; i < historyKCollection.Count; i++)
+                for (int i = start; i < historyKCollection.Count; i++)
                 {
                     // Each call replays the EMA from candle 0, so the cost grows with the index.
                     decimal ema = ChartUitilty.EMA(historyKCollection, period, i);

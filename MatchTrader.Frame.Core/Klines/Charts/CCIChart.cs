@@ -36,20 +36,20 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 获取所有计算数据
         /// </summary>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // The lock keeps the three output lists the same length while they are rebuilt from
-            // num.
+            // start.
             lock (drawLock)
             {
                 // A start index past the stored results falls back to a full recompute.
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
                 //当前数据
                 List<KLineModel> start_data = Parent.KLineCollection;
@@ -60,7 +60,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 List<decimal> typical = start_data.ConvertAll(k => (k.High + k.Low + k.Close) / 3);
                 // CCI keeps no buffer of its own, so each candle is computed from KLineCollection
                 // alone.
-                for (int i = num; i < start_data.Count; i++)
+                for (int i = start; i < start_data.Count; i++)
                 {
                     //典型价的移动平均
                     decimal sma = ChartUitilty.SMA(typical, period, i);

@@ -45,24 +45,24 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 获取所有计算数据
         /// </summary>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // The lock keeps the outputs and the HL buffer consistent while they are trimmed and
             // appended.
             lock (drawLock)
             {
                 // A start index past the stored results falls back to recomputing from candle 0.
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
-                // HL is trimmed to num so that the append loop below keeps HL[i] paired with
+                // HL is trimmed to start so that the append loop below keeps HL[i] paired with
                 // candle i.
-                HL.RemoveRange(num, HL.Count - num);
+                HL.RemoveRange(start, HL.Count - start);
 
                 //当前数据
                 List<KLineModel> start_data = Parent.KLineCollection;
@@ -72,12 +72,12 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 int pv_period = (int)ParameterList[1].Value;
                 // HL is filled for every candle first, because the EMA calls below read HL up to
                 // index i.
-                for (int i = num; i < start_data.Count; i++)
+                for (int i = start; i < start_data.Count; i++)
                 {
                     var k = start_data[i];
                     HL.Add(k.High - k.Low);
                 }
-                for (int i = num; i < start_data.Count; i++)
+                for (int i = start; i < start_data.Count; i++)
                 {
                     var kItem = start_data[i];
                     // On early candles the lookback is clipped to 0, so the comparison point is

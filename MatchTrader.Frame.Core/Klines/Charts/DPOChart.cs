@@ -46,22 +46,22 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         }
 
 
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
                 // A start beyond the cached count means the cache is out of step with the bars, so
                 // the whole series is rebuilt.
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
 
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
 
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
 
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
                 var klines = Parent.KLineCollection;
 
@@ -69,7 +69,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 // 200.
                 int n = (int)ParameterList[0].Value;
 
-                for (int i = num; i < klines.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     var data = klines[i];
 

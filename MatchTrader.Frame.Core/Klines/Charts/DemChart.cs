@@ -12,7 +12,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
        /// <summary>
        /// Per-bar raw components kept across calls so an incremental recompute only appends from
-       /// num onward; they must stay index-aligned with the bar collection.
+       /// start onward; they must stay index-aligned with the bar collection.
        /// </summary>
        private List<decimal> extMaxBuffer = new List<decimal>();
        private List<decimal> extMinBuffer = new List<decimal>();
@@ -50,33 +50,33 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             };
         }
 
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
 
                 // A start beyond what has been computed means the cache is out of step with the
                 // bars, so everything is rebuilt from bar 0.
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
 
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
 
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
 
                 // These buffers are trimmed at the same index as the output lists; if they were
                 // not, later Add calls would land at the wrong bar index.
-                extMaxBuffer.RemoveRange(num, extMaxBuffer.Count - num);
-                extMinBuffer.RemoveRange(num, extMinBuffer.Count - num);
+                extMaxBuffer.RemoveRange(start, extMaxBuffer.Count - start);
+                extMinBuffer.RemoveRange(start, extMinBuffer.Count - start);
 
                 var  klines = Parent.KLineCollection;
                 int n = (int)ParameterList[0].Value;
 
-                for (int i = num; i < klines.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     var data = klines[i];
                     // The first bar has no previous bar, so both components are 0 there.
@@ -111,7 +111,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                 // This runs as a second pass because the averages read buffer entries filled in
                 // the loop above.
-                for (int i = num; i < klines.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     decimal SmaMax = ChartUitilty.SMA(extMaxBuffer, n, i);
                     decimal SmaMin = ChartUitilty.SMA(extMinBuffer, n, i);

@@ -62,22 +62,22 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
 
 
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
 
                 // A start beyond the cached count means everything is recomputed from bar 0.
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
 
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
 
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
 
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
                 int n = (int)ParameterList[0].Value;
 
@@ -86,7 +86,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                 var klines = Parent.KLineCollection;
 
-                for (int i = num; i < klines.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     decimal sma = ChartUitilty.SMA(klines, n, i);
 

@@ -73,31 +73,31 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             };
         }
 
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
 
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
 
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
                 // The smoothing state is trimmed at the same start as the outputs so kCollection[i
                 // - 1] always refers to bar i − 1.
-                kCollection.RemoveRange(num, kCollection.Count - num);
-                dCollection.RemoveRange(num, dCollection.Count - num);
-                jCollection.RemoveRange(num, jCollection.Count - num);
+                kCollection.RemoveRange(start, kCollection.Count - start);
+                dCollection.RemoveRange(start, dCollection.Count - start);
+                jCollection.RemoveRange(start, jCollection.Count - start);
 
                 int n = (int)ParameterList[0].Value;
 
                 var klines = Parent.KLineCollection;
 
-                for (int i = num; i < klines.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     decimal lowest = decimal.MaxValue;
                     decimal hightest = decimal.MinValue;

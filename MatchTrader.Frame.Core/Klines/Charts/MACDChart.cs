@@ -89,18 +89,18 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         }
 
 
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
 
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
                 var klines = Parent.KLineCollection;
 
@@ -110,13 +110,13 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 int longN = (int)ParameterList[0].Value;
                 int M = (int)ParameterList[2].Value;
 
-                // Both EMAs are recomputed over every bar on each call, even when num is greater
+                // Both EMAs are recomputed over every bar on each call, even when start is greater
                 // than 0; they are indexed by absolute bar position below.
                 List<decimal> shortEma = ChartUitilty.EMA(klines, shortN);
                 List<decimal> longEma = ChartUitilty.EMA(klines, longN);
                 List<decimal> subEma = ChartUitilty.EMA_SUB(shortEma, longEma, M);
 
-                for (int i = num; i < klines.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     decimal diff = shortEma[i] - longEma[i];
                     decimal dea = subEma[i];

@@ -97,24 +97,24 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
         }
 
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // A start beyond the cached count means everything is rebuilt from bar 0.
-            if (num > ComputeList.Count)
+            if (start > ComputeList.Count)
             {
-                num = 0;
+                start = 0;
             }
 
             lock (drawLock)
             {
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
 
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
                 var klines = Parent.KLineCollection;
 
-                for (int i = num; i < klines.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     var data = klines[i];
 

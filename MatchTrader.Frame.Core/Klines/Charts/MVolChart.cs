@@ -27,13 +27,13 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算函数
         /// </summary>
-        /// <param name="num">
+        /// <param name="start">
         /// 计算起始点
         /// </param>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // A start beyond the stored rows falls back to a full rebuild from bar 0.
-            if (num > ComputeList.Count) { num = 0; }
+            if (start > ComputeList.Count) { start = 0; }
 
            
 
@@ -42,9 +42,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 #region 删除脏数据
                 // This chart never appends text rows, so the text-row list is cut only within its
                 // own count.
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                int wordNum = System.Math.Min(num, DrawWordCollection.Count);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                int wordNum = System.Math.Min(start, DrawWordCollection.Count);
                 DrawWordCollection.RemoveRange(wordNum, DrawWordCollection.Count - wordNum);
                 #endregion
 
@@ -54,7 +54,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 #region 填入新数据
 
                 List<KLineModel> model = Parent.KLineCollection;
-                for (int i = num; i < model.Count; i++)
+                for (int i = start; i < model.Count; i++)
                 {
 
                     KLineModel k = model[i];

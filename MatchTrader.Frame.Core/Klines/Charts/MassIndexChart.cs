@@ -74,32 +74,32 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             };
         }
 
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
 
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
 
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
 
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
-                // All three are trimmed at num so each Add below lands at index i.
-                highLowArray.RemoveRange(num, highLowArray.Count - num);
-                emaHighLowArray.RemoveRange(num, emaHighLowArray.Count - num);
-                ema3Array.RemoveRange(num, ema3Array.Count - num);
+                // All three are trimmed at start so each Add below lands at index i.
+                highLowArray.RemoveRange(start, highLowArray.Count - start);
+                emaHighLowArray.RemoveRange(start, emaHighLowArray.Count - start);
+                ema3Array.RemoveRange(start, ema3Array.Count - start);
 
                 var klines = Parent.KLineCollection;
                 int n = (int)ParameterList[0].Value;
                 int n2 = (int)ParameterList[1].Value;
                 int n3 = (int)ParameterList[2].Value;
 
-                for (int i = num; i < klines.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     var data = klines[i];
 

@@ -52,14 +52,14 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算函数
         /// </summary>
-        /// <param name="num">
+        /// <param name="start">
         /// 计算起始点
         /// </param>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // A start beyond the stored rows cannot be resumed from, so the whole series is
             // rebuilt from bar 0.
-            if (num > ComputeList.Count) { num = 0; }
+            if (start > ComputeList.Count) { start = 0; }
 
 
             // The draw lock keeps painting from reading the three row lists while they are
@@ -68,11 +68,11 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             {
 
                 #region 删除脏数据
-                // Rows from num onward are dropped so each list again holds one row per bar, for
-                // bars 0 to num-1, before the loop appends the rest.
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                // Rows from start onward are dropped so each list again holds one row per bar, for
+                // bars 0 to start-1, before the loop appends the rest.
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
                 #endregion
 
 
@@ -82,7 +82,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                 List<KLineModel> model = Parent.KLineCollection;
                 int N = (int)ParameterList[0].Value;
-                for (int i = num; i < model.Count; i++)
+                for (int i = start; i < model.Count; i++)
                 {
 
                     KLineModel k = model[i];

@@ -63,25 +63,25 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算函数
         /// </summary>
-        /// <param name="num">
+        /// <param name="start">
         /// 计算起始点
         /// </param>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // A start beyond the stored rows falls back to a full rebuild from bar 0.
-            if (num > ComputeList.Count) { num = 0; }
+            if (start > ComputeList.Count) { start = 0; }
 
 
             lock (drawLock)
             {
 
                 #region 删除脏数据
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
-                // The buffer is cut back to num with the rows, because the EMA at bar i reads its
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
+                // The buffer is cut back to start with the rows, because the EMA at bar i reads its
                 // earlier entries.
-                MACDList.RemoveRange(num, MACDList.Count - num);
+                MACDList.RemoveRange(start, MACDList.Count - start);
                 #endregion
 
 
@@ -97,7 +97,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
 
 
-                for (int i = num; i < model.Count; i++)
+                for (int i = start; i < model.Count; i++)
                 {
 
 

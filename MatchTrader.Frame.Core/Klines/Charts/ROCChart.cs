@@ -62,25 +62,25 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算
         /// </summary>
-        /// <param name="num">
+        /// <param name="start">
         /// 计算起始点
         /// </param>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
 
             // A start beyond the stored rows falls back to a full rebuild from bar 0.
-            if (num > ComputeList.Count) { num = 0; }
+            if (start > ComputeList.Count) { start = 0; }
 
             lock (drawLock)
             {
 
                 #region 删除脏数据
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
                 // The buffer is truncated together with the rows because the SMA at bar i reads
                 // back through it.
-                rocList.RemoveRange(num, rocList.Count - num);
+                rocList.RemoveRange(start, rocList.Count - start);
                 #endregion
 
                 #region 填入新数据
@@ -88,7 +88,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 List<KLineModel> model = Parent.KLineCollection;
                 int N = (int)ParameterList[0].Value;
                 int M = (int)ParameterList[1].Value;
-                for (int i = num; i < model.Count; i++)
+                for (int i = start; i < model.Count; i++)
                 {
 
                     KLineModel k = model[i];

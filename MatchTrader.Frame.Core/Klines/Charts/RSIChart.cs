@@ -55,12 +55,12 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算
         /// </summary>
-        /// <param name="num">
+        /// <param name="start">
         /// 计算起始点
         /// </param>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
-            base.Compute(num);
+            base.Compute(start);
 
 
 
@@ -68,13 +68,13 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             {
                 // The start is clamped inside the lock, after base.Compute, and a start beyond the
                 // stored rows falls back to bar 0.
-                if (num > ComputeList.Count) { num = 0; }
+                if (start > ComputeList.Count) { start = 0; }
                 #region 删除脏数据
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
-                PosBuffer.RemoveRange(num, PosBuffer.Count - num);
-                NegBuffer.RemoveRange(num, NegBuffer.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
+                PosBuffer.RemoveRange(start, PosBuffer.Count - start);
+                NegBuffer.RemoveRange(start, NegBuffer.Count - start);
                 #endregion
 
 
@@ -84,7 +84,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
 
 
-                for (int i = num; i < model.Count; i++)
+                for (int i = start; i < model.Count; i++)
                 {
                     decimal rsi = 0;
                     decimal currval, currneg, currpos;

@@ -57,13 +57,13 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算
         /// </summary>
-        /// <param name="num">
+        /// <param name="start">
         /// 计算起始点
         /// </param>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // A start beyond the stored rows falls back to a full rebuild from bar 0.
-            if (num > ComputeList.Count) { num = 0; }
+            if (start > ComputeList.Count) { start = 0; }
 
 
 
@@ -71,17 +71,17 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             {
 
                 #region 删除脏数据
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
-                rviBuffer.RemoveRange(num, rviBuffer.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
+                rviBuffer.RemoveRange(start, rviBuffer.Count - start);
                 #endregion
 
 
                 #region 填入新数据
                 List<KLineModel> model = Parent.KLineCollection;
                 int Num = (int)ParameterList[0].Value;
-                for (int i = num; i < model.Count; i++)
+                for (int i = start; i < model.Count; i++)
                 {
                     decimal denominator = 0;
 

@@ -31,7 +31,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         private List<decimal> list = new List<decimal>();
         /// <summary>
         /// The direction (1 long, 0 short) and the factor after each bar, truncated with the rows,
-        /// so that a call from num carries on from bar num - 1 as a call from 0 does.
+        /// so that a call from start carries on from bar start - 1 as a call from 0 does.
         /// </summary>
         private List<int> longList = new List<int>();
         private List<decimal> afList = new List<decimal>();
@@ -67,25 +67,25 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算函数
         /// </summary>
-        /// <param name="num">
+        /// <param name="start">
         /// 计算起始点
         /// </param>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // A start beyond the stored rows falls back to a full rebuild from bar 0.
-            if (num > ComputeList.Count) { num = 0; }
+            if (start > ComputeList.Count) { start = 0; }
 
 
 
             lock (drawLock)
             {
                 #region 删除脏数据
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
-                list.RemoveRange(num, list.Count - num);
-                longList.RemoveRange(num, longList.Count - num);
-                afList.RemoveRange(num, afList.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
+                list.RemoveRange(start, list.Count - start);
+                longList.RemoveRange(start, longList.Count - start);
+                afList.RemoveRange(start, afList.Count - start);
                 #endregion
 
 
@@ -95,10 +95,10 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 decimal step = ParameterList[0].Value;
                 decimal max = ParameterList[1].Value;
 
-                // The direction and the factor go on from the bar before num; bar 0 starts long.
-                int isLong = num > 0 ? longList[num - 1] : 1;
-                decimal AF = num > 0 ? afList[num - 1] : 0;
-                for (int i = num; i < model.Count; i++)
+                // The direction and the factor go on from the bar before start; bar 0 starts long.
+                int isLong = start > 0 ? longList[start - 1] : 1;
+                decimal AF = start > 0 ? afList[start - 1] : 0;
+                for (int i = start; i < model.Count; i++)
                 {
                     decimal sar = 0;
                     if (i == 0)

@@ -55,25 +55,25 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算函数
         /// </summary>
-        /// <param name="num">
+        /// <param name="start">
         /// 计算起始点
         /// </param>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // A start beyond the stored rows falls back to a full rebuild from bar 0.
-            if (num > ComputeList.Count) { num = 0; }
+            if (start > ComputeList.Count) { start = 0; }
 
 
             lock (drawLock)
             {
 
                 #region 删除脏数据
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
                 // The buffer is truncated with the rows because the deviation loop reads back into
                 // earlier entries.
-                MovingBuffer.RemoveRange(num, MovingBuffer.Count - num);
+                MovingBuffer.RemoveRange(start, MovingBuffer.Count - start);
                 #endregion
 
 
@@ -83,7 +83,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                 int N = (int)ParameterList[0].Value;
                 List<KLineModel> model = Parent.KLineCollection;
-                for (int i = num; i < model.Count; i++)
+                for (int i = start; i < model.Count; i++)
                 {
                     decimal ma = ChartUitilty.SMA(model, N, i);
 
@@ -97,13 +97,13 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     if (i > 0)
                     {
                         decimal sumSq = 0;
-                        int start = i - N + 1;
-                        start = start < 0 ? 0 : start;
+                        int windowStart = i - N + 1;
+                        windowStart = windowStart < 0 ? 0 : windowStart;
                         // The squared deviations over the N bars ending at i are summed and divided
                         // by N, with each close compared to the SMA at i. For example, deviations
                         // of 1, -1 and 2 give a sum of 6, so with N=3 the result is sqrt(2), about
                         // 1.41.
-                        for (int j = start; j <= i; j++)
+                        for (int j = windowStart; j <= i; j++)
                         {
                             decimal diff = model[j].Close - MovingBuffer[i];
                             sumSq += diff * diff;

@@ -51,28 +51,28 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算，从num开始重算
         /// </summary>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
                 // 缓冲与输出在同一位置截断，超出已有长度则全部重算
-                if (num < 0 || num > ComputeList.Count || num > kList.Count)
+                if (start < 0 || start > ComputeList.Count || start > kList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
-                numList.RemoveRange(num, numList.Count - num);
-                denList.RemoveRange(num, denList.Count - num);
-                kList.RemoveRange(num, kList.Count - num);
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                numList.RemoveRange(start, numList.Count - start);
+                denList.RemoveRange(start, denList.Count - start);
+                kList.RemoveRange(start, kList.Count - start);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
                 List<KLineModel> klines = Parent.KLineCollection;
                 int kPeriod = (int)ParameterList[0].Value;
                 int dPeriod = (int)ParameterList[1].Value;
                 int slowing = (int)ParameterList[2].Value;
                 List<OutResult> results = ResultList;
-                for (int i = num; i < klines.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     // 窗口均在第0根处截断
                     decimal highest = decimal.MinValue;

@@ -41,22 +41,22 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算，从num开始重算
         /// </summary>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
-                if (num < 0 || num > ComputeList.Count)
+                if (start < 0 || start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
                 List<KLineModel> klines = Parent.KLineCollection;
                 int n = (int)ParameterList[0].Value;
                 OutResult result = ResultList[0];
-                for (int i = num; i < klines.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     // 窗口在第0根处截断
                     decimal highest = decimal.MinValue;
