@@ -90,13 +90,13 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                 }
                 //计算ATR的SMA
-                var datas = ChartUitilty.SMA(tempBuffer, period);
+                var atrList = ChartUitilty.SMA(tempBuffer, period);
                 // The SMA is rebuilt over the whole buffer, but only entries from start onward are
                 // appended, because earlier outputs were kept.
-                for (int i = start; i < datas.Count; i++)
+                for (int i = start; i < atrList.Count; i++)
                 {
                     List<DrawTypeModel> drawList = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> tempByfinderValues = new Dictionary<string, decimal>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     List<DrawWordModel> drawWordCollection = new List<DrawWordModel>();
                     //设置画折线类型
                     DrawTypeModel DrawBrokenLine = new DrawTypeModel
@@ -107,12 +107,12 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     };
 
                     drawList.Add(DrawBrokenLine);
-                    tempByfinderValues[ResultList[0].Name] = datas[i];
-                    drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = datas[i] });
+                    computeItem[ResultList[0].Name] = atrList[i];
+                    drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = atrList[i] });
                     DrawTypeCollection.Add(drawList);
                     // All three output lists get one entry per candle and stay index-aligned with
                     // KLineCollection.
-                    ComputeList.Add(tempByfinderValues);
+                    ComputeList.Add(computeItem);
                     DrawWordCollection.Add(drawWordCollection);
                 }
             }

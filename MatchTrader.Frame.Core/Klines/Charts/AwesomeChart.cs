@@ -93,11 +93,11 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                             upValue = 0;
                         }
                     }
-                    // The order must match ResultList, Down then UP, since datas[j] pairs by
+                    // The order must match ResultList, Down then UP, since values[j] pairs by
                     // position.
-                    decimal[] datas = { downValue, upValue };
+                    decimal[] values = { downValue, upValue };
                     List<DrawTypeModel> drawList = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> tempByfinderValues = new Dictionary<string, decimal>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     List<DrawWordModel> drawWordCollection = new List<DrawWordModel>();
                     for (int j = 0; j < ResultList.Count; j++)
                     {
@@ -111,12 +111,12 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                         drawList.Add(drawStrick);
 
-                        tempByfinderValues[ResultList[j].Name] = datas[j];
+                        computeItem[ResultList[j].Name] = values[j];
 
-                        drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = datas[j] });
+                        drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = values[j] });
                     }
                     DrawTypeCollection.Add(drawList);
-                    ComputeList.Add(tempByfinderValues);
+                    ComputeList.Add(computeItem);
                     DrawWordCollection.Add(drawWordCollection);
                 }
             }

@@ -107,11 +107,11 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     }
 
                     List<DrawTypeModel> drawList = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> tempByfinderValues = new Dictionary<string, decimal>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     List<DrawWordModel> drawWordCollection = new List<DrawWordModel>();
                     // The upper, middle and lower values follow the ResultList order up, middle,
                     // down.
-                    decimal[] datas = { MovingBuffer[i] + sd, MovingBuffer[i], MovingBuffer[i] - sd };
+                    decimal[] values = { MovingBuffer[i] + sd, MovingBuffer[i], MovingBuffer[i] - sd };
                     for (int j = 0; j < ResultList.Count; j++)
                     {
                         //设置画折线类型
@@ -124,12 +124,12 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                         drawList.Add(DrawBrokenLine);
 
-                        tempByfinderValues[ResultList[j].Name] = datas[j];
+                        computeItem[ResultList[j].Name] = values[j];
 
-                        drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = datas[j] });
+                        drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = values[j] });
                     }
                     DrawTypeCollection.Add(drawList);
-                    ComputeList.Add(tempByfinderValues);
+                    ComputeList.Add(computeItem);
                     DrawWordCollection.Add(drawWordCollection);
                 }
             }

@@ -75,9 +75,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     var kItem = historyKCollection[i];
                     // The bar is the low minus the close EMA; it is negative when the low sits
                     // below the average.
-                    decimal datas = kItem.Low - tempBuffer[i];
+                    decimal power = kItem.Low - tempBuffer[i];
                     List<DrawTypeModel> drawList = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> tempByfinderValues = new Dictionary<string, decimal>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     List<DrawWordModel> drawWordCollection = new List<DrawWordModel>();
                     //设置画柱子类型
                     DrawTypeModel drawStrick = new DrawTypeModel
@@ -88,10 +88,10 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     };
 
                     drawList.Add(drawStrick);
-                    tempByfinderValues[ResultList[0].Name] = datas;
-                    drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = datas });
+                    computeItem[ResultList[0].Name] = power;
+                    drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = power });
                     DrawTypeCollection.Add(drawList);
-                    ComputeList.Add(tempByfinderValues);
+                    ComputeList.Add(computeItem);
                     DrawWordCollection.Add(drawWordCollection);
                 }
             }

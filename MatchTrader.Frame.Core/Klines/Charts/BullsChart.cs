@@ -74,9 +74,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     var kItem = historyKCollection[i];
                     // The bar is the high minus the close EMA; it is positive when the high is
                     // above the average.
-                    decimal datas = kItem.High - tempBuffer[i];
+                    decimal power = kItem.High - tempBuffer[i];
                     List<DrawTypeModel> drawList = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> tempByfinderValues = new Dictionary<string, decimal>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     List<DrawWordModel> drawWordCollection = new List<DrawWordModel>();
                     //设置画柱子类型
                     DrawTypeModel drawStrick = new DrawTypeModel
@@ -87,10 +87,10 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     };
 
                     drawList.Add(drawStrick);
-                    tempByfinderValues[ResultList[0].Name] = datas;
-                    drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = datas });
+                    computeItem[ResultList[0].Name] = power;
+                    drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = power });
                     DrawTypeCollection.Add(drawList);
-                    ComputeList.Add(tempByfinderValues);
+                    ComputeList.Add(computeItem);
                     DrawWordCollection.Add(drawWordCollection);
                 }
             }

@@ -52,31 +52,31 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
                 //当前数据
-                List<KLineModel> start_data = Parent.KLineCollection;
+                List<KLineModel> klines = Parent.KLineCollection;
                 //参数
                 int period = (int)ParameterList[0].Value;
                 //常量0.015
                 decimal cons = 0.015m / period;
-                List<decimal> typical = start_data.ConvertAll(k => (k.High + k.Low + k.Close) / 3);
+                List<decimal> typical = klines.ConvertAll(k => (k.High + k.Low + k.Close) / 3);
                 // CCI keeps no buffer of its own, so each candle is computed from KLineCollection
                 // alone.
-                for (int i = start; i < start_data.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     //典型价的移动平均
                     decimal sma = ChartUitilty.SMA(typical, period, i);
-                    var kItem = start_data[i];
+                    var kItem = klines[i];
                     // The window is clipped at 0, but cons still divides by the full period, which
                     // shrinks the deviation on early candles.
-                    int num1 = i - period + 1;
-                    if (num1 < 0)
+                    int windowStart = i - period + 1;
+                    if (windowStart < 0)
                     {
-                        num1 = 0;
+                        windowStart = 0;
                     }
                     decimal sum_mi = 0.0m;
-                    for (int j = num1; j <= i; j++)
+                    for (int j = windowStart; j <= i; j++)
                     {
                         // Each typical price is compared with the average of typical prices.
-                        decimal value = (start_data[j].High + start_data[j].Low + start_data[j].Close) / 3;
+                        decimal value = (klines[j].High + klines[j].Low + klines[j].Close) / 3;
                         sum_mi += System.Math.Abs(value - sma);
                     }
                     // cons already folds the 0.015 factor and the division by period together,
@@ -84,15 +84,15 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     decimal dev = sum_mi * cons;
                     decimal pj = (kItem.High + kItem.Low + kItem.Close) / 3;
                     decimal big = pj - sma;
-                    decimal datas = 0.0m;
+                    decimal cci = 0.0m;
                     // A zero mean deviation, as with flat prices or the first candle, yields 0
                     // instead of a division error.
                     if (dev != 0.0m)
                     {
-                        datas = big / dev;
+                        cci = big / dev;
                     }
                     List<DrawTypeModel> drawList = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> tempByfinderValues = new Dictionary<string, decimal>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     List<DrawWordModel> drawWordCollection = new List<DrawWordModel>();
                     //设置画折线类型
                     DrawTypeModel DrawBrokenLine = new DrawTypeModel
@@ -103,10 +103,10 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     };
 
                     drawList.Add(DrawBrokenLine);
-                    tempByfinderValues[ResultList[0].Name] = datas;
-                    drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = datas });
+                    computeItem[ResultList[0].Name] = cci;
+                    drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = cci });
                     DrawTypeCollection.Add(drawList);
-                    ComputeList.Add(tempByfinderValues);
+                    ComputeList.Add(computeItem);
                     DrawWordCollection.Add(drawWordCollection);
                 }
             }

@@ -65,38 +65,38 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 HL.RemoveRange(start, HL.Count - start);
 
                 //当前数据
-                List<KLineModel> start_data = Parent.KLineCollection;
+                List<KLineModel> klines = Parent.KLineCollection;
                 //参数
                 int period1 = (int)ParameterList[0].Value;
                 // pv_period sets how far back the rate of change looks; Max is 20.
                 int pv_period = (int)ParameterList[1].Value;
                 // HL is filled for every candle first, because the EMA calls below read HL up to
                 // index i.
-                for (int i = start; i < start_data.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
-                    var k = start_data[i];
+                    var k = klines[i];
                     HL.Add(k.High - k.Low);
                 }
-                for (int i = start; i < start_data.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
-                    var kItem = start_data[i];
+                    var kItem = klines[i];
                     // On early candles the lookback is clipped to 0, so the comparison point is
                     // the first candle.
-                    int num1 = i - pv_period;
-                    if (num1 < 0)
+                    int lookbackIndex = i - pv_period;
+                    if (lookbackIndex < 0)
                     {
-                        num1 = 0;
+                        lookbackIndex = 0;
                     }
 
                     // Both EMAs are replayed from index 0, so each candle costs O(i).
-                    decimal eMA = ChartUitilty.EMA(HL, period1, i);
-                    decimal num4 = ChartUitilty.EMA(HL, period1, num1);
+                    decimal ema = ChartUitilty.EMA(HL, period1, i);
+                    decimal lookbackEma = ChartUitilty.EMA(HL, period1, lookbackIndex);
                     // Percent change of the smoothed range over the lookback; e.g. 12 against 10
                     // gives 20. At i=0 the two EMAs are equal, so this gives 0; a zero range at the
                     // comparison point (bars with high equal to low) gives 0 too.
-                    decimal datas = num4 == 0 ? 0 : ((eMA - num4) / num4) * 100m;
+                    decimal chv = lookbackEma == 0 ? 0 : ((ema - lookbackEma) / lookbackEma) * 100m;
                     List<DrawTypeModel> drawList = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> tempByfinderValues = new Dictionary<string, decimal>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     List<DrawWordModel> drawWordCollection = new List<DrawWordModel>();
                     //设置画折线类型
                     DrawTypeModel DrawBrokenLine = new DrawTypeModel
@@ -108,10 +108,10 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                     drawList.Add(DrawBrokenLine);
 
-                    tempByfinderValues[ResultList[0].Name] = datas;
-                    drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = datas });
+                    computeItem[ResultList[0].Name] = chv;
+                    drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = chv });
                     DrawTypeCollection.Add(drawList);
-                    ComputeList.Add(tempByfinderValues);
+                    ComputeList.Add(computeItem);
                     DrawWordCollection.Add(drawWordCollection);
                 }
             }

@@ -12,62 +12,62 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算EMA的差值
         /// </summary>
-        /// <param name="array1"></param>
-        /// <param name="array2"></param>
+        /// <param name="minuends"></param>
+        /// <param name="subtrahends"></param>
         /// <param name="period"></param>
         /// <returns></returns>
-        public static List<decimal> EMA_SUB(List<decimal> array1, List<decimal> array2, int period)
+        public static List<decimal> EMA_SUB(List<decimal> minuends, List<decimal> subtrahends, int period)
         {
-            List<decimal> array = new List<decimal>();
-            for (int i = 0; i < array1.Count; i++)
+            List<decimal> emaList = new List<decimal>();
+            for (int i = 0; i < minuends.Count; i++)
             {
                 if (i == 0)
                 {
-                    array.Add(array1[0] - array2[0]);
+                    emaList.Add(minuends[0] - subtrahends[0]);
                     continue;
                 }
                 // Smoothing factor 2/(period+1); with period 9 a new value weighs 0.2 and the
                 // previous EMA 0.8.
-                array.Add((((array1[i] - array2[i]) * 2m) + ((period - 1) * array[i - 1])) / (period + 1));
+                emaList.Add((((minuends[i] - subtrahends[i]) * 2m) + ((period - 1) * emaList[i - 1])) / (period + 1));
             }
-            return array;
+            return emaList;
         }
         /// <summary>
         /// 获取EMA值
         /// </summary>
-        /// <param name="array"></param>
+        /// <param name="values"></param>
         /// <param name="period"></param>
         /// <returns></returns>
-        public static List<decimal> EMA(List<decimal> array, int period)
+        public static List<decimal> EMA(List<decimal> values, int period)
         {
-            List<decimal> array2 = new List<decimal>();
-            for (int i = 0; i < array.Count; i++)
+            List<decimal> emaList = new List<decimal>();
+            for (int i = 0; i < values.Count; i++)
             {
                 if (i == 0)
                 {
-                    array2.Add(array[0]);
+                    emaList.Add(values[0]);
                     continue;
                 }
                 // Seeded with the first value; e.g. period 3, values 10 then 14 give (28 + 2*10)/4
                 // = 12.
-                array2.Add(((array[i] * 2m) + ((period - 1) * array2[i - 1])) / (period + 1));
+                emaList.Add(((values[i] * 2m) + ((period - 1) * emaList[i - 1])) / (period + 1));
             }
-            return array2;
+            return emaList;
         }
 
         public static List<decimal> EMA(List<KLineModel> kCollection, int period)
         {
-            List<decimal> array2 = new List<decimal>();
+            List<decimal> emaList = new List<decimal>();
             for (int i = 0; i < kCollection.Count; i++)
             {
                 if (i == 0)
                 {
-                    array2.Add(kCollection[0].Close);
+                    emaList.Add(kCollection[0].Close);
                     continue;
                 }
-                array2.Add(((kCollection[i].Close * 2m) + ((period - 1) * array2[i - 1])) / (period + 1));
+                emaList.Add(((kCollection[i].Close * 2m) + ((period - 1) * emaList[i - 1])) / (period + 1));
             }
-            return array2;
+            return emaList;
         }
 
         /// <summary>
@@ -102,25 +102,25 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 获取index 位置的EMA
         /// </summary>
-        /// <param name="array"></param>
+        /// <param name="values"></param>
         /// <param name="period"></param>
         /// <param name="index"></param>
         /// <returns></returns>
-        public static decimal EMA(List<decimal> array, int period, int index)
+        public static decimal EMA(List<decimal> values, int period, int index)
         {
             // The same recurrence as the list overload, evaluated only up to index; O(index) per
             // call.
             decimal ema = 0;
             if (index == 0)
             {
-                ema = array[0];
+                ema = values[0];
             }
             else
             {
-                decimal lastValue = array[0];
+                decimal lastValue = values[0];
                 for (int i = 1; i <= index; i++)
                 {
-                    lastValue = ((array[i] * 2m) + ((period - 1) * lastValue)) / (period + 1);
+                    lastValue = ((values[i] * 2m) + ((period - 1) * lastValue)) / (period + 1);
                 }
                 ema = lastValue;
             }

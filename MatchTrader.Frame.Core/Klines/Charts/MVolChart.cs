@@ -71,9 +71,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     dt.DrawColor = Color.White;
                     dt.KeyCollection = new List<string>();
                     dt.KeyCollection.Add("vol");
-                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
-                    DrawTypeCollectiont.Add(dt);
-                    DrawTypeCollection.Add(DrawTypeCollectiont);
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    drawList.Add(dt);
+                    DrawTypeCollection.Add(drawList);
                 }
 
 

@@ -97,25 +97,25 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     // example, a close of 110 against a reference close of 100 gives 110, and a
                     // flat market sits at 100.
                     decimal momentum = ((k.Close)) * 100 * 1 / model[ix].Close;
-                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> ComputeListt = new Dictionary<string, decimal>();
-                    List<DrawWordModel> DrawWordListt = new List<DrawWordModel>();
-                    DrawTypeModel dtt = new DrawTypeModel();
-                    dtt.DrawColor = ResultList[0].Color;
-                    dtt.Name = "BrokenLine";
-                    dtt.KeyCollection = new List<string>();
-                    dtt.KeyCollection.Add(ResultList[0].Name);
-                    DrawTypeCollectiont.Add(dtt);
-                    ComputeListt[ResultList[0].Name] = momentum;
-                    DrawWordListt.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = momentum });
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
+                    List<DrawWordModel> wordModels = new List<DrawWordModel>();
+                    DrawTypeModel drawModel = new DrawTypeModel();
+                    drawModel.DrawColor = ResultList[0].Color;
+                    drawModel.Name = "BrokenLine";
+                    drawModel.KeyCollection = new List<string>();
+                    drawModel.KeyCollection.Add(ResultList[0].Name);
+                    drawList.Add(drawModel);
+                    computeItem[ResultList[0].Name] = momentum;
+                    wordModels.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = momentum });
 
 
 
                     // The three lists are appended together so that index i in each always refers
                     // to bar i.
-                    DrawTypeCollection.Add(DrawTypeCollectiont);
-                    ComputeList.Add(ComputeListt);
-                    DrawWordCollection.Add(DrawWordListt);
+                    DrawTypeCollection.Add(drawList);
+                    ComputeList.Add(computeItem);
+                    DrawWordCollection.Add(wordModels);
                 }
                 #endregion
 

@@ -111,9 +111,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
 
 
-                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> ComputeListt = new Dictionary<string, decimal>();
-                    List<DrawWordModel> DrawWordListt = new List<DrawWordModel>();
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
+                    List<DrawWordModel> wordModels = new List<DrawWordModel>();
                   
                     // The order here must match ResultList, with ROC first and ROCMA second,
                     // because j indexes both.
@@ -121,21 +121,21 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                     for (int j = 0; j < kline.Length; j++)
                     {
-                        DrawTypeModel dtt = new DrawTypeModel();
-                        dtt.DrawColor = ResultList[j].Color;
-                        dtt.Name = "BrokenLine";
-                        dtt.KeyCollection = new List<string>();
-                        dtt.KeyCollection.Add(ResultList[j].Name);
-                        DrawTypeCollectiont.Add(dtt);
-                        ComputeListt[ResultList[j].Name] = kline[j];
-                        DrawWordListt.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = kline[j] });
+                        DrawTypeModel drawModel = new DrawTypeModel();
+                        drawModel.DrawColor = ResultList[j].Color;
+                        drawModel.Name = "BrokenLine";
+                        drawModel.KeyCollection = new List<string>();
+                        drawModel.KeyCollection.Add(ResultList[j].Name);
+                        drawList.Add(drawModel);
+                        computeItem[ResultList[j].Name] = kline[j];
+                        wordModels.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = kline[j] });
 
                     }
 
 
-                    DrawTypeCollection.Add(DrawTypeCollectiont);
-                    ComputeList.Add(ComputeListt);
-                    DrawWordCollection.Add(DrawWordListt);
+                    DrawTypeCollection.Add(drawList);
+                    ComputeList.Add(computeItem);
+                    DrawWordCollection.Add(wordModels);
                 }
                 #endregion
 

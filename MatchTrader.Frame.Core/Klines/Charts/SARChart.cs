@@ -158,23 +158,23 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
 
 
-                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> ComputeListt = new Dictionary<string, decimal>();
-                    List<DrawWordModel> DrawWordListt = new List<DrawWordModel>();
-                    DrawTypeModel dtt = new DrawTypeModel();
-                    dtt.DrawColor = ResultList[0].Color;
-                    dtt.Name = "Circle";
-                    dtt.KeyCollection = new List<string>();
-                    dtt.KeyCollection.Add(ResultList[0].Name);
-                    DrawTypeCollectiont.Add(dtt);
-                    ComputeListt[ResultList[0].Name] = sar;
-                    DrawWordListt.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = sar });
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
+                    List<DrawWordModel> wordModels = new List<DrawWordModel>();
+                    DrawTypeModel drawModel = new DrawTypeModel();
+                    drawModel.DrawColor = ResultList[0].Color;
+                    drawModel.Name = "Circle";
+                    drawModel.KeyCollection = new List<string>();
+                    drawModel.KeyCollection.Add(ResultList[0].Name);
+                    drawList.Add(drawModel);
+                    computeItem[ResultList[0].Name] = sar;
+                    wordModels.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = sar });
 
 
 
-                    DrawTypeCollection.Add(DrawTypeCollectiont);
-                    ComputeList.Add(ComputeListt);
-                    DrawWordCollection.Add(DrawWordListt);
+                    DrawTypeCollection.Add(drawList);
+                    ComputeList.Add(computeItem);
+                    DrawWordCollection.Add(wordModels);
                 }
                 #endregion
 
