@@ -71,19 +71,19 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                         // Bar 0 has no earlier AC, so both Up and Down stay zero.
                         if (i > 0)
                         {
-                            var val = ext3Buffer[i] - ext4Buffer[i];
-                            var val1 = ext3Buffer[i - 1] - ext4Buffer[i - 1];
+                            var ac = ext3Buffer[i] - ext4Buffer[i];
+                            var previousAc = ext3Buffer[i - 1] - ext4Buffer[i - 1];
                             // A rising AC goes into Up and a falling or equal one into Down; only
                             // one of them is nonzero for each bar.
-                            if (val > val1)
+                            if (ac > previousAc)
                             {
-                                Up = val;
+                                Up = ac;
 
                                 Down = 0;
                             }
                             else
                             {
-                                Down = val;
+                                Down = ac;
 
                                 Up = 0;
                             }
@@ -93,25 +93,25 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     // This order must match ResultList, which lists Down first.
                     decimal[] vals = new decimal[] { Down, Up };
 
-                    List<DrawTypeModel> dy = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> dict = new Dictionary<string, decimal>();
-                    List<DrawWordModel> word = new List<DrawWordModel>();
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
+                    List<DrawWordModel> wordModels = new List<DrawWordModel>();
                     for (int j = 0; j < ResultList.Count; j++)
                     {
-                        DrawTypeModel type = new DrawTypeModel();
-                        type.DrawColor = ResultList[j].Color;
+                        DrawTypeModel drawModel = new DrawTypeModel();
+                        drawModel.DrawColor = ResultList[j].Color;
 
-                        type.Name = "DrawStrick";
+                        drawModel.Name = "DrawStrick";
 
-                        type.KeyCollection = new List<string>();
-                        type.KeyCollection.Add(ResultList[j].Name);
-                        dy.Add(type);
-                        dict[ResultList[j].Name] = vals[j];
-                        word.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = vals[j] });
+                        drawModel.KeyCollection = new List<string>();
+                        drawModel.KeyCollection.Add(ResultList[j].Name);
+                        drawList.Add(drawModel);
+                        computeItem[ResultList[j].Name] = vals[j];
+                        wordModels.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = vals[j] });
                     }
-                    DrawTypeCollection.Add(dy);
-                    ComputeList.Add(dict);
-                    DrawWordCollection.Add(word);
+                    DrawTypeCollection.Add(drawList);
+                    ComputeList.Add(computeItem);
+                    DrawWordCollection.Add(wordModels);
                 }
             }
         }

@@ -146,8 +146,8 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     }
                     else
                     {
-                        var val = Math.Abs(pdiList[i] - mdiList[i]) / sum;
-                        adxList.Add(100*val);
+                        var dx = Math.Abs(pdiList[i] - mdiList[i]) / sum;
+                        adxList.Add(100*dx);
                     }
                 }
 
@@ -156,25 +156,25 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 var lists = new List<decimal>[] { pdiList, mdiList, adxLine };
                 for (int i = start; i < count; i++)
                 {
-                    List<DrawTypeModel> dy = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> dict = new Dictionary<string, decimal>();
-                    List<DrawWordModel> word = new List<DrawWordModel>();
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
+                    List<DrawWordModel> wordModels = new List<DrawWordModel>();
                     for (int j = 0; j < ResultList.Count; j++)
                     {
-                        DrawTypeModel type = new DrawTypeModel();
-                        type.DrawColor = ResultList[j].Color;
-                        type.Name = "BrokenLine";
-                        type.KeyCollection = new List<string>();
+                        DrawTypeModel drawModel = new DrawTypeModel();
+                        drawModel.DrawColor = ResultList[j].Color;
+                        drawModel.Name = "BrokenLine";
+                        drawModel.KeyCollection = new List<string>();
                         // The key is the DisplayName; for this chart it equals Name, so
                         // ComputeList lookups still match.
-                        type.KeyCollection.Add(ResultList[j].DisplayName);
-                        dy.Add(type);
-                        dict[ResultList[j].Name] = lists[j][i];
-                        word.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].DisplayName, Value = lists[j][i] });
+                        drawModel.KeyCollection.Add(ResultList[j].DisplayName);
+                        drawList.Add(drawModel);
+                        computeItem[ResultList[j].Name] = lists[j][i];
+                        wordModels.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].DisplayName, Value = lists[j][i] });
                     }
-                    DrawTypeCollection.Add(dy);
-                    ComputeList.Add(dict);
-                    DrawWordCollection.Add(word);
+                    DrawTypeCollection.Add(drawList);
+                    ComputeList.Add(computeItem);
+                    DrawWordCollection.Add(wordModels);
                 }
             }
         }

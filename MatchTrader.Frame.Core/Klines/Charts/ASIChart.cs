@@ -95,21 +95,21 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     //加入ASI集合中
                     asiArray.Add(kAsi);
 
-                    List<DrawTypeModel> dy = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> dict = new Dictionary<string, decimal>();
-                    List<DrawWordModel> word = new List<DrawWordModel>();
-                    DrawTypeModel type = new DrawTypeModel();
-                    type.DrawColor = ResultList[0].Color;
-                    type.Name = "BrokenLine";
-                    type.KeyCollection = new List<string>();
-                    type.KeyCollection.Add(ResultList[0].Name);
-                    dy.Add(type);
-                    dict[ResultList[0].Name] = kAsi;
-                    word.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = kAsi });
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
+                    List<DrawWordModel> wordModels = new List<DrawWordModel>();
+                    DrawTypeModel drawModel = new DrawTypeModel();
+                    drawModel.DrawColor = ResultList[0].Color;
+                    drawModel.Name = "BrokenLine";
+                    drawModel.KeyCollection = new List<string>();
+                    drawModel.KeyCollection.Add(ResultList[0].Name);
+                    drawList.Add(drawModel);
+                    computeItem[ResultList[0].Name] = kAsi;
+                    wordModels.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = kAsi });
 
-                    DrawTypeCollection.Add(dy);
-                    ComputeList.Add(dict);
-                    DrawWordCollection.Add(word);
+                    DrawTypeCollection.Add(drawList);
+                    ComputeList.Add(computeItem);
+                    DrawWordCollection.Add(wordModels);
                 }
             }
         }

@@ -63,8 +63,8 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 var down = (int)ParameterList[2].Value;
                 for (int i = start; i < kCollection.Count; i++)
                 {
-                    var tt = kCollection[i];
-                    highLowList.Add((tt.High + tt.Low) / 2);
+                    var kItem = kCollection[i];
+                    highLowList.Add((kItem.High + kItem.Low) / 2);
                     // Each line is smoothed over the median list up to bar i; no forward shift is
                     // applied.
                     var upVal= ChartUitilty.SMMA(highLowList, up, i);
@@ -73,23 +73,23 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                     decimal[] vals = new decimal[] { upVal, middleVal, downVal };
 
-                    List<DrawTypeModel> dy = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> dict = new Dictionary<string, decimal>();
-                    List<DrawWordModel> word = new List<DrawWordModel>();
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
+                    List<DrawWordModel> wordModels = new List<DrawWordModel>();
                     for (int j = 0; j < ResultList.Count; j++)
                     {
-                        DrawTypeModel type = new DrawTypeModel();
-                        type.DrawColor = ResultList[j].Color;
-                        type.Name = "BrokenLine";
-                        type.KeyCollection = new List<string>();
-                        type.KeyCollection.Add(ResultList[j].Name);
-                        dy.Add(type);
-                        dict[ResultList[j].Name] = vals[j];
-                        word.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = vals[j] });
+                        DrawTypeModel drawModel = new DrawTypeModel();
+                        drawModel.DrawColor = ResultList[j].Color;
+                        drawModel.Name = "BrokenLine";
+                        drawModel.KeyCollection = new List<string>();
+                        drawModel.KeyCollection.Add(ResultList[j].Name);
+                        drawList.Add(drawModel);
+                        computeItem[ResultList[j].Name] = vals[j];
+                        wordModels.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = vals[j] });
                     }
-                    DrawTypeCollection.Add(dy);
-                    ComputeList.Add(dict);
-                    DrawWordCollection.Add(word);
+                    DrawTypeCollection.Add(drawList);
+                    ComputeList.Add(computeItem);
+                    DrawWordCollection.Add(wordModels);
                 }
             }
         }

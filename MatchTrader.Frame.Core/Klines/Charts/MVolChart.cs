@@ -44,8 +44,8 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 // own count.
                 ComputeList.RemoveRange(start, ComputeList.Count - start);
                 DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
-                int wordNum = System.Math.Min(start, DrawWordCollection.Count);
-                DrawWordCollection.RemoveRange(wordNum, DrawWordCollection.Count - wordNum);
+                int wordStart = System.Math.Min(start, DrawWordCollection.Count);
+                DrawWordCollection.RemoveRange(wordStart, DrawWordCollection.Count - wordStart);
                 #endregion
 
 
@@ -53,26 +53,26 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                 #region 填入新数据
 
-                List<KLineModel> model = Parent.KLineCollection;
-                for (int i = start; i < model.Count; i++)
+                List<KLineModel> klines = Parent.KLineCollection;
+                for (int i = start; i < klines.Count; i++)
                 {
 
-                    KLineModel k = model[i];
+                    KLineModel k = klines[i];
                  
-                    Dictionary<string, decimal> ComputeList2 = new Dictionary<string, decimal>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     // The volume is stored under "vol", which is the key the DrawmVol entry reads.
                     // A "zero" baseline value is stored alongside it.
-                    ComputeList2.Add("vol", (decimal)k.Volume);
-                    ComputeList2.Add("zero", 0);
-                    ComputeList.Add(ComputeList2);
+                    computeItem.Add("vol", (decimal)k.Volume);
+                    computeItem.Add("zero", 0);
+                    ComputeList.Add(computeItem);
 
-                    DrawTypeModel dt = new DrawTypeModel();
-                    dt.Name = "DrawmVol";
-                    dt.DrawColor = Color.White;
-                    dt.KeyCollection = new List<string>();
-                    dt.KeyCollection.Add("vol");
+                    DrawTypeModel drawModel = new DrawTypeModel();
+                    drawModel.Name = "DrawmVol";
+                    drawModel.DrawColor = Color.White;
+                    drawModel.KeyCollection = new List<string>();
+                    drawModel.KeyCollection.Add("vol");
                     List<DrawTypeModel> drawList = new List<DrawTypeModel>();
-                    drawList.Add(dt);
+                    drawList.Add(drawModel);
                     DrawTypeCollection.Add(drawList);
                 }
 

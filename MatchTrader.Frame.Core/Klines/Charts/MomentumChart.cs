@@ -80,23 +80,23 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                 #region 填入新数据
 
-                List<KLineModel> model = Parent.KLineCollection;
+                List<KLineModel> klines = Parent.KLineCollection;
                 int N = (int)ParameterList[0].Value;
-                for (int i = start; i < model.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
 
-                    KLineModel k = model[i];
+                    KLineModel k = klines[i];
                     // The reference bar lies N bars back; early bars clamp to bar 0.
-                    int ix = i - N;
-                    if (ix < 0)
+                    int referenceIndex = i - N;
+                    if (referenceIndex < 0)
                     {
-                        ix = 0;
+                        referenceIndex = 0;
                     }
 
                     // This is a close-over-close ratio scaled to 100, not a difference. For
                     // example, a close of 110 against a reference close of 100 gives 110, and a
                     // flat market sits at 100.
-                    decimal momentum = ((k.Close)) * 100 * 1 / model[ix].Close;
+                    decimal momentum = ((k.Close)) * 100 * 1 / klines[referenceIndex].Close;
                     List<DrawTypeModel> drawList = new List<DrawTypeModel>();
                     Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     List<DrawWordModel> wordModels = new List<DrawWordModel>();

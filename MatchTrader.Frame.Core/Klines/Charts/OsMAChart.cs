@@ -89,7 +89,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                 #region 填入新数据
 
-                List<KLineModel> model = Parent.KLineCollection;
+                List<KLineModel> klines = Parent.KLineCollection;
                 int N = (int)ParameterList[0].Value;
                 int F = (int)ParameterList[1].Value;
                 int P = (int)ParameterList[2].Value;
@@ -97,7 +97,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
 
 
-                for (int i = start; i < model.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
 
 
@@ -105,9 +105,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                     // F is the second parameter and N is the first. Both EMAs are taken over the
                     // bars up to i.
-                    decimal a = ChartUitilty.EMA(model, F, i);
-                    decimal b = ChartUitilty.EMA(model, N, i);
-                    decimal diff = b - a;
+                    decimal slowEma = ChartUitilty.EMA(klines, F, i);
+                    decimal fastEma = ChartUitilty.EMA(klines, N, i);
+                    decimal diff = fastEma - slowEma;
                     //add to macds for next ma calculation
                     MACDList.Add(diff);
                     decimal dea = ChartUitilty.EMA(MACDList, P, i);

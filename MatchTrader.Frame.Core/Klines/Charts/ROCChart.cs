@@ -85,25 +85,25 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                 #region 填入新数据
 
-                List<KLineModel> model = Parent.KLineCollection;
+                List<KLineModel> klines = Parent.KLineCollection;
                 int N = (int)ParameterList[0].Value;
                 int M = (int)ParameterList[1].Value;
-                for (int i = start; i < model.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
 
-                    KLineModel k = model[i];
+                    KLineModel k = klines[i];
                     // The reference bar lies N bars back and is clamped to bar 0 for the first
                     // bars, which makes early ROC values shorter-range.
-                    int ix = i - N;
-                    if (ix < 0)
+                    int referenceIndex = i - N;
+                    if (referenceIndex < 0)
                     {
-                        ix = 0;
+                        referenceIndex = 0;
                     }
 
 
                     // This is the percent change from the reference close. For example, 100 to 103
                     // gives 3.
-                    decimal roc = (k.Close - model[ix].Close) / model[ix].Close * 100;
+                    decimal roc = (k.Close - klines[referenceIndex].Close) / klines[referenceIndex].Close * 100;
                     // The value is appended before the SMA call so that the average over the last
                     // M entries includes bar i.
                     rocList.Add(roc);
@@ -117,9 +117,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                   
                     // The order here must match ResultList, with ROC first and ROCMA second,
                     // because j indexes both.
-                    decimal[] kline = new decimal[] { roc, rocma };
+                    decimal[] values = new decimal[] { roc, rocma };
 
-                    for (int j = 0; j < kline.Length; j++)
+                    for (int j = 0; j < values.Length; j++)
                     {
                         DrawTypeModel drawModel = new DrawTypeModel();
                         drawModel.DrawColor = ResultList[j].Color;
@@ -127,8 +127,8 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                         drawModel.KeyCollection = new List<string>();
                         drawModel.KeyCollection.Add(ResultList[j].Name);
                         drawList.Add(drawModel);
-                        computeItem[ResultList[j].Name] = kline[j];
-                        wordModels.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = kline[j] });
+                        computeItem[ResultList[j].Name] = values[j];
+                        wordModels.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = values[j] });
 
                     }
 

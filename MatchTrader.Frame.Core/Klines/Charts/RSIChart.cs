@@ -23,7 +23,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
         /// <summary>
         /// These hold the smoothed average gain and average loss for each bar. Bars after the first
-        /// Num+1 are derived from the previous entry, so truncation must match the rows.
+        /// period+1 are derived from the previous entry, so truncation must match the rows.
         /// </summary>
         private List<decimal> PosBuffer = new List<decimal>();
         private List<decimal> NegBuffer = new List<decimal>();
@@ -79,12 +79,12 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
 
                 #region 填入新数据
-                List<KLineModel> model = Parent.KLineCollection;
-                int Num = (int)ParameterList[0].Value;
+                List<KLineModel> klines = Parent.KLineCollection;
+                int period = (int)ParameterList[0].Value;
 
 
 
-                for (int i = start; i < model.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     decimal rsi = 0;
                     decimal currval, currneg, currpos;
@@ -94,9 +94,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     currval = 0;
 
 
-                    // For the first Num+1 bars, the gains and losses from bar 0 to i are summed
-                    // and divided by Num. Bar 0 contributes no change.
-                    if (i <= Num)
+                    // For the first period+1 bars, the gains and losses from bar 0 to i are summed
+                    // and divided by period. Bar 0 contributes no change.
+                    if (i <= period)
                     {
                         for (int j = 0; j <= i; j++)
                         {
@@ -106,7 +106,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                             }
                             else
                             {
-                                currval = model[j].Close - model[j - 1].Close;
+                                currval = klines[j].Close - klines[j - 1].Close;
                             }         
 
                             if (currval > 0)
@@ -121,12 +121,12 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                             }
 
                         }
-                        currpos = currpos / Num;
-                        currneg = currneg / Num;
+                        currpos = currpos / period;
+                        currneg = currneg / period;
                     }
                     else
                     {
-                        currval = model[i].Close - model[i - 1].Close;
+                        currval = klines[i].Close - klines[i - 1].Close;
                         if (currval > 0)
                         {
                             currpos = currval;
@@ -136,11 +136,11 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                             currneg = -currval;
                         }
 
-                        // This is Wilder smoothing. For example, with Num=14, a previous average
+                        // This is Wilder smoothing. For example, with period=14, a previous average
                         // gain of 1.0 and a gain of 2.4 today, the result is (1.0*13+2.4)/14 =
                         // 1.1.
-                        currpos = (PosBuffer[i - 1] * (Num - 1) + currpos) / Num;
-                        currneg = (NegBuffer[i - 1] * (Num - 1) + currneg) / Num;
+                        currpos = (PosBuffer[i - 1] * (period - 1) + currpos) / period;
+                        currneg = (NegBuffer[i - 1] * (period - 1) + currneg) / period;
 
                     }
                     PosBuffer.Add(currpos);

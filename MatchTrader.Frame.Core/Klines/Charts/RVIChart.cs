@@ -79,52 +79,52 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
 
                 #region 填入新数据
-                List<KLineModel> model = Parent.KLineCollection;
-                int Num = (int)ParameterList[0].Value;
-                for (int i = start; i < model.Count; i++)
+                List<KLineModel> klines = Parent.KLineCollection;
+                int period = (int)ParameterList[0].Value;
+                for (int i = start; i < klines.Count; i++)
                 {
                     decimal denominator = 0;
 
                     decimal nominator = 0;
-                    // The window spans Num bars ending at i, clamped to bar 0.
-                    int N = i - Num + 1;
-                    if (N < 0)
+                    // The window spans period bars ending at i, clamped to bar 0.
+                    int windowStart = i - period + 1;
+                    if (windowStart < 0)
                     {
-                        N = 0;
+                        windowStart = 0;
                     }
                     // Each bar's close-open and high-low values are smoothed with weights of 1, 2,
                     // 2 and 1 over itself and the three prior bars, then divided by 6. The first
                     // three bars use the weights that are available (1; 1 and 2; 1, 2 and 2) with
                     // divisors of 1, 3 and 5.
-                    for (int j = N; j <= i; j++)
+                    for (int j = windowStart; j <= i; j++)
                     {
-                        decimal val1 = 0;        //nominator
+                        decimal nominatorValue = 0;        //nominator
 
-                        decimal val2 = 0;       //denominator
+                        decimal denominatorValue = 0;       //denominator
                         if (j == 0)
                         {
-                            val1 = model[j].Close - model[j].Open;
-                            val2 = model[j].High - model[j].Low;
+                            nominatorValue = klines[j].Close - klines[j].Open;
+                            denominatorValue = klines[j].High - klines[j].Low;
                         }
                         else if (j == 1)
                         {
-                            val1 = (model[j].Close - model[j].Open + 2 * (model[j - 1].Close - model[j - 1].Open)) / 3;
-                            val2 = (model[j].High - model[j].Low + 2 * (model[j - 1].High - model[j - 1].Low)) / 3;
+                            nominatorValue = (klines[j].Close - klines[j].Open + 2 * (klines[j - 1].Close - klines[j - 1].Open)) / 3;
+                            denominatorValue = (klines[j].High - klines[j].Low + 2 * (klines[j - 1].High - klines[j - 1].Low)) / 3;
                         }
                         else if (j == 2)
                         {
-                            val1 = (model[j].Close - model[j].Open + 2 * (model[j - 1].Close - model[j - 1].Open) + 2 * (model[j - 2].Close - model[j - 2].Open)) / 5;
-                            val2 = (model[j].High - model[j].Low + 2 * (model[j - 1].High - model[j - 1].Low) + 2 * (model[j - 2].High - model[j - 2].Low)) / 5;
+                            nominatorValue = (klines[j].Close - klines[j].Open + 2 * (klines[j - 1].Close - klines[j - 1].Open) + 2 * (klines[j - 2].Close - klines[j - 2].Open)) / 5;
+                            denominatorValue = (klines[j].High - klines[j].Low + 2 * (klines[j - 1].High - klines[j - 1].Low) + 2 * (klines[j - 2].High - klines[j - 2].Low)) / 5;
                         }
                         else if (j > 2)
                         {
-                            val1 = (model[j].Close - model[j].Open + 2 * (model[j - 1].Close - model[j - 1].Open) + 2 * (model[j - 2].Close - model[j - 2].Open) + (model[j - 3].Close - model[j - 3].Open)) / 6;
-                            val2 = (model[j].High - model[j].Low + 2 * (model[j - 1].High - model[j - 1].Low) + 2 * (model[j - 2].High - model[j - 2].Low) + (model[j - 3].High - model[j - 3].Low)) / 6;
+                            nominatorValue = (klines[j].Close - klines[j].Open + 2 * (klines[j - 1].Close - klines[j - 1].Open) + 2 * (klines[j - 2].Close - klines[j - 2].Open) + (klines[j - 3].Close - klines[j - 3].Open)) / 6;
+                            denominatorValue = (klines[j].High - klines[j].Low + 2 * (klines[j - 1].High - klines[j - 1].Low) + 2 * (klines[j - 2].High - klines[j - 2].Low) + (klines[j - 3].High - klines[j - 3].Low)) / 6;
                         }
 
-                        nominator = nominator + val1;
+                        nominator = nominator + nominatorValue;
 
-                        denominator = denominator + val2;
+                        denominator = denominator + denominatorValue;
 
 
                     }
@@ -143,29 +143,29 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     // The signal line applies the same 1-2-2-1 weighting to the RVI buffer, using
                     // shorter weightings for bars 0 to 2. For example, RVI values of 0.6, 0.3, 0.3
                     // and 0.0 (newest first) give (0.6+0.6+0.6+0)/6 = 0.3.
-                    decimal denval = 0;
+                    decimal signal = 0;
                     if (i == 0)
                     {
-                        denval = rviBuffer[i];
+                        signal = rviBuffer[i];
                     }
                     else if (i == 1)
                     {
-                        denval = (rviBuffer[i] + 2 * rviBuffer[i - 1]) / 3;
+                        signal = (rviBuffer[i] + 2 * rviBuffer[i - 1]) / 3;
                     }
                     else if (i == 2)
                     {
-                        denval = (rviBuffer[i] + 2 * rviBuffer[i - 1] + 2 * rviBuffer[i - 2]) / 5;
+                        signal = (rviBuffer[i] + 2 * rviBuffer[i - 1] + 2 * rviBuffer[i - 2]) / 5;
                     }
                     else if (i > 2)
                     {
-                        denval = (rviBuffer[i] + 2 * rviBuffer[i - 1] + 2 * rviBuffer[i - 2] + rviBuffer[i - 3]) / 6;
+                        signal = (rviBuffer[i] + 2 * rviBuffer[i - 1] + 2 * rviBuffer[i - 2] + rviBuffer[i - 3]) / 6;
                     }
 
 
 
 
                     // The order here must match ResultList, with RVI first and Sign second.
-                    decimal[] kline = new decimal[] { rviBuffer[i], denval };
+                    decimal[] values = new decimal[] { rviBuffer[i], signal };
 
                     List<DrawTypeModel> drawList = new List<DrawTypeModel>();
                     Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
@@ -178,8 +178,8 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                         drawModel.KeyCollection = new List<string>();
                         drawModel.KeyCollection.Add(ResultList[j].Name);
                         drawList.Add(drawModel);
-                        computeItem[ResultList[j].Name] = kline[j];
-                        wordModels.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = kline[j] });
+                        computeItem[ResultList[j].Name] = values[j];
+                        wordModels.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = values[j] });
                     }
 
                     DrawTypeCollection.Add(drawList);

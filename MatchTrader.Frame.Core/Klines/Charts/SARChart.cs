@@ -91,20 +91,20 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                 #region 填入新数据
 
-                List<KLineModel> model = Parent.KLineCollection;
+                List<KLineModel> klines = Parent.KLineCollection;
                 decimal step = ParameterList[0].Value;
                 decimal max = ParameterList[1].Value;
 
                 // The direction and the factor go on from the bar before start; bar 0 starts long.
                 int isLong = start > 0 ? longList[start - 1] : 1;
                 decimal AF = start > 0 ? afList[start - 1] : 0;
-                for (int i = start; i < model.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     decimal sar = 0;
                     if (i == 0)
                     {
                         // The first bar's SAR is seeded with its low.
-                        sar = model[i].Low;
+                        sar = klines[i].Low;
                         list.Add(sar);
                     }
                     else
@@ -121,9 +121,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                         {
                             // In short mode the SAR moves toward the previous bar's high. A close
                             // above the new SAR switches to long mode for the next bar.
-                            decimal temp = model[i - 1].High - preSar;
+                            decimal temp = klines[i - 1].High - preSar;
                             sar = preSar + AF * temp;
-                            if (model[i].Close > sar)
+                            if (klines[i].Close > sar)
                             {
                                 isLong = 1;
                                 AF = 0;
@@ -138,9 +138,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                         {
                             // In long mode the SAR moves toward the previous bar's low. A close
                             // below the new SAR switches to short mode for the next bar.
-                            decimal temp = model[i - 1].Low - preSar;
+                            decimal temp = klines[i - 1].Low - preSar;
                             sar = preSar + AF * temp;
-                            if (model[i].Close < sar)
+                            if (klines[i].Close < sar)
                             {
                                 isLong = 0;
                                 AF = 0;

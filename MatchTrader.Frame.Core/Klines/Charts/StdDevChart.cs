@@ -82,15 +82,15 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 #region 填入新数据
 
                 int N = (int)ParameterList[0].Value;
-                List<KLineModel> model = Parent.KLineCollection;
-                for (int i = start; i < model.Count; i++)
+                List<KLineModel> klines = Parent.KLineCollection;
+                for (int i = start; i < klines.Count; i++)
                 {
-                    decimal ma = ChartUitilty.SMA(model, N, i);
+                    decimal ma = ChartUitilty.SMA(klines, N, i);
 
                     // The value is appended before the loop so that MovingBuffer[i] exists when j
                     // reaches i.
                     MovingBuffer.Add(ma);
-                    KLineModel k = model[i];
+                    KLineModel k = klines[i];
 
                     decimal stdDev = 0;
                     // Bar 0 always reports 0.
@@ -105,7 +105,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                         // 1.41.
                         for (int j = windowStart; j <= i; j++)
                         {
-                            decimal diff = model[j].Close - MovingBuffer[i];
+                            decimal diff = klines[j].Close - MovingBuffer[i];
                             sumSq += diff * diff;
                         }
                         // The sum passes through double for Math.Sqrt, so the result carries
