@@ -78,18 +78,18 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     // The first candle has no predecessor to compare with, so both bars stay 0.
                     if (i > 0)
                     {
-                        decimal cValue = extValue;
-                        decimal pValue = extBuffer[i - 1];
+                        decimal currentValue = extValue;
+                        decimal previousValue = extBuffer[i - 1];
                         // A value equal to the previous one counts as falling and goes to the down
                         // bar.
-                        if (cValue > pValue)
+                        if (currentValue > previousValue)
                         {
-                            upValue = cValue;
+                            upValue = currentValue;
                             downValue = 0;
                         }
                         else
                         {
-                            downValue = cValue;
+                            downValue = currentValue;
                             upValue = 0;
                         }
                     }

@@ -74,7 +74,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     var data = klines[i];
 
                     // Example: close 105 against a 14-bar average of 100 gives 5.
-                    decimal newValue = data.Close - ChartUitilty.SMA(klines, n, i);
+                    decimal dpo = data.Close - ChartUitilty.SMA(klines, n, i);
 
                     List<DrawTypeModel> models = new List<DrawTypeModel>();
 
@@ -90,13 +90,13 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                     models.Add(drawModel);
 
-                    computeItem[ResultList[0].Name] = newValue;
+                    computeItem[ResultList[0].Name] = dpo;
 
                     wordModels.Add(new DrawWordModel
                     {
                         DrawColor = ResultList[0].Color,
                         Name = ResultList[0].Name,
-                        Value = newValue
+                        Value = dpo
                     });
 
 

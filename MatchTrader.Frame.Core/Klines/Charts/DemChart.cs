@@ -82,25 +82,25 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     // The first bar has no previous bar, so both components are 0 there.
                     if (i > 0)
                     {
-                        decimal _extMax = data.High - klines[i - 1].High;
+                        decimal extMax = data.High - klines[i - 1].High;
 
                         // Only a rise of the high counts; a lower high contributes 0. Example:
                         // highs 10 then 12 give 2, highs 12 then 10 give 0.
-                        if (_extMax < 0)
+                        if (extMax < 0)
                         {
-                            _extMax = 0;
+                            extMax = 0;
                         }
 
-                        extMaxBuffer.Add(_extMax);
+                        extMaxBuffer.Add(extMax);
 
 
-                        decimal _extMin = klines[i - 1].Low - data.Low;
-                        if (_extMin < 0)
+                        decimal extMin = klines[i - 1].Low - data.Low;
+                        if (extMin < 0)
                         {
-                            _extMin = 0;
+                            extMin = 0;
                         }
 
-                        extMinBuffer.Add(_extMin);
+                        extMinBuffer.Add(extMin);
                     }
                     else
                     {
@@ -121,7 +121,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                     // Both averages are zero in a flat stretch; the result is 0 there instead of
                     // dividing by zero. Example: 3 and 1 give 3 / 4 = 0.75.
-                    decimal newValue = (SmaMax + SmaMin == 0) ? 0 : SmaMax / (SmaMax + SmaMin);
+                    decimal dem = (SmaMax + SmaMin == 0) ? 0 : SmaMax / (SmaMax + SmaMin);
 
                     List<DrawTypeModel> models = new List<DrawTypeModel>();
                     Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
@@ -135,13 +135,13 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                     models.Add(model);
 
-                    computeItem[ResultList[0].Name] = newValue;
+                    computeItem[ResultList[0].Name] = dem;
 
                     wordModels.Add(new DrawWordModel
                     {
                         DrawColor = ResultList[0].Color,
                         Name = ResultList[0].Name,
-                        Value = newValue
+                        Value = dem
                     });
 
 

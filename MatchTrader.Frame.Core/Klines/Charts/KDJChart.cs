@@ -145,23 +145,23 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     List<DrawWordModel> wordModels = new List<DrawWordModel>();
 
-                    for (int k2 = 0; k2 < ResultList.Count; k2++)
+                    for (int resultIndex = 0; resultIndex < ResultList.Count; resultIndex++)
                     {
                         DrawTypeModel drawModel = new DrawTypeModel();
-                        drawModel.DrawColor = ResultList[k2].Color;
+                        drawModel.DrawColor = ResultList[resultIndex].Color;
                         drawModel.Name = "BrokenLine";
                         drawModel.KeyCollection = new List<string>();
-                        drawModel.KeyCollection.Add(ResultList[k2].Name);
+                        drawModel.KeyCollection.Add(ResultList[resultIndex].Name);
 
                         models.Add(drawModel);
 
-                        computeItem[ResultList[k2].Name] = values[k2];
+                        computeItem[ResultList[resultIndex].Name] = values[resultIndex];
 
                         wordModels.Add(new DrawWordModel
                         {
-                            DrawColor = ResultList[k2].Color,
-                            Name = ResultList[k2].Name,
-                            Value = values[k2]
+                            DrawColor = ResultList[resultIndex].Color,
+                            Name = ResultList[resultIndex].Name,
+                            Value = values[resultIndex]
                         });
                     }
 

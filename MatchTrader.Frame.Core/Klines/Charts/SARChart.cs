@@ -28,7 +28,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// This holds one SAR value per bar. Each bar's value starts from the previous entry, so
         /// the buffer must be truncated together with the rows.
         /// </summary>
-        private List<decimal> list = new List<decimal>();
+        private List<decimal> sarList = new List<decimal>();
         /// <summary>
         /// The direction (1 long, 0 short) and the factor after each bar, truncated with the rows,
         /// so that a call from start carries on from bar start - 1 as a call from 0 does.
@@ -83,7 +83,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 ComputeList.RemoveRange(start, ComputeList.Count - start);
                 DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
                 DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
-                list.RemoveRange(start, list.Count - start);
+                sarList.RemoveRange(start, sarList.Count - start);
                 longList.RemoveRange(start, longList.Count - start);
                 afList.RemoveRange(start, afList.Count - start);
                 #endregion
@@ -105,13 +105,13 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     {
                         // The first bar's SAR is seeded with its low.
                         sar = klines[i].Low;
-                        list.Add(sar);
+                        sarList.Add(sar);
                     }
                     else
                     {
                         // The previous bar's SAR is read from the buffer, so entries 0 to i-1 must
                         // exist.
-                        decimal preSar = list[i - 1];
+                        decimal preSar = sarList[i - 1];
                         // The factor grows by step on each bar up to max; a turn starts it again.
                         if (AF < max)
                         {
@@ -121,8 +121,8 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                         {
                             // In short mode the SAR moves toward the previous bar's high. A close
                             // above the new SAR switches to long mode for the next bar.
-                            decimal temp = klines[i - 1].High - preSar;
-                            sar = preSar + AF * temp;
+                            decimal distance = klines[i - 1].High - preSar;
+                            sar = preSar + AF * distance;
                             if (klines[i].Close > sar)
                             {
                                 isLong = 1;
@@ -132,14 +132,14 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                             {
                                 isLong = 0;
                             }
-                            list.Add(sar);
+                            sarList.Add(sar);
                         }
                         else
                         {
                             // In long mode the SAR moves toward the previous bar's low. A close
                             // below the new SAR switches to short mode for the next bar.
-                            decimal temp = klines[i - 1].Low - preSar;
-                            sar = preSar + AF * temp;
+                            decimal distance = klines[i - 1].Low - preSar;
+                            sar = preSar + AF * distance;
                             if (klines[i].Close < sar)
                             {
                                 isLong = 0;
@@ -149,7 +149,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                             {
                                 isLong = 1;
                             }
-                            list.Add(sar);
+                            sarList.Add(sar);
                         }
 
                     }
