@@ -20,7 +20,7 @@ namespace MatchTrader.Frame.Core.Klines
         /// This lock is static, so every Section shares it when swapping or reading the bar list
         /// reference.
         /// </summary>
-        private static object obj = new object();
+        private static object kListLock = new object();
         /// <summary>
         /// K线周期
         /// </summary>
@@ -129,7 +129,7 @@ namespace MatchTrader.Frame.Core.Klines
             get
             {
                 List<KLineModel> list = new List<KLineModel>();
-                lock (obj)
+                lock (kListLock)
                 {
                     list = kList;
                 }
@@ -244,7 +244,7 @@ namespace MatchTrader.Frame.Core.Klines
         public float AllKWidth { get; set; }
 
         #region 分时周期信息
-        private object objT = new object();
+        private object tradeTimeLock = new object();
         private List<TradeDayModel> _TradeTimeList = new List<TradeDayModel>();
 
         /// <summary>
@@ -254,7 +254,7 @@ namespace MatchTrader.Frame.Core.Klines
         public List<TradeDayModel> GetTradeTimeList()
         {
             List<TradeDayModel> list = new List<TradeDayModel>();
-            lock (this.objT)
+            lock (this.tradeTimeLock)
             {
                 list.AddRange(this._TradeTimeList);
             }
@@ -266,7 +266,7 @@ namespace MatchTrader.Frame.Core.Klines
         /// </summary>
         public void SetTradeTimeList(List<TradeDayModel> list)
         {
-            lock (this.objT)
+            lock (this.tradeTimeLock)
             {
                 _TradeTimeList.Clear();
                 _TradeTimeList.AddRange(list);
@@ -294,9 +294,9 @@ namespace MatchTrader.Frame.Core.Klines
                 List<ChartBase> list = new List<ChartBase>();
                 lock (this.chartObj)
                 {
-                    foreach (ChartBase t in this._chartList)
+                    foreach (ChartBase chart in this._chartList)
                     {
-                        list.Add(t);
+                        list.Add(chart);
                     }
                 }
                 return list;
@@ -761,15 +761,15 @@ namespace MatchTrader.Frame.Core.Klines
                 {
                     decimal pclose = tw_close == 0 ? Product.IPOPrice : tw_close;
                     // The intraday range is made symmetric around the previous close, plus 0.5%
-                    // padding. Example: close 10, max 10.3, min 9.9 gives temp 0.3 and pad 0.05,
+                    // padding. Example: close 10, max 10.3, min 9.9 gives halfRange 0.3 and padding 0.05,
                     // so the range is 9.65 to 10.35. This keeps the close in the vertical middle,
                     // which DrawBorder relies on.
                     if (MaxValue >= MinValue)
                     {
-                        decimal temp = Math.Max(MaxValue - pclose, pclose - MinValue);
-                        decimal t1 = pclose * 0.005m;
-                        MaxValue = pclose + temp + t1;
-                        MinValue = pclose - temp - t1;
+                        decimal halfRange = Math.Max(MaxValue - pclose, pclose - MinValue);
+                        decimal padding = pclose * 0.005m;
+                        MaxValue = pclose + halfRange + padding;
+                        MinValue = pclose - halfRange - padding;
                         Rate = (decimal)Height - TopOffSet - BottomOffSet;//渲染比
                         Rate /= (MaxValue - MinValue);
                         success = true;
@@ -823,11 +823,11 @@ namespace MatchTrader.Frame.Core.Klines
         public void ComputeData(int start)
         {
             var tempKList = new List<KLineModel>();
-            lock (obj)
+            lock (kListLock)
             {
                 tempKList = this.KlineSafeCollection.GetAll();
             }
-            lock (obj)
+            lock (kListLock)
             {
                 kList = tempKList;
             }
@@ -978,15 +978,15 @@ namespace MatchTrader.Frame.Core.Klines
                 // all sessions keeps SelectTime.
                 foreach (TradeDayModel day in tradeTime)
                 {
-                    int t = (int)(day.EndTime - day.StartTime).TotalMinutes;
-                    if (count + t > index)
+                    int minutes = (int)(day.EndTime - day.StartTime).TotalMinutes;
+                    if (count + minutes > index)
                     {
                         dayTime = day.StartTime.AddMinutes(index - count);
                         break;
                     }
                     else
                     {
-                        count = count + t;
+                        count = count + minutes;
                     }
                 }
                 time = Util.ToUnixTimp(dayTime);
@@ -1129,9 +1129,9 @@ namespace MatchTrader.Frame.Core.Klines
             float yEnd = top + height;
             int xStartLeft = left + width;
             int xStartRight = left;
-            Pen d = new Pen(globalSingleton.SysSettingColor.GridColor, 1);//表格
-            d.DashStyle = System.Drawing.Drawing2D.DashStyle.Custom;
-            d.DashPattern = new float[] { 1, 3 };
+            Pen gridPen = new Pen(globalSingleton.SysSettingColor.GridColor, 1);//表格
+            gridPen.DashStyle = System.Drawing.Drawing2D.DashStyle.Custom;
+            gridPen.DashPattern = new float[] { 1, 3 };
             if (Product != null)
             {
 
@@ -1149,10 +1149,10 @@ namespace MatchTrader.Frame.Core.Klines
                             {
                                 g.DrawLine(new Pen(globalSingleton.SysSettingColor.GridColor, 2), new PointF(xStartLeft, i), new PointF(xStartLeft + 5, i));
                                 g.DrawLine(new Pen(globalSingleton.SysSettingColor.GridColor, 2), new PointF(xStartRight, i), new PointF(xStartRight - 5, i));
-                                g.DrawLine(d, new PointF(xStartLeft, i), new PointF(xStartRight, i));
-                                bool suss = false;
-                                decimal value = YToValue((int)i, ref suss);
-                                if (suss)
+                                g.DrawLine(gridPen, new PointF(xStartLeft, i), new PointF(xStartRight, i));
+                                bool converted = false;
+                                decimal value = YToValue((int)i, ref converted);
+                                if (converted)
                                 {
                                     if (i != y)
                                     {
@@ -1164,7 +1164,7 @@ namespace MatchTrader.Frame.Core.Klines
                             {
                                 g.DrawLine(new Pen(globalSingleton.SysSettingColor.GridColor, 2), new PointF(xStartLeft, i), new PointF(xStartLeft + 3, i));
                                 g.DrawLine(new Pen(globalSingleton.SysSettingColor.GridColor, 2), new PointF(xStartRight, i), new PointF(xStartRight - 3, i));
-                                g.DrawLine(d, new PointF(xStartLeft, i), new PointF(xStartRight, i));
+                                g.DrawLine(gridPen, new PointF(xStartLeft, i), new PointF(xStartRight, i));
                             }
                             else
                             {
@@ -1175,18 +1175,18 @@ namespace MatchTrader.Frame.Core.Klines
                     }
                     else if (IsMain)
                     {
-                        float zy = ValueToY(close);
-                        g.DrawLine(new Pen(globalSingleton.SysSettingColor.GridColor, 2), new PointF(xStartLeft, zy), new PointF(xStartRight, zy));
-                        g.DrawString(close.ToString(getFormat()), new Font("宋体", 9), new SolidBrush(globalSingleton.SysSettingColor.GridColor), new PointF(xStartLeft + 5, zy - 5));
-                        g.DrawString("0.00%", new Font("宋体", 9), new SolidBrush(globalSingleton.SysSettingColor.GridColor), new PointF(xStartRight - 50, zy - 5));
-                        for (float i = zy; i >= y; i -= GridHeight)
+                        float closeY = ValueToY(close);
+                        g.DrawLine(new Pen(globalSingleton.SysSettingColor.GridColor, 2), new PointF(xStartLeft, closeY), new PointF(xStartRight, closeY));
+                        g.DrawString(close.ToString(getFormat()), new Font("宋体", 9), new SolidBrush(globalSingleton.SysSettingColor.GridColor), new PointF(xStartLeft + 5, closeY - 5));
+                        g.DrawString("0.00%", new Font("宋体", 9), new SolidBrush(globalSingleton.SysSettingColor.GridColor), new PointF(xStartRight - 50, closeY - 5));
+                        for (float i = closeY; i >= y; i -= GridHeight)
                         {
                             g.DrawLine(new Pen(globalSingleton.SysSettingColor.GridColor, 2), new PointF(xStartLeft, i), new PointF(xStartLeft + 5, i));
                             g.DrawLine(new Pen(globalSingleton.SysSettingColor.GridColor, 2), new PointF(xStartRight, i), new PointF(xStartRight - 5, i));
                             g.DrawLine(new Pen(globalSingleton.SysSettingColor.GridColor, (float).5), new PointF(xStartLeft, i), new PointF(xStartRight, i));
-                            bool suss = false;
-                            decimal value = YToValue((int)i, ref suss);
-                            if (suss)
+                            bool converted = false;
+                            decimal value = YToValue((int)i, ref converted);
+                            if (converted)
                             {
                                 // Labels closer than 5 px to the top are skipped so they do not
                                 // clip at the header.
@@ -1197,14 +1197,14 @@ namespace MatchTrader.Frame.Core.Klines
                                 }
                             }
                         }
-                        for (float i = zy; i <= yEnd; i += GridHeight)
+                        for (float i = closeY; i <= yEnd; i += GridHeight)
                         {
                             g.DrawLine(new Pen(globalSingleton.SysSettingColor.GridColor, 2), new PointF(xStartLeft, i), new PointF(xStartLeft + 5, i));
                             g.DrawLine(new Pen(globalSingleton.SysSettingColor.GridColor, 2), new PointF(xStartRight, i), new PointF(xStartRight - 5, i));
                             g.DrawLine(new Pen(globalSingleton.SysSettingColor.GridColor, (float).5), new PointF(xStartLeft, i), new PointF(xStartRight, i));
-                            bool suss = false;
-                            decimal value = YToValue((int)i, ref suss);
-                            if (suss)
+                            bool converted = false;
+                            decimal value = YToValue((int)i, ref converted);
+                            if (converted)
                             {
                                 if (i != yEnd)
                                 {
@@ -1221,9 +1221,9 @@ namespace MatchTrader.Frame.Core.Klines
                             g.DrawLine(new Pen(globalSingleton.SysSettingColor.GridColor, 2), new PointF(xStartLeft, i), new PointF(xStartLeft + 5, i));
                             g.DrawLine(new Pen(globalSingleton.SysSettingColor.GridColor, 2), new PointF(xStartRight, i), new PointF(xStartRight - 5, i));
                             g.DrawLine(new Pen(globalSingleton.SysSettingColor.GridColor, (float).5), new PointF(xStartLeft, i), new PointF(xStartRight, i));
-                            bool suss = false;
-                            decimal value = YToValue((int)i, ref suss);
-                            if (suss)
+                            bool converted = false;
+                            decimal value = YToValue((int)i, ref converted);
+                            if (converted)
                             {
                                 if (i != y && i != yEnd)
                                 {
@@ -1237,10 +1237,10 @@ namespace MatchTrader.Frame.Core.Klines
             if (IsMinitue)
             {
                 // Intraday vertical grid lines are drawn every 30 minutes of bar width.
-                float a = 30 * AllKWidth;
-                for (float i = left; i < (width + left); i += a)
+                float gridStep = 30 * AllKWidth;
+                for (float i = left; i < (width + left); i += gridStep)
                 {
-                    g.DrawLine(d, new PointF(i, top), new PointF(i, top + height));
+                    g.DrawLine(gridPen, new PointF(i, top), new PointF(i, top + height));
                 }
             }
         }
@@ -1258,40 +1258,40 @@ namespace MatchTrader.Frame.Core.Klines
                 g.DrawRectangle(new Pen(globalSingleton.SysSettingColor.SectionBorderColor, 1), new Rectangle(left, top, width, (int)height));
                 if (IsMain)
                 {
-                    float zy = height / 2f + top;
+                    float closeY = height / 2f + top;
                     float yRate = (height - topOffSet - bottomOffSet) / 14f;
                     // Product must be set here. Labels are shown only when the reference price is
                     // positive, which also avoids dividing by zero in the percent labels.
                     decimal close = tw_close == 0 ? Product.IPOPrice : tw_close;
                     if (close > 0)
                     {
-                        decimal pc = (MaxValue - MinValue) / 14;
-                        g.DrawLine(new Pen(globalSingleton.SysSettingColor.SectionBorderColor,2), new PointF(left, zy), new PointF(width + left, zy));
+                        decimal rowStep = (MaxValue - MinValue) / 14;
+                        g.DrawLine(new Pen(globalSingleton.SysSettingColor.SectionBorderColor,2), new PointF(left, closeY), new PointF(width + left, closeY));
                         string word = close.ToString("0.00");
                         SizeF size = g.MeasureString(word, font);
-                        g.DrawString(word, font, new SolidBrush(Color.White), new PointF(left - size.Width - 2, zy - size.Height / 2));
-                        g.DrawString("0.00%", font, new SolidBrush(Color.White), new PointF(left + width + 2, zy - size.Height / 2));
-                        decimal temp = close + pc;
-                        for (float i = zy - yRate; i >= top; i -= yRate)
+                        g.DrawString(word, font, new SolidBrush(Color.White), new PointF(left - size.Width - 2, closeY - size.Height / 2));
+                        g.DrawString("0.00%", font, new SolidBrush(Color.White), new PointF(left + width + 2, closeY - size.Height / 2));
+                        decimal rowPrice = close + rowStep;
+                        for (float i = closeY - yRate; i >= top; i -= yRate)
                         {
                             g.DrawLine(new Pen(globalSingleton.SysSettingColor.SectionBorderColor,0.8f), new PointF(left, i), new PointF(width + left, i));
-                            word = temp.ToString("0.00");
+                            word = rowPrice.ToString("0.00");
                             size = g.MeasureString(word, font);
                             g.DrawString(word, font, new SolidBrush(red), new PointF(left - size.Width - 2, i - size.Height / 2));
-                            g.DrawString(((temp - close) / close).ToString("0.00%"), font, new SolidBrush(red), new PointF(left + width + 2, i - size.Height / 2));
-                            temp += pc;
+                            g.DrawString(((rowPrice - close) / close).ToString("0.00%"), font, new SolidBrush(red), new PointF(left + width + 2, i - size.Height / 2));
+                            rowPrice += rowStep;
                         }
-                        temp = close - pc;
-                        for (float i = zy + yRate; i < top + height; i += yRate)
+                        rowPrice = close - rowStep;
+                        for (float i = closeY + yRate; i < top + height; i += yRate)
                         {
                             g.DrawLine(new Pen(globalSingleton.SysSettingColor.SectionBorderColor, 0.8f), new PointF(left, i), new PointF(width + left, i));
-                            word = temp.ToString("0.00");
+                            word = rowPrice.ToString("0.00");
                             size = g.MeasureString(word, font);
                             g.DrawString(word, font, new SolidBrush(green), new PointF(left - size.Width - 2, i - size.Height / 2));
                             // Rows below the close are labelled with the size of the drop, shown
                             // as a positive percent.
-                            g.DrawString(((temp - close) / close * -1).ToString("0.00%"), font, new SolidBrush(green), new PointF(left + width + 2, i - size.Height / 2));
-                            temp -= pc;
+                            g.DrawString(((rowPrice - close) / close * -1).ToString("0.00%"), font, new SolidBrush(green), new PointF(left + width + 2, i - size.Height / 2));
+                            rowPrice -= rowStep;
                         }
 
                     }
@@ -1301,28 +1301,28 @@ namespace MatchTrader.Frame.Core.Klines
                     // Sub-panes get 7 rows, each labelled with the truncated integer value at that
                     // y.
                     float yRate = (height - topOffSet - bottomOffSet) / 7;
-                    bool sc = false;
+                    bool converted = false;
                     //顶线
                     g.DrawLine(new Pen(globalSingleton.SysSettingColor.SectionBorderColor,2), new PointF(left,top),new PointF(left + width,top));
                     for (float i = top; i < (top + height); i += yRate)
                     {
-                        int word = (int)YToValue(i, ref sc);
+                        int value = (int)YToValue(i, ref converted);
                         g.DrawLine(new Pen(globalSingleton.SysSettingColor.SectionBorderColor, 0.8f), new PointF(left, i), new PointF(left + width, i));
-                        string word1 = word.ToString();
-                        SizeF size = g.MeasureString(word1, font);
-                        g.DrawString(word1, font, new SolidBrush(green), new PointF(left - size.Width - 2, i - size.Height / 2));
-                        g.DrawString(word1, font, new SolidBrush(green), new PointF(left + width + 2, i - size.Height / 2));
+                        string word = value.ToString();
+                        SizeF size = g.MeasureString(word, font);
+                        g.DrawString(word, font, new SolidBrush(green), new PointF(left - size.Width - 2, i - size.Height / 2));
+                        g.DrawString(word, font, new SolidBrush(green), new PointF(left + width + 2, i - size.Height / 2));
                     }
                 }
 
 
-                Pen d = new Pen(globalSingleton.SysSettingColor.GridColor, 1);//表格
-                d.DashStyle = System.Drawing.Drawing2D.DashStyle.Custom;
-                d.DashPattern = new float[] { 1, 3 };
-                float a = AllKWidth * 30;
-                for (float i = left; i < (width + left); i += a)
+                Pen gridPen = new Pen(globalSingleton.SysSettingColor.GridColor, 1);//表格
+                gridPen.DashStyle = System.Drawing.Drawing2D.DashStyle.Custom;
+                gridPen.DashPattern = new float[] { 1, 3 };
+                float gridStep = AllKWidth * 30;
+                for (float i = left; i < (width + left); i += gridStep)
                 {
-                    g.DrawLine(d, new PointF(i, top), new PointF(i, top + height));
+                    g.DrawLine(gridPen, new PointF(i, top), new PointF(i, top + height));
                 }
             }
             else
@@ -1475,13 +1475,13 @@ namespace MatchTrader.Frame.Core.Klines
         {
             if (IsMain && KChart != null)
             {
-                bool sussY = false;
+                bool converted = false;
                 int start = KLineCollection.Count - ShowKNum - skipNum;
                 start = (start > 0) ? start : 0;
                 int index = XToIndex(x) + start;
-                decimal valueHight = YToValue(y - 2, ref sussY);
-                decimal valueLow = YToValue(y + 2, ref sussY);
-                if (sussY)
+                decimal valueHight = YToValue(y - 2, ref converted);
+                decimal valueLow = YToValue(y + 2, ref converted);
+                if (converted)
                 {
                     if (index >= 0 && index < KLineCollection.Count)
                     {
@@ -1563,8 +1563,8 @@ namespace MatchTrader.Frame.Core.Klines
             // placeholder text is kept.
             if (Product.HasPostCount > 0)
             {
-                decimal num = (decimal)kline.Volume / (decimal)Product.HasPostCount;
-                huanShou = num.ToString("0.00%");
+                decimal turnover = (decimal)kline.Volume / (decimal)Product.HasPostCount;
+                huanShou = turnover.ToString("0.00%");
             }
             PaintPriceWord(g, "换手率", huanShou, isUp, pX, nY);
         }
@@ -1593,7 +1593,7 @@ namespace MatchTrader.Frame.Core.Klines
         /// </summary>
         private string TimeFormat(int pIndex)
         {
-            string[] arr = new string[]{
+            string[] formats = new string[]{
                 "MM月dd日 HH:mm",
                 "MM月dd日 HH:mm",
                 "MM月dd日 HH:mm",
@@ -1604,9 +1604,7 @@ namespace MatchTrader.Frame.Core.Klines
                 "yy年MM月dd日",
                 "yy年MM月dd日",
    };
-            string format = "MMdd HH:mm";
-            format = arr[pIndex];
-            return format;
+            return formats[pIndex];
         }
         /// <summary>
         /// 鼠标是否在K线上
@@ -1622,13 +1620,13 @@ namespace MatchTrader.Frame.Core.Klines
 
             if (IsMain && KChart != null)
             {
-                bool sussY = false;
+                bool converted = false;
                 int start = KLineCollection.Count - ShowKNum - skipNum;
                 start = (start > 0) ? start : 0;
                 int index = XToIndex(x) + start;
-                decimal valueHight = YToValue(y - 2, ref sussY);
-                decimal valueLow = YToValue(y + 2, ref sussY);
-                if (sussY)
+                decimal valueHight = YToValue(y - 2, ref converted);
+                decimal valueLow = YToValue(y + 2, ref converted);
+                if (converted)
                 {
                     if (index >= 0 && index < KLineCollection.Count)
                     {
