@@ -18,10 +18,10 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
         /// 绘制
         /// </summary>
         /// <param name="x"></param>
-        /// <param name="y"></param>
+        /// <param name="lastX"></param>
         public virtual void Draw(Graphics g, Color color,
             float x,
-            float y,
+            float lastX,
             List<string> keyCollection,
             Dictionary<string, DrawValueModel> value,
             Dictionary<string, DrawValueModel> lastValue,

@@ -17,16 +17,16 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
             var left = Chart.Parent.Left;
             // This is the number of whole candles in 60 pixels. Px is that span in pixels and is
             // used to place a selection marker about every 60 pixels.
-            var allWidth = (60 / (width + space));
-            var px = allWidth * (width + space);
-            var firstBornX = width / 2 + px+ left;
+            var columnCount = (60 / (width + space));
+            var px = columnCount * (width + space);
+            var firstMarkX = width / 2 + px+ left;
             //分时图
             if (Chart.Parent.IsMinitue)
             {
                 // Minute charts use AllKWidth per point in place of width plus space.
-                allWidth = (int)(60 / Chart.Parent.AllKWidth);
-                px = (int)(allWidth * Chart.Parent.AllKWidth);
-                firstBornX =(int)(Chart.Parent.AllKWidth / 2 + px + left);
+                columnCount = (int)(60 / Chart.Parent.AllKWidth);
+                px = (int)(columnCount * Chart.Parent.AllKWidth);
+                firstMarkX =(int)(Chart.Parent.AllKWidth / 2 + px + left);
             }
 
             using (Pen pen = new Pen(color, 8f))
@@ -57,7 +57,7 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
                           
                             // When selected, a 4x4 marker is drawn on points whose offset from the
                             // first marker is a whole multiple of px.
-                            if (Chart.Selected && (x - firstBornX) % px == 0)
+                            if (Chart.Selected && (x - firstMarkX) % px == 0)
                             {
                                 using (SolidBrush brush = new SolidBrush(color))
                                 {

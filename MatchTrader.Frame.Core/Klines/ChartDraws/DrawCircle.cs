@@ -43,7 +43,7 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
                         var to = new PointF(x, (float)value[key].Y);
                         // A 2x2 px circle is drawn at each point. Its outline, widened by 8 px,
                         // becomes the clickable area.
-                        var myRectangle = new RectangleF(to.X - 1, (float)to.Y - 1, 2, 2);
+                        var myRectangle = new RectangleF(to.X - 1, to.Y - 1, 2, 2);
                         using (var myCirclePen = new Pen(color))
                         {
                             g.DrawEllipse(myCirclePen, myRectangle);

@@ -18,23 +18,21 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
            var high = value["high"].Y;
            var low = value["low"].Y;
             var close = value["close"].Y;
-            var od = value["open"].Value;
-            var hd = value["high"].Value;
-            var ld = value["low"].Value;
-            var cd = value["close"].Value;
+            var openValue = value["open"].Value;
+            var closeValue = value["close"].Value;
             Color strickColor;
             Color fillColor;
-            if (od < cd)
+            if (openValue < closeValue)
             {
                 strickColor = global.SysSettingColor.UpKlineColor;
                 fillColor = global.SysSettingColor.UpKFillColor;
             }
-            else if (od == cd)
+            else if (openValue == closeValue)
             {
                 if (lastValue != null&&lastValue.ContainsKey("close"))
                 {
-                    var lcd = lastValue["close"].Value;
-                    if (cd >= lcd)
+                    var lastCloseValue = lastValue["close"].Value;
+                    if (closeValue >= lastCloseValue)
                     {
                         strickColor = global.SysSettingColor.UpKlineColor;
                         fillColor = global.SysSettingColor.UpKFillColor;

@@ -17,7 +17,6 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
             // height down to the zero baseline at x.
             var y = value["vol"].Y;
             var zero = value["zero"].Y;
-            var cd = value["vol"].Value;
             g.DrawLine(new Pen(Color.FromArgb(192,192,0)), new PointF(x, (int)y), new PointF(x, (int)zero));
         }
     }

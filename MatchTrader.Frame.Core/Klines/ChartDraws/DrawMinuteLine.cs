@@ -17,12 +17,11 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
         {
             region = new List<Region>();
             GlobalSingleton global = GlobalSingleton.CreateInstance();
-            var d = value["close"].Y;
-            var cd = value["close"].Value;
+            var y = value["close"].Y;
             if (lastValue.ContainsKey("close"))
             {
-                var lcd = lastValue["close"].Y;
-                g.DrawLine(new Pen(global.SysSettingColor.MinutLineColor,1.4f), new PointF(lastX, (float)lcd), new PointF(x, (float)d));
+                var lastY = lastValue["close"].Y;
+                g.DrawLine(new Pen(global.SysSettingColor.MinutLineColor,1.4f), new PointF(lastX, (float)lastY), new PointF(x, (float)y));
             }
         }
     }

@@ -20,9 +20,9 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
             var width = Chart.Parent.KWidth;
             var space = Chart.Parent.KSpace;
             var left = Chart.Parent.Left;
-            var allWidth = (60 / (width + space));
-            var px = allWidth * (width + space);
-            var firstBornX = width / 2 + px + left;
+            var columnCount = (60 / (width + space));
+            var px = columnCount * (width + space);
+            var firstMarkX = width / 2 + px + left;
             using (Pen pen = new Pen(color, 8f))
             {
                 using (GraphicsPath path = new GraphicsPath())
@@ -41,7 +41,7 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
                             }
                             path.AddLine(p1, p2);
                             path.Widen(pen);
-                            if (Chart.Selected && (x - firstBornX) % px == 0)
+                            if (Chart.Selected && (x - firstMarkX) % px == 0)
                             {
                                 using (SolidBrush brush = new SolidBrush(color))
                                 {

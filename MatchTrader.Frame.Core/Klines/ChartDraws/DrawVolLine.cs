@@ -18,7 +18,6 @@ namespace MatchTrader.Frame.Core.Klines.ChartDraws
             // Type 1 picks the up colors and any other value picks the down colors; both branches
             // draw the same rectangle.
             var type =(int) value["Type"].Value;
-            var cd = value["vol"].Value;
             Color strickColor;
             Color fillColor;
             if (type == 1)
