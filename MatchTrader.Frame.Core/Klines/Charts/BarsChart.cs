@@ -5,7 +5,7 @@ using MatchServer.Model;
 namespace MatchTrader.Frame.Core.Klines.Charts
 {
     /// <summary>
-    /// 柱子图表
+    /// 熊市力量
     /// </summary>
     public class BarsChart : ChartBase
     {

@@ -5,7 +5,7 @@ using System.Drawing;
 namespace MatchTrader.Frame.Core.Klines.Charts
 {
     /// <summary>
-    /// 熊市力量
+    /// 牛市力量
     /// </summary>
     public class BullsChart : ChartBase
     {

@@ -49,7 +49,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         }
 
         /// <summary>
-        /// 计算，从num开始重算
+        /// 计算，从start开始重算
         /// </summary>
         public override void Compute(int start)
         {
