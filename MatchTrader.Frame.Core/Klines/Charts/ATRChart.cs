@@ -13,7 +13,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 缓冲区
         /// </summary>
-        List<decimal> tempBuffer = new List<decimal>();
+        List<decimal> trueRangeBuffer = new List<decimal>();
         #endregion 成员变量
         #region 重写父类
         /// <summary>
@@ -61,9 +61,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
                 DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
-                // The true-range buffer is trimmed to the same index so that tempBuffer[i] stays
+                // The true-range buffer is trimmed to the same index so that trueRangeBuffer[i] stays
                 // aligned with candle i.
-                tempBuffer.RemoveRange(start, tempBuffer.Count - start);
+                trueRangeBuffer.RemoveRange(start, trueRangeBuffer.Count - start);
                 //当前数据
                 List<KLineModel> historyKCollection = Parent.KLineCollection;
                 //参数
@@ -78,19 +78,19 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     // low.
                     if (i == 0)
                     {
-                        tempBuffer.Add(h - l);
+                        trueRangeBuffer.Add(h - l);
                     }
                     else
                     {
                         decimal c = historyKCollection[i - 1].Close;
                         // The true range stretches the bar to the previous close when price
                         // gapped, e.g. high 10, low 9, prior close 8 gives 10 - 8 = 2.
-                        tempBuffer.Add(System.Math.Max(h, c) - System.Math.Min(l, c));
+                        trueRangeBuffer.Add(System.Math.Max(h, c) - System.Math.Min(l, c));
                     }
 
                 }
                 //计算ATR的SMA
-                var atrList = ChartUitilty.SMA(tempBuffer, period);
+                var atrList = ChartUitilty.SMA(trueRangeBuffer, period);
                 // The SMA is rebuilt over the whole buffer, but only entries from start onward are
                 // appended, because earlier outputs were kept.
                 for (int i = start; i < atrList.Count; i++)
@@ -99,14 +99,14 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     List<DrawWordModel> drawWordCollection = new List<DrawWordModel>();
                     //设置画折线类型
-                    DrawTypeModel DrawBrokenLine = new DrawTypeModel
+                    DrawTypeModel brokenLine = new DrawTypeModel
                     {
                         DrawColor = ResultList[0].Color,
                         Name = "BrokenLine",
                         KeyCollection = new List<string> { ResultList[0].Name }
                     };
 
-                    drawList.Add(DrawBrokenLine);
+                    drawList.Add(brokenLine);
                     computeItem[ResultList[0].Name] = atrList[i];
                     drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = atrList[i] });
                     DrawTypeCollection.Add(drawList);

@@ -115,14 +115,14 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     for (int j = 0; j < ResultList.Count; j++)
                     {
                         //设置画折线类型
-                        DrawTypeModel DrawBrokenLine = new DrawTypeModel
+                        DrawTypeModel brokenLine = new DrawTypeModel
                         {
                             DrawColor = ResultList[j].Color,
                             Name = "BrokenLine",
                             KeyCollection = new List<string> { ResultList[j].Name }
                         };
 
-                        drawList.Add(DrawBrokenLine);
+                        drawList.Add(brokenLine);
 
                         computeItem[ResultList[j].Name] = values[j];
 

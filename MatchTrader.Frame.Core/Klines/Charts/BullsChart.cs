@@ -13,7 +13,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 缓冲区
         /// </summary>
-        List<decimal> tempBuffer = new List<decimal>();
+        List<decimal> emaBuffer = new List<decimal>();
         #endregion 成员变量
         #region 重写父类
         /// <summary>
@@ -59,8 +59,8 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
                 DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
-                // The EMA buffer is trimmed to start so that tempBuffer[i] refers to candle i.
-                tempBuffer.RemoveRange(start, tempBuffer.Count - start);
+                // The EMA buffer is trimmed to start so that emaBuffer[i] refers to candle i.
+                emaBuffer.RemoveRange(start, emaBuffer.Count - start);
                 //当前数据
                 List<KLineModel> historyKCollection = Parent.KLineCollection;
                 //参数
@@ -70,11 +70,11 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 {
                     // Each call replays the EMA from candle 0, so the cost grows with the index.
                     decimal ema = ChartUitilty.EMA(historyKCollection, period, i);
-                    tempBuffer.Add(ema);
+                    emaBuffer.Add(ema);
                     var kItem = historyKCollection[i];
                     // The bar is the high minus the close EMA; it is positive when the high is
                     // above the average.
-                    decimal power = kItem.High - tempBuffer[i];
+                    decimal power = kItem.High - emaBuffer[i];
                     List<DrawTypeModel> drawList = new List<DrawTypeModel>();
                     Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     List<DrawWordModel> drawWordCollection = new List<DrawWordModel>();

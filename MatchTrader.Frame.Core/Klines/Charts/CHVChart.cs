@@ -99,14 +99,14 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     List<DrawWordModel> drawWordCollection = new List<DrawWordModel>();
                     //设置画折线类型
-                    DrawTypeModel DrawBrokenLine = new DrawTypeModel
+                    DrawTypeModel brokenLine = new DrawTypeModel
                     {
                         DrawColor = ResultList[0].Color,
                         Name = "BrokenLine",
                         KeyCollection = new List<string> { ResultList[0].Name }
                     };
 
-                    drawList.Add(DrawBrokenLine);
+                    drawList.Add(brokenLine);
 
                     computeItem[ResultList[0].Name] = chv;
                     drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = chv });
