@@ -31,21 +31,21 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             };
         }
 
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
-                if (num > ComputeList.Count) { num = 0; }
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                if (start > ComputeList.Count) { start = 0; }
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
                 // Each ASI adds to asiArray[i - 1], so the list must hold every earlier bar.
-                // Trimming it to num keeps it in step with the outputs.
-                asiArray.RemoveRange(num, asiArray.Count - num);
+                // Trimming it to start keeps it in step with the outputs.
+                asiArray.RemoveRange(start, asiArray.Count - start);
 
                 var kCollection = Parent.KLineCollection;
 
-                for (int i = num; i < kCollection.Count; i++)
+                for (int i = start; i < kCollection.Count; i++)
                 {
                     var kModel = kCollection[i];//今日各项价格
                    var kAsi = (decimal)0;//Accumulating Swing Index
@@ -95,21 +95,21 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     //加入ASI集合中
                     asiArray.Add(kAsi);
 
-                    List<DrawTypeModel> dy = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> dict = new Dictionary<string, decimal>();
-                    List<DrawWordModel> word = new List<DrawWordModel>();
-                    DrawTypeModel type = new DrawTypeModel();
-                    type.DrawColor = ResultList[0].Color;
-                    type.Name = "BrokenLine";
-                    type.KeyCollection = new List<string>();
-                    type.KeyCollection.Add(ResultList[0].Name);
-                    dy.Add(type);
-                    dict[ResultList[0].Name] = kAsi;
-                    word.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = kAsi });
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
+                    List<DrawWordModel> wordModels = new List<DrawWordModel>();
+                    DrawTypeModel drawModel = new DrawTypeModel();
+                    drawModel.DrawColor = ResultList[0].Color;
+                    drawModel.Name = "BrokenLine";
+                    drawModel.KeyCollection = new List<string>();
+                    drawModel.KeyCollection.Add(ResultList[0].Name);
+                    drawList.Add(drawModel);
+                    computeItem[ResultList[0].Name] = kAsi;
+                    wordModels.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = kAsi });
 
-                    DrawTypeCollection.Add(dy);
-                    ComputeList.Add(dict);
-                    DrawWordCollection.Add(word);
+                    DrawTypeCollection.Add(drawList);
+                    ComputeList.Add(computeItem);
+                    DrawWordCollection.Add(wordModels);
                 }
             }
         }

@@ -13,7 +13,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 缓冲区
         /// </summary>
-        List<decimal> tempBuffer = new List<decimal>();
+        List<decimal> trueRangeBuffer = new List<decimal>();
         #endregion 成员变量
         #region 重写父类
         /// <summary>
@@ -45,7 +45,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 获取所有计算数据
         /// </summary>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // The lock covers trimming and refilling, so a reader holding drawLock never sees the
             // output lists at different lengths.
@@ -53,23 +53,23 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             {
                 // A start index past the stored results cannot be resumed from, so everything is
                 // recomputed from the first candle.
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
-                // The true-range buffer is trimmed to the same index so that tempBuffer[i] stays
+                // The true-range buffer is trimmed to the same index so that trueRangeBuffer[i] stays
                 // aligned with candle i.
-                tempBuffer.RemoveRange(num, tempBuffer.Count - num);
+                trueRangeBuffer.RemoveRange(start, trueRangeBuffer.Count - start);
                 //当前数据
                 List<KLineModel> historyKCollection = Parent.KLineCollection;
                 //参数
                 int period = (int)ParameterList[0].Value;
                 //计算TR
-                for (int i = num; i < historyKCollection.Count; i++)
+                for (int i = start; i < historyKCollection.Count; i++)
                 {
                     var k = historyKCollection[i];
                     decimal h = k.High;
@@ -78,41 +78,41 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     // low.
                     if (i == 0)
                     {
-                        tempBuffer.Add(h - l);
+                        trueRangeBuffer.Add(h - l);
                     }
                     else
                     {
                         decimal c = historyKCollection[i - 1].Close;
                         // The true range stretches the bar to the previous close when price
                         // gapped, e.g. high 10, low 9, prior close 8 gives 10 - 8 = 2.
-                        tempBuffer.Add(System.Math.Max(h, c) - System.Math.Min(l, c));
+                        trueRangeBuffer.Add(System.Math.Max(h, c) - System.Math.Min(l, c));
                     }
 
                 }
                 //计算ATR的SMA
-                var datas = ChartUitilty.SMA(tempBuffer, period);
-                // The SMA is rebuilt over the whole buffer, but only entries from num onward are
+                var atrList = ChartUitilty.SMA(trueRangeBuffer, period);
+                // The SMA is rebuilt over the whole buffer, but only entries from start onward are
                 // appended, because earlier outputs were kept.
-                for (int i = num; i < datas.Count; i++)
+                for (int i = start; i < atrList.Count; i++)
                 {
                     List<DrawTypeModel> drawList = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> tempByfinderValues = new Dictionary<string, decimal>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     List<DrawWordModel> drawWordCollection = new List<DrawWordModel>();
                     //设置画折线类型
-                    DrawTypeModel DrawBrokenLine = new DrawTypeModel
+                    DrawTypeModel brokenLine = new DrawTypeModel
                     {
                         DrawColor = ResultList[0].Color,
                         Name = "BrokenLine",
                         KeyCollection = new List<string> { ResultList[0].Name }
                     };
 
-                    drawList.Add(DrawBrokenLine);
-                    tempByfinderValues[ResultList[0].Name] = datas[i];
-                    drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = datas[i] });
+                    drawList.Add(brokenLine);
+                    computeItem[ResultList[0].Name] = atrList[i];
+                    drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = atrList[i] });
                     DrawTypeCollection.Add(drawList);
                     // All three output lists get one entry per candle and stay index-aligned with
                     // KLineCollection.
-                    ComputeList.Add(tempByfinderValues);
+                    ComputeList.Add(computeItem);
                     DrawWordCollection.Add(drawWordCollection);
                 }
             }

@@ -11,7 +11,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
     {
         /// <summary>
         /// Holds the median price (High + Low) / 2 per bar; SMMA reads it by bar index, so it is
-        /// trimmed to num along with the outputs.
+        /// trimmed to start along with the outputs.
         /// </summary>
         private List<decimal> highLowList = new List<decimal>();
 
@@ -45,15 +45,15 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             };
         }
 
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
-                if (num > ComputeList.Count) { num = 0; }
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
-                highLowList.RemoveRange(num, highLowList.Count - num);
+                if (start > ComputeList.Count) { start = 0; }
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
+                highLowList.RemoveRange(start, highLowList.Count - start);
 
                 var kCollection = Parent.KLineCollection;
                 // The three periods are parameters 0 to 2 (default 8, 5, 3), cast to int; they
@@ -61,10 +61,10 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 var up = (int)ParameterList[0].Value;
                 var middle = (int)ParameterList[1].Value;
                 var down = (int)ParameterList[2].Value;
-                for (int i = num; i < kCollection.Count; i++)
+                for (int i = start; i < kCollection.Count; i++)
                 {
-                    var tt = kCollection[i];
-                    highLowList.Add((tt.High + tt.Low) / 2);
+                    var kItem = kCollection[i];
+                    highLowList.Add((kItem.High + kItem.Low) / 2);
                     // Each line is smoothed over the median list up to bar i; no forward shift is
                     // applied.
                     var upVal= ChartUitilty.SMMA(highLowList, up, i);
@@ -73,23 +73,23 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                     decimal[] vals = new decimal[] { upVal, middleVal, downVal };
 
-                    List<DrawTypeModel> dy = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> dict = new Dictionary<string, decimal>();
-                    List<DrawWordModel> word = new List<DrawWordModel>();
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
+                    List<DrawWordModel> wordModels = new List<DrawWordModel>();
                     for (int j = 0; j < ResultList.Count; j++)
                     {
-                        DrawTypeModel type = new DrawTypeModel();
-                        type.DrawColor = ResultList[j].Color;
-                        type.Name = "BrokenLine";
-                        type.KeyCollection = new List<string>();
-                        type.KeyCollection.Add(ResultList[j].Name);
-                        dy.Add(type);
-                        dict[ResultList[j].Name] = vals[j];
-                        word.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = vals[j] });
+                        DrawTypeModel drawModel = new DrawTypeModel();
+                        drawModel.DrawColor = ResultList[j].Color;
+                        drawModel.Name = "BrokenLine";
+                        drawModel.KeyCollection = new List<string>();
+                        drawModel.KeyCollection.Add(ResultList[j].Name);
+                        drawList.Add(drawModel);
+                        computeItem[ResultList[j].Name] = vals[j];
+                        wordModels.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = vals[j] });
                     }
-                    DrawTypeCollection.Add(dy);
-                    ComputeList.Add(dict);
-                    DrawWordCollection.Add(word);
+                    DrawTypeCollection.Add(drawList);
+                    ComputeList.Add(computeItem);
+                    DrawWordCollection.Add(wordModels);
                 }
             }
         }

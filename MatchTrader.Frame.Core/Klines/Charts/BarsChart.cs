@@ -5,7 +5,7 @@ using MatchServer.Model;
 namespace MatchTrader.Frame.Core.Klines.Charts
 {
     /// <summary>
-    /// 柱子图表
+    /// 熊市力量
     /// </summary>
     public class BarsChart : ChartBase
     {
@@ -13,7 +13,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 缓冲区
         /// </summary>
-        List<decimal> tempBuffer = new List<decimal>();
+        List<decimal> emaBuffer = new List<decimal>();
         #endregion 成员变量
         #region 重写父类
         /// <summary>
@@ -44,7 +44,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 获取所有计算数据
         /// </summary>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // Holding the lock keeps the outputs and the buffer aligned while they are trimmed and
             // refilled.
@@ -52,32 +52,32 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             {
                 // A start index past the existing results cannot be resumed, so everything is
                 // rebuilt from candle 0.
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
-                // The EMA buffer is trimmed to num so that tempBuffer[i] refers to candle i.
-                tempBuffer.RemoveRange(num, tempBuffer.Count - num);
+                // The EMA buffer is trimmed to start so that emaBuffer[i] refers to candle i.
+                emaBuffer.RemoveRange(start, emaBuffer.Count - start);
                 //当前数据
                 List<KLineModel> historyKCollection = Parent.KLineCollection;
                 //参数
                 int period = (int)ParameterList[0].Value;
                 //计算当前的EMA值
-                for (int i = num; i < historyKCollection.Count; i++)
+                for (int i = start; i < historyKCollection.Count; i++)
                 {
                     // Each call replays the EMA from candle 0, so the cost grows with the index.
                     decimal ema = ChartUitilty.EMA(historyKCollection, period, i);
-                    tempBuffer.Add(ema);
+                    emaBuffer.Add(ema);
                     var kItem = historyKCollection[i];
                     // The bar is the low minus the close EMA; it is negative when the low sits
                     // below the average.
-                    decimal datas = kItem.Low - tempBuffer[i];
+                    decimal power = kItem.Low - emaBuffer[i];
                     List<DrawTypeModel> drawList = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> tempByfinderValues = new Dictionary<string, decimal>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     List<DrawWordModel> drawWordCollection = new List<DrawWordModel>();
                     //设置画柱子类型
                     DrawTypeModel drawStrick = new DrawTypeModel
@@ -88,10 +88,10 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     };
 
                     drawList.Add(drawStrick);
-                    tempByfinderValues[ResultList[0].Name] = datas;
-                    drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = datas });
+                    computeItem[ResultList[0].Name] = power;
+                    drawWordCollection.Add(new DrawWordModel { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = power });
                     DrawTypeCollection.Add(drawList);
-                    ComputeList.Add(tempByfinderValues);
+                    ComputeList.Add(computeItem);
                     DrawWordCollection.Add(drawWordCollection);
                 }
             }

@@ -46,22 +46,22 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         }
 
 
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
                 // A start beyond the cached count means the cache is out of step with the bars, so
                 // the whole series is rebuilt.
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
 
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
 
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
 
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
                 var klines = Parent.KLineCollection;
 
@@ -69,12 +69,12 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 // 200.
                 int n = (int)ParameterList[0].Value;
 
-                for (int i = num; i < klines.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     var data = klines[i];
 
                     // Example: close 105 against a 14-bar average of 100 gives 5.
-                    decimal newValue = data.Close - ChartUitilty.SMA(klines, n, i);
+                    decimal dpo = data.Close - ChartUitilty.SMA(klines, n, i);
 
                     List<DrawTypeModel> models = new List<DrawTypeModel>();
 
@@ -90,13 +90,13 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                     models.Add(drawModel);
 
-                    computeItem[ResultList[0].Name] = newValue;
+                    computeItem[ResultList[0].Name] = dpo;
 
                     wordModels.Add(new DrawWordModel
                     {
                         DrawColor = ResultList[0].Color,
                         Name = ResultList[0].Name,
-                        Value = newValue
+                        Value = dpo
                     });
 
 

@@ -12,7 +12,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
        /// <summary>
        /// Per-bar raw components kept across calls so an incremental recompute only appends from
-       /// num onward; they must stay index-aligned with the bar collection.
+       /// start onward; they must stay index-aligned with the bar collection.
        /// </summary>
        private List<decimal> extMaxBuffer = new List<decimal>();
        private List<decimal> extMinBuffer = new List<decimal>();
@@ -50,57 +50,57 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             };
         }
 
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
 
                 // A start beyond what has been computed means the cache is out of step with the
                 // bars, so everything is rebuilt from bar 0.
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
 
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
 
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
 
                 // These buffers are trimmed at the same index as the output lists; if they were
                 // not, later Add calls would land at the wrong bar index.
-                extMaxBuffer.RemoveRange(num, extMaxBuffer.Count - num);
-                extMinBuffer.RemoveRange(num, extMinBuffer.Count - num);
+                extMaxBuffer.RemoveRange(start, extMaxBuffer.Count - start);
+                extMinBuffer.RemoveRange(start, extMinBuffer.Count - start);
 
                 var  klines = Parent.KLineCollection;
                 int n = (int)ParameterList[0].Value;
 
-                for (int i = num; i < klines.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     var data = klines[i];
                     // The first bar has no previous bar, so both components are 0 there.
                     if (i > 0)
                     {
-                        decimal _extMax = data.High - klines[i - 1].High;
+                        decimal extMax = data.High - klines[i - 1].High;
 
                         // Only a rise of the high counts; a lower high contributes 0. Example:
                         // highs 10 then 12 give 2, highs 12 then 10 give 0.
-                        if (_extMax < 0)
+                        if (extMax < 0)
                         {
-                            _extMax = 0;
+                            extMax = 0;
                         }
 
-                        extMaxBuffer.Add(_extMax);
+                        extMaxBuffer.Add(extMax);
 
 
-                        decimal _extMin = klines[i - 1].Low - data.Low;
-                        if (_extMin < 0)
+                        decimal extMin = klines[i - 1].Low - data.Low;
+                        if (extMin < 0)
                         {
-                            _extMin = 0;
+                            extMin = 0;
                         }
 
-                        extMinBuffer.Add(_extMin);
+                        extMinBuffer.Add(extMin);
                     }
                     else
                     {
@@ -111,7 +111,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                 // This runs as a second pass because the averages read buffer entries filled in
                 // the loop above.
-                for (int i = num; i < klines.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     decimal SmaMax = ChartUitilty.SMA(extMaxBuffer, n, i);
                     decimal SmaMin = ChartUitilty.SMA(extMinBuffer, n, i);
@@ -121,7 +121,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                     // Both averages are zero in a flat stretch; the result is 0 there instead of
                     // dividing by zero. Example: 3 and 1 give 3 / 4 = 0.75.
-                    decimal newValue = (SmaMax + SmaMin == 0) ? 0 : SmaMax / (SmaMax + SmaMin);
+                    decimal dem = (SmaMax + SmaMin == 0) ? 0 : SmaMax / (SmaMax + SmaMin);
 
                     List<DrawTypeModel> models = new List<DrawTypeModel>();
                     Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
@@ -135,13 +135,13 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                     models.Add(model);
 
-                    computeItem[ResultList[0].Name] = newValue;
+                    computeItem[ResultList[0].Name] = dem;
 
                     wordModels.Add(new DrawWordModel
                     {
                         DrawColor = ResultList[0].Color,
                         Name = ResultList[0].Name,
-                        Value = newValue
+                        Value = dem
                     });
 
 

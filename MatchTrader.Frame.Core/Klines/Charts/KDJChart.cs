@@ -73,31 +73,31 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             };
         }
 
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             lock (drawLock)
             {
-                if (num > ComputeList.Count)
+                if (start > ComputeList.Count)
                 {
-                    num = 0;
+                    start = 0;
                 }
 
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
 
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
 
                 // The smoothing state is trimmed at the same start as the outputs so kCollection[i
                 // - 1] always refers to bar i − 1.
-                kCollection.RemoveRange(num, kCollection.Count - num);
-                dCollection.RemoveRange(num, dCollection.Count - num);
-                jCollection.RemoveRange(num, jCollection.Count - num);
+                kCollection.RemoveRange(start, kCollection.Count - start);
+                dCollection.RemoveRange(start, dCollection.Count - start);
+                jCollection.RemoveRange(start, jCollection.Count - start);
 
                 int n = (int)ParameterList[0].Value;
 
                 var klines = Parent.KLineCollection;
 
-                for (int i = num; i < klines.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     decimal lowest = decimal.MaxValue;
                     decimal hightest = decimal.MinValue;
@@ -145,23 +145,23 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     List<DrawWordModel> wordModels = new List<DrawWordModel>();
 
-                    for (int k2 = 0; k2 < ResultList.Count; k2++)
+                    for (int resultIndex = 0; resultIndex < ResultList.Count; resultIndex++)
                     {
                         DrawTypeModel drawModel = new DrawTypeModel();
-                        drawModel.DrawColor = ResultList[k2].Color;
+                        drawModel.DrawColor = ResultList[resultIndex].Color;
                         drawModel.Name = "BrokenLine";
                         drawModel.KeyCollection = new List<string>();
-                        drawModel.KeyCollection.Add(ResultList[k2].Name);
+                        drawModel.KeyCollection.Add(ResultList[resultIndex].Name);
 
                         models.Add(drawModel);
 
-                        computeItem[ResultList[k2].Name] = values[k2];
+                        computeItem[ResultList[resultIndex].Name] = values[resultIndex];
 
                         wordModels.Add(new DrawWordModel
                         {
-                            DrawColor = ResultList[k2].Color,
-                            Name = ResultList[k2].Name,
-                            Value = values[k2]
+                            DrawColor = ResultList[resultIndex].Color,
+                            Name = ResultList[resultIndex].Name,
+                            Value = values[resultIndex]
                         });
                     }
 

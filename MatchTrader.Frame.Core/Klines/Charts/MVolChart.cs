@@ -27,13 +27,13 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算函数
         /// </summary>
-        /// <param name="num">
+        /// <param name="start">
         /// 计算起始点
         /// </param>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // A start beyond the stored rows falls back to a full rebuild from bar 0.
-            if (num > ComputeList.Count) { num = 0; }
+            if (start > ComputeList.Count) { start = 0; }
 
            
 
@@ -42,10 +42,10 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                 #region 删除脏数据
                 // This chart never appends text rows, so the text-row list is cut only within its
                 // own count.
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                int wordNum = System.Math.Min(num, DrawWordCollection.Count);
-                DrawWordCollection.RemoveRange(wordNum, DrawWordCollection.Count - wordNum);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                int wordStart = System.Math.Min(start, DrawWordCollection.Count);
+                DrawWordCollection.RemoveRange(wordStart, DrawWordCollection.Count - wordStart);
                 #endregion
 
 
@@ -53,27 +53,27 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                 #region 填入新数据
 
-                List<KLineModel> model = Parent.KLineCollection;
-                for (int i = num; i < model.Count; i++)
+                List<KLineModel> klines = Parent.KLineCollection;
+                for (int i = start; i < klines.Count; i++)
                 {
 
-                    KLineModel k = model[i];
+                    KLineModel k = klines[i];
                  
-                    Dictionary<string, decimal> ComputeList2 = new Dictionary<string, decimal>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
                     // The volume is stored under "vol", which is the key the DrawmVol entry reads.
                     // A "zero" baseline value is stored alongside it.
-                    ComputeList2.Add("vol", (decimal)k.Volume);
-                    ComputeList2.Add("zero", 0);
-                    ComputeList.Add(ComputeList2);
+                    computeItem.Add("vol", (decimal)k.Volume);
+                    computeItem.Add("zero", 0);
+                    ComputeList.Add(computeItem);
 
-                    DrawTypeModel dt = new DrawTypeModel();
-                    dt.Name = "DrawmVol";
-                    dt.DrawColor = Color.White;
-                    dt.KeyCollection = new List<string>();
-                    dt.KeyCollection.Add("vol");
-                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
-                    DrawTypeCollectiont.Add(dt);
-                    DrawTypeCollection.Add(DrawTypeCollectiont);
+                    DrawTypeModel drawModel = new DrawTypeModel();
+                    drawModel.Name = "DrawmVol";
+                    drawModel.DrawColor = Color.White;
+                    drawModel.KeyCollection = new List<string>();
+                    drawModel.KeyCollection.Add("vol");
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    drawList.Add(drawModel);
+                    DrawTypeCollection.Add(drawList);
                 }
 
 

@@ -52,14 +52,14 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算函数
         /// </summary>
-        /// <param name="num">
+        /// <param name="start">
         /// 计算起始点
         /// </param>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // A start beyond the stored rows cannot be resumed from, so the whole series is
             // rebuilt from bar 0.
-            if (num > ComputeList.Count) { num = 0; }
+            if (start > ComputeList.Count) { start = 0; }
 
 
             // The draw lock keeps painting from reading the three row lists while they are
@@ -68,11 +68,11 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             {
 
                 #region 删除脏数据
-                // Rows from num onward are dropped so each list again holds one row per bar, for
-                // bars 0 to num-1, before the loop appends the rest.
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                // Rows from start onward are dropped so each list again holds one row per bar, for
+                // bars 0 to start-1, before the loop appends the rest.
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
                 #endregion
 
 
@@ -80,42 +80,42 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                 #region 填入新数据
 
-                List<KLineModel> model = Parent.KLineCollection;
+                List<KLineModel> klines = Parent.KLineCollection;
                 int N = (int)ParameterList[0].Value;
-                for (int i = num; i < model.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
 
-                    KLineModel k = model[i];
+                    KLineModel k = klines[i];
                     // The reference bar lies N bars back; early bars clamp to bar 0.
-                    int ix = i - N;
-                    if (ix < 0)
+                    int referenceIndex = i - N;
+                    if (referenceIndex < 0)
                     {
-                        ix = 0;
+                        referenceIndex = 0;
                     }
 
                     // This is a close-over-close ratio scaled to 100, not a difference. For
                     // example, a close of 110 against a reference close of 100 gives 110, and a
                     // flat market sits at 100.
-                    decimal momentum = ((k.Close)) * 100 * 1 / model[ix].Close;
-                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> ComputeListt = new Dictionary<string, decimal>();
-                    List<DrawWordModel> DrawWordListt = new List<DrawWordModel>();
-                    DrawTypeModel dtt = new DrawTypeModel();
-                    dtt.DrawColor = ResultList[0].Color;
-                    dtt.Name = "BrokenLine";
-                    dtt.KeyCollection = new List<string>();
-                    dtt.KeyCollection.Add(ResultList[0].Name);
-                    DrawTypeCollectiont.Add(dtt);
-                    ComputeListt[ResultList[0].Name] = momentum;
-                    DrawWordListt.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = momentum });
+                    decimal momentum = ((k.Close)) * 100 * 1 / klines[referenceIndex].Close;
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
+                    List<DrawWordModel> wordModels = new List<DrawWordModel>();
+                    DrawTypeModel drawModel = new DrawTypeModel();
+                    drawModel.DrawColor = ResultList[0].Color;
+                    drawModel.Name = "BrokenLine";
+                    drawModel.KeyCollection = new List<string>();
+                    drawModel.KeyCollection.Add(ResultList[0].Name);
+                    drawList.Add(drawModel);
+                    computeItem[ResultList[0].Name] = momentum;
+                    wordModels.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = momentum });
 
 
 
                     // The three lists are appended together so that index i in each always refers
                     // to bar i.
-                    DrawTypeCollection.Add(DrawTypeCollectiont);
-                    ComputeList.Add(ComputeListt);
-                    DrawWordCollection.Add(DrawWordListt);
+                    DrawTypeCollection.Add(drawList);
+                    ComputeList.Add(computeItem);
+                    DrawWordCollection.Add(wordModels);
                 }
                 #endregion
 

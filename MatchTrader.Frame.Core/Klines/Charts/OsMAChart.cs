@@ -63,25 +63,25 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算函数
         /// </summary>
-        /// <param name="num">
+        /// <param name="start">
         /// 计算起始点
         /// </param>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // A start beyond the stored rows falls back to a full rebuild from bar 0.
-            if (num > ComputeList.Count) { num = 0; }
+            if (start > ComputeList.Count) { start = 0; }
 
 
             lock (drawLock)
             {
 
                 #region 删除脏数据
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
-                // The buffer is cut back to num with the rows, because the EMA at bar i reads its
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
+                // The buffer is cut back to start with the rows, because the EMA at bar i reads its
                 // earlier entries.
-                MACDList.RemoveRange(num, MACDList.Count - num);
+                MACDList.RemoveRange(start, MACDList.Count - start);
                 #endregion
 
 
@@ -89,7 +89,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                 #region 填入新数据
 
-                List<KLineModel> model = Parent.KLineCollection;
+                List<KLineModel> klines = Parent.KLineCollection;
                 int N = (int)ParameterList[0].Value;
                 int F = (int)ParameterList[1].Value;
                 int P = (int)ParameterList[2].Value;
@@ -97,7 +97,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
 
 
-                for (int i = num; i < model.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
 
 
@@ -105,9 +105,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
                     // F is the second parameter and N is the first. Both EMAs are taken over the
                     // bars up to i.
-                    decimal a = ChartUitilty.EMA(model, F, i);
-                    decimal b = ChartUitilty.EMA(model, N, i);
-                    decimal diff = b - a;
+                    decimal slowEma = ChartUitilty.EMA(klines, F, i);
+                    decimal fastEma = ChartUitilty.EMA(klines, N, i);
+                    decimal diff = fastEma - slowEma;
                     //add to macds for next ma calculation
                     MACDList.Add(diff);
                     decimal dea = ChartUitilty.EMA(MACDList, P, i);
@@ -118,25 +118,25 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
 
 
-                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> ComputeListt = new Dictionary<string, decimal>();
-                    List<DrawWordModel> DrawWordListt = new List<DrawWordModel>();
-                    DrawTypeModel dtt = new DrawTypeModel();
-                    dtt.DrawColor = ResultList[0].Color;
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
+                    List<DrawWordModel> wordModels = new List<DrawWordModel>();
+                    DrawTypeModel drawModel = new DrawTypeModel();
+                    drawModel.DrawColor = ResultList[0].Color;
                     // The result is drawn as a histogram bar under the osMA key.
-                    dtt.Name = "DrawStrick";
-                    dtt.KeyCollection = new List<string>();
-                    dtt.KeyCollection.Add(ResultList[0].Name);
-                    DrawTypeCollectiont.Add(dtt);
+                    drawModel.Name = "DrawStrick";
+                    drawModel.KeyCollection = new List<string>();
+                    drawModel.KeyCollection.Add(ResultList[0].Name);
+                    drawList.Add(drawModel);
 
 
                  
-                    ComputeListt[ResultList[0].Name] = macd;
-                    DrawWordListt.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = macd });
+                    computeItem[ResultList[0].Name] = macd;
+                    wordModels.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = macd });
 
-                    DrawTypeCollection.Add(DrawTypeCollectiont);
-                    ComputeList.Add(ComputeListt);
-                    DrawWordCollection.Add(DrawWordListt);
+                    DrawTypeCollection.Add(drawList);
+                    ComputeList.Add(computeItem);
+                    DrawWordCollection.Add(wordModels);
                 }
 
 

@@ -62,48 +62,48 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算
         /// </summary>
-        /// <param name="num">
+        /// <param name="start">
         /// 计算起始点
         /// </param>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
 
             // A start beyond the stored rows falls back to a full rebuild from bar 0.
-            if (num > ComputeList.Count) { num = 0; }
+            if (start > ComputeList.Count) { start = 0; }
 
             lock (drawLock)
             {
 
                 #region 删除脏数据
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
                 // The buffer is truncated together with the rows because the SMA at bar i reads
                 // back through it.
-                rocList.RemoveRange(num, rocList.Count - num);
+                rocList.RemoveRange(start, rocList.Count - start);
                 #endregion
 
                 #region 填入新数据
 
-                List<KLineModel> model = Parent.KLineCollection;
+                List<KLineModel> klines = Parent.KLineCollection;
                 int N = (int)ParameterList[0].Value;
                 int M = (int)ParameterList[1].Value;
-                for (int i = num; i < model.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
 
-                    KLineModel k = model[i];
+                    KLineModel k = klines[i];
                     // The reference bar lies N bars back and is clamped to bar 0 for the first
                     // bars, which makes early ROC values shorter-range.
-                    int ix = i - N;
-                    if (ix < 0)
+                    int referenceIndex = i - N;
+                    if (referenceIndex < 0)
                     {
-                        ix = 0;
+                        referenceIndex = 0;
                     }
 
 
                     // This is the percent change from the reference close. For example, 100 to 103
                     // gives 3.
-                    decimal roc = (k.Close - model[ix].Close) / model[ix].Close * 100;
+                    decimal roc = (k.Close - klines[referenceIndex].Close) / klines[referenceIndex].Close * 100;
                     // The value is appended before the SMA call so that the average over the last
                     // M entries includes bar i.
                     rocList.Add(roc);
@@ -111,31 +111,31 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
 
 
-                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> ComputeListt = new Dictionary<string, decimal>();
-                    List<DrawWordModel> DrawWordListt = new List<DrawWordModel>();
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
+                    List<DrawWordModel> wordModels = new List<DrawWordModel>();
                   
                     // The order here must match ResultList, with ROC first and ROCMA second,
                     // because j indexes both.
-                    decimal[] kline = new decimal[] { roc, rocma };
+                    decimal[] values = new decimal[] { roc, rocma };
 
-                    for (int j = 0; j < kline.Length; j++)
+                    for (int j = 0; j < values.Length; j++)
                     {
-                        DrawTypeModel dtt = new DrawTypeModel();
-                        dtt.DrawColor = ResultList[j].Color;
-                        dtt.Name = "BrokenLine";
-                        dtt.KeyCollection = new List<string>();
-                        dtt.KeyCollection.Add(ResultList[j].Name);
-                        DrawTypeCollectiont.Add(dtt);
-                        ComputeListt[ResultList[j].Name] = kline[j];
-                        DrawWordListt.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = kline[j] });
+                        DrawTypeModel drawModel = new DrawTypeModel();
+                        drawModel.DrawColor = ResultList[j].Color;
+                        drawModel.Name = "BrokenLine";
+                        drawModel.KeyCollection = new List<string>();
+                        drawModel.KeyCollection.Add(ResultList[j].Name);
+                        drawList.Add(drawModel);
+                        computeItem[ResultList[j].Name] = values[j];
+                        wordModels.Add(new DrawWordModel() { DrawColor = ResultList[j].Color, Name = ResultList[j].Name, Value = values[j] });
 
                     }
 
 
-                    DrawTypeCollection.Add(DrawTypeCollectiont);
-                    ComputeList.Add(ComputeListt);
-                    DrawWordCollection.Add(DrawWordListt);
+                    DrawTypeCollection.Add(drawList);
+                    ComputeList.Add(computeItem);
+                    DrawWordCollection.Add(wordModels);
                 }
                 #endregion
 

@@ -23,7 +23,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
         /// <summary>
         /// These hold the smoothed average gain and average loss for each bar. Bars after the first
-        /// Num+1 are derived from the previous entry, so truncation must match the rows.
+        /// period+1 are derived from the previous entry, so truncation must match the rows.
         /// </summary>
         private List<decimal> PosBuffer = new List<decimal>();
         private List<decimal> NegBuffer = new List<decimal>();
@@ -55,12 +55,12 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算
         /// </summary>
-        /// <param name="num">
+        /// <param name="start">
         /// 计算起始点
         /// </param>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
-            base.Compute(num);
+            base.Compute(start);
 
 
 
@@ -68,23 +68,23 @@ namespace MatchTrader.Frame.Core.Klines.Charts
             {
                 // The start is clamped inside the lock, after base.Compute, and a start beyond the
                 // stored rows falls back to bar 0.
-                if (num > ComputeList.Count) { num = 0; }
+                if (start > ComputeList.Count) { start = 0; }
                 #region 删除脏数据
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
-                PosBuffer.RemoveRange(num, PosBuffer.Count - num);
-                NegBuffer.RemoveRange(num, NegBuffer.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
+                PosBuffer.RemoveRange(start, PosBuffer.Count - start);
+                NegBuffer.RemoveRange(start, NegBuffer.Count - start);
                 #endregion
 
 
                 #region 填入新数据
-                List<KLineModel> model = Parent.KLineCollection;
-                int Num = (int)ParameterList[0].Value;
+                List<KLineModel> klines = Parent.KLineCollection;
+                int period = (int)ParameterList[0].Value;
 
 
 
-                for (int i = num; i < model.Count; i++)
+                for (int i = start; i < klines.Count; i++)
                 {
                     decimal rsi = 0;
                     decimal currval, currneg, currpos;
@@ -94,9 +94,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                     currval = 0;
 
 
-                    // For the first Num+1 bars, the gains and losses from bar 0 to i are summed
-                    // and divided by Num. Bar 0 contributes no change.
-                    if (i <= Num)
+                    // For the first period+1 bars, the gains and losses from bar 0 to i are summed
+                    // and divided by period. Bar 0 contributes no change.
+                    if (i <= period)
                     {
                         for (int j = 0; j <= i; j++)
                         {
@@ -106,7 +106,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                             }
                             else
                             {
-                                currval = model[j].Close - model[j - 1].Close;
+                                currval = klines[j].Close - klines[j - 1].Close;
                             }         
 
                             if (currval > 0)
@@ -121,12 +121,12 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                             }
 
                         }
-                        currpos = currpos / Num;
-                        currneg = currneg / Num;
+                        currpos = currpos / period;
+                        currneg = currneg / period;
                     }
                     else
                     {
-                        currval = model[i].Close - model[i - 1].Close;
+                        currval = klines[i].Close - klines[i - 1].Close;
                         if (currval > 0)
                         {
                             currpos = currval;
@@ -136,11 +136,11 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                             currneg = -currval;
                         }
 
-                        // This is Wilder smoothing. For example, with Num=14, a previous average
+                        // This is Wilder smoothing. For example, with period=14, a previous average
                         // gain of 1.0 and a gain of 2.4 today, the result is (1.0*13+2.4)/14 =
                         // 1.1.
-                        currpos = (PosBuffer[i - 1] * (Num - 1) + currpos) / Num;
-                        currneg = (NegBuffer[i - 1] * (Num - 1) + currneg) / Num;
+                        currpos = (PosBuffer[i - 1] * (period - 1) + currpos) / period;
+                        currneg = (NegBuffer[i - 1] * (period - 1) + currneg) / period;
 
                     }
                     PosBuffer.Add(currpos);
@@ -161,24 +161,24 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
 
 
-                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> ComputeListt = new Dictionary<string, decimal>();
-                    List<DrawWordModel> DrawWordListt = new List<DrawWordModel>();
-                    DrawTypeModel dtt = new DrawTypeModel();
-                    dtt.DrawColor = ResultList[0].Color;
-                    dtt.Name = "BrokenLine";
-                    dtt.KeyCollection = new List<string>();
-                    dtt.KeyCollection.Add(ResultList[0].Name);
-                    DrawTypeCollectiont.Add(dtt);
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
+                    List<DrawWordModel> wordModels = new List<DrawWordModel>();
+                    DrawTypeModel drawModel = new DrawTypeModel();
+                    drawModel.DrawColor = ResultList[0].Color;
+                    drawModel.Name = "BrokenLine";
+                    drawModel.KeyCollection = new List<string>();
+                    drawModel.KeyCollection.Add(ResultList[0].Name);
+                    drawList.Add(drawModel);
                     
-                    ComputeListt[ResultList[0].Name] = rsi;
-                    DrawWordListt.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = rsi });
+                    computeItem[ResultList[0].Name] = rsi;
+                    wordModels.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = rsi });
 
 
 
-                    DrawTypeCollection.Add(DrawTypeCollectiont);
-                    ComputeList.Add(ComputeListt);
-                    DrawWordCollection.Add(DrawWordListt);
+                    DrawTypeCollection.Add(drawList);
+                    ComputeList.Add(computeItem);
+                    DrawWordCollection.Add(wordModels);
                 }
 
                 #endregion

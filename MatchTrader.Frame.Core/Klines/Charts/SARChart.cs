@@ -28,10 +28,10 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// This holds one SAR value per bar. Each bar's value starts from the previous entry, so
         /// the buffer must be truncated together with the rows.
         /// </summary>
-        private List<decimal> list = new List<decimal>();
+        private List<decimal> sarList = new List<decimal>();
         /// <summary>
         /// The direction (1 long, 0 short) and the factor after each bar, truncated with the rows,
-        /// so that a call from num carries on from bar num - 1 as a call from 0 does.
+        /// so that a call from start carries on from bar start - 1 as a call from 0 does.
         /// </summary>
         private List<int> longList = new List<int>();
         private List<decimal> afList = new List<decimal>();
@@ -67,51 +67,51 @@ namespace MatchTrader.Frame.Core.Klines.Charts
         /// <summary>
         /// 计算函数
         /// </summary>
-        /// <param name="num">
+        /// <param name="start">
         /// 计算起始点
         /// </param>
-        public override void Compute(int num)
+        public override void Compute(int start)
         {
             // A start beyond the stored rows falls back to a full rebuild from bar 0.
-            if (num > ComputeList.Count) { num = 0; }
+            if (start > ComputeList.Count) { start = 0; }
 
 
 
             lock (drawLock)
             {
                 #region 删除脏数据
-                ComputeList.RemoveRange(num, ComputeList.Count - num);
-                DrawTypeCollection.RemoveRange(num, DrawTypeCollection.Count - num);
-                DrawWordCollection.RemoveRange(num, DrawWordCollection.Count - num);
-                list.RemoveRange(num, list.Count - num);
-                longList.RemoveRange(num, longList.Count - num);
-                afList.RemoveRange(num, afList.Count - num);
+                ComputeList.RemoveRange(start, ComputeList.Count - start);
+                DrawTypeCollection.RemoveRange(start, DrawTypeCollection.Count - start);
+                DrawWordCollection.RemoveRange(start, DrawWordCollection.Count - start);
+                sarList.RemoveRange(start, sarList.Count - start);
+                longList.RemoveRange(start, longList.Count - start);
+                afList.RemoveRange(start, afList.Count - start);
                 #endregion
 
 
                 #region 填入新数据
 
-                List<KLineModel> model = Parent.KLineCollection;
+                List<KLineModel> klines = Parent.KLineCollection;
                 decimal step = ParameterList[0].Value;
                 decimal max = ParameterList[1].Value;
 
-                // The direction and the factor go on from the bar before num; bar 0 starts long.
-                int isLong = num > 0 ? longList[num - 1] : 1;
-                decimal AF = num > 0 ? afList[num - 1] : 0;
-                for (int i = num; i < model.Count; i++)
+                // The direction and the factor go on from the bar before start; bar 0 starts long.
+                int isLong = start > 0 ? longList[start - 1] : 1;
+                decimal AF = start > 0 ? afList[start - 1] : 0;
+                for (int i = start; i < klines.Count; i++)
                 {
                     decimal sar = 0;
                     if (i == 0)
                     {
                         // The first bar's SAR is seeded with its low.
-                        sar = model[i].Low;
-                        list.Add(sar);
+                        sar = klines[i].Low;
+                        sarList.Add(sar);
                     }
                     else
                     {
                         // The previous bar's SAR is read from the buffer, so entries 0 to i-1 must
                         // exist.
-                        decimal preSar = list[i - 1];
+                        decimal preSar = sarList[i - 1];
                         // The factor grows by step on each bar up to max; a turn starts it again.
                         if (AF < max)
                         {
@@ -121,9 +121,9 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                         {
                             // In short mode the SAR moves toward the previous bar's high. A close
                             // above the new SAR switches to long mode for the next bar.
-                            decimal temp = model[i - 1].High - preSar;
-                            sar = preSar + AF * temp;
-                            if (model[i].Close > sar)
+                            decimal distance = klines[i - 1].High - preSar;
+                            sar = preSar + AF * distance;
+                            if (klines[i].Close > sar)
                             {
                                 isLong = 1;
                                 AF = 0;
@@ -132,15 +132,15 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                             {
                                 isLong = 0;
                             }
-                            list.Add(sar);
+                            sarList.Add(sar);
                         }
                         else
                         {
                             // In long mode the SAR moves toward the previous bar's low. A close
                             // below the new SAR switches to short mode for the next bar.
-                            decimal temp = model[i - 1].Low - preSar;
-                            sar = preSar + AF * temp;
-                            if (model[i].Close < sar)
+                            decimal distance = klines[i - 1].Low - preSar;
+                            sar = preSar + AF * distance;
+                            if (klines[i].Close < sar)
                             {
                                 isLong = 0;
                                 AF = 0;
@@ -149,7 +149,7 @@ namespace MatchTrader.Frame.Core.Klines.Charts
                             {
                                 isLong = 1;
                             }
-                            list.Add(sar);
+                            sarList.Add(sar);
                         }
 
                     }
@@ -158,23 +158,23 @@ namespace MatchTrader.Frame.Core.Klines.Charts
 
 
 
-                    List<DrawTypeModel> DrawTypeCollectiont = new List<DrawTypeModel>();
-                    Dictionary<string, decimal> ComputeListt = new Dictionary<string, decimal>();
-                    List<DrawWordModel> DrawWordListt = new List<DrawWordModel>();
-                    DrawTypeModel dtt = new DrawTypeModel();
-                    dtt.DrawColor = ResultList[0].Color;
-                    dtt.Name = "Circle";
-                    dtt.KeyCollection = new List<string>();
-                    dtt.KeyCollection.Add(ResultList[0].Name);
-                    DrawTypeCollectiont.Add(dtt);
-                    ComputeListt[ResultList[0].Name] = sar;
-                    DrawWordListt.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = sar });
+                    List<DrawTypeModel> drawList = new List<DrawTypeModel>();
+                    Dictionary<string, decimal> computeItem = new Dictionary<string, decimal>();
+                    List<DrawWordModel> wordModels = new List<DrawWordModel>();
+                    DrawTypeModel drawModel = new DrawTypeModel();
+                    drawModel.DrawColor = ResultList[0].Color;
+                    drawModel.Name = "Circle";
+                    drawModel.KeyCollection = new List<string>();
+                    drawModel.KeyCollection.Add(ResultList[0].Name);
+                    drawList.Add(drawModel);
+                    computeItem[ResultList[0].Name] = sar;
+                    wordModels.Add(new DrawWordModel() { DrawColor = ResultList[0].Color, Name = ResultList[0].Name, Value = sar });
 
 
 
-                    DrawTypeCollection.Add(DrawTypeCollectiont);
-                    ComputeList.Add(ComputeListt);
-                    DrawWordCollection.Add(DrawWordListt);
+                    DrawTypeCollection.Add(drawList);
+                    ComputeList.Add(computeItem);
+                    DrawWordCollection.Add(wordModels);
                 }
                 #endregion
 
