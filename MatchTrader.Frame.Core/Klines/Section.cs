@@ -1551,7 +1551,7 @@ namespace MatchTrader.Frame.Core.Klines
             {
                 lastClose = lastKline.Close;
             }
-            string disChange = !(lastClose == 0) ? ((kline.Close - lastClose) / lastClose).ToString("0.00%") : "-";
+            string disChange = lastClose != 0 ? ((kline.Close - lastClose) / lastClose).ToString("0.00%") : "-";
 
             PaintPriceWord(g, "涨跌", disChange, isUp, pX, nY);
             nY += wordOff;
