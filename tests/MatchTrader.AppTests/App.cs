@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using MatchTrader.Frame;
@@ -124,12 +125,20 @@ namespace MatchTrader.Tests
             }
         }
 
-        /// <summary>The largest news id kept in config.ini (0 when none is kept).</summary>
+        /// <summary>
+        /// The largest news id kept in config.ini (0 when none is kept). The file is read shared for
+        /// writing: mono refuses a write to a file that another stream holds shared for reading
+        /// only, and the program's own write of the id would then be lost.
+        /// </summary>
         public static int MaxNewsId()
         {
-            int id;
-            int.TryParse(new IniFile(GlobalSingleton.CreateInstance().CfgFilePath).ReadValue("NewsCache", "MaxNewsId"), out id);
-            return id;
+            string path = GlobalSingleton.CreateInstance().CfgFilePath;
+            if (!File.Exists(path)) return 0;
+            using (var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)))
+            {
+                Match kept = Regex.Match(reader.ReadToEnd(), @"^MaxNewsId=(\d+)", RegexOptions.Multiline);
+                return kept.Success ? int.Parse(kept.Groups[1].Value) : 0;
+            }
         }
 
         static void Type(string user, string password)

@@ -50,18 +50,28 @@ namespace MatchTrader.Tests
         public static void Click(Control control, Point at, bool right = false)
         {
             int xy = (at.Y << 16) | (at.X & 0xFFFF);
-            Post(control, right ? WM_RBUTTONDOWN : WM_LBUTTONDOWN, right ? 2 : 1, xy);
-            Post(control, right ? WM_RBUTTONUP : WM_LBUTTONUP, 0, xy);
+            // Posted together on the UI thread, so nothing comes between the press and the
+            // release: once the press takes the capture mono also reports moves at the pointer's
+            // own position, and those then come after the release, as after a hand's click.
+            App.On(() =>
+            {
+                Post(control.Handle, right ? WM_RBUTTONDOWN : WM_LBUTTONDOWN, right ? 2 : 1, xy);
+                Post(control.Handle, right ? WM_RBUTTONUP : WM_LBUTTONUP, 0, xy);
+            });
         }
 
         /// <summary>A left double click at a point in the control's client area.</summary>
         public static void DoubleClick(Control control, Point at)
         {
             int xy = (at.Y << 16) | (at.X & 0xFFFF);
-            Post(control, WM_LBUTTONDOWN, 1, xy);
-            Post(control, WM_LBUTTONUP, 0, xy);
-            Post(control, WM_LBUTTONDBLCLK, 1, xy);
-            Post(control, WM_LBUTTONUP, 0, xy);
+            // Posted together, as the single click is.
+            App.On(() =>
+            {
+                Post(control.Handle, WM_LBUTTONDOWN, 1, xy);
+                Post(control.Handle, WM_LBUTTONUP, 0, xy);
+                Post(control.Handle, WM_LBUTTONDBLCLK, 1, xy);
+                Post(control.Handle, WM_LBUTTONUP, 0, xy);
+            });
         }
     }
 }
